@@ -1,0 +1,9 @@
+namespace MvpAlgorithmsApi.Recognition.BarCode.Params
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    class EBarCodeTypes
+    {
+    }
+}

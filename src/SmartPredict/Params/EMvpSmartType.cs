@@ -1,0 +1,9 @@
+namespace MvpAlgorithmsApi.SmartPredict.Params
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class EMvpSmartType
+    {
+    }
+}
