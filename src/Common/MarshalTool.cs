@@ -28,14 +28,13 @@ namespace MvpAlgorithmsApi.Common
         /// <returns></returns>
         public static List<T> MarshalPtrToStructArray<T>(System.IntPtr p, int count)
         {
-            // A zero pointer yields null rather than an empty list, so callers must check for null
-            // before iterating.
+            // A zero pointer yields an empty list.
+            List<T> _res = new List<T>();
             if (p == IntPtr.Zero)
             {
-                return null;
+                return _res;
             }
 
-            List<T> _res = new List<T>();
             // Structures are read back to back with no padding between elements, the stride being
             // Marshal.SizeOf(T); with count 3 and a 12-byte T, reads start at p, p+12 and p+24.
             for (int i = 0; i < count; i++)
@@ -50,11 +49,14 @@ namespace MvpAlgorithmsApi.Common
         }
 
         /// <summary>
-        /// Reads bytes up to the first zero byte, so the pointer must be non-zero and the buffer
-        /// must contain a terminator.
+        /// Reads bytes up to the first zero byte; a zero pointer gives an empty string.
         /// </summary>
         public static string PtrToStringUtf8(IntPtr ptr) // ptr is nul-terminated
         {
+            if (ptr == IntPtr.Zero)
+            {
+                return string.Empty;
+            }
             int len = 0;
             List<byte> bytes = new List<byte>();
             while (true)
@@ -69,8 +71,7 @@ namespace MvpAlgorithmsApi.Common
                     break;
             }
 
-            // The bytes are decoded with the system default code page, not with UTF-8.
-            return Encoding.Default.GetString(bytes.ToArray(), 0, bytes.Count()); 
+            return Encoding.UTF8.GetString(bytes.ToArray(), 0, bytes.Count()); 
         }
 
         /// <summary> 

@@ -126,25 +126,18 @@ namespace MvpAlgorithmsApi.Common
 
         public Bitmap CreateBitmap24Bybyte(byte[] originalImageData, int originalWidth, int originalHeight)
         {
-            int newWidth = ((((originalWidth * 8) + 31) / 32) * 4);
-            Bitmap bitmap = new Bitmap(newWidth, originalHeight, PixelFormat.Format24bppRgb);
+            Bitmap bitmap = new Bitmap(originalWidth, originalHeight, PixelFormat.Format24bppRgb);
             if (originalImageData != null)
             {
-                byte[] newImgData = new byte[newWidth * originalHeight * 3];
-                Array.Copy(originalImageData, 0, newImgData, 0, newWidth * originalHeight * 3);
-
-                for (int i = 0; i < originalHeight; ++i)
-                {
-                    for (int j = 0; j < originalWidth; j++)
-                    {
-                        newImgData[i * originalWidth + j] = originalImageData[i * originalWidth + j];
-                    }
-                }
-                Rectangle m_Rectangle = new Rectangle(0, 0, newWidth, originalHeight);
+                Rectangle m_Rectangle = new Rectangle(0, 0, originalWidth, originalHeight);
                 BitmapData m_BitmapData = bitmap.LockBits(m_Rectangle, ImageLockMode.ReadWrite,
                     bitmap.PixelFormat);
                 IntPtr scan0 = m_BitmapData.Scan0;
-                Marshal.Copy(newImgData, 0, scan0, newImgData.Length);
+                // Bitmap rows are padded to a multiple of 4 bytes: copy row by row.
+                for (int i = 0; i < originalHeight; ++i)
+                {
+                    Marshal.Copy(originalImageData, i * originalWidth * 3, scan0 + i * m_BitmapData.Stride, originalWidth * 3);
+                }
                 bitmap.UnlockBits(m_BitmapData);
             }
 
