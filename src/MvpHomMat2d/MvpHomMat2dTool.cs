@@ -185,14 +185,14 @@ namespace MvpAlgorithmsApi.MvpHomMat2d
 
         public ErrorInfoEnum mvpVectorToHomMat2d(MvpPoint2D64f[] pt1, MvpPoint2D64f[] pt2, ref MvpHomMat homMat)
         {
-            // Only pt2 is checked and its length is sent as the count, so pt1 must hold at least
-            // as many points as pt2.
-            if (pt2.Length == 0)
+            // Both arrays are checked and the smaller length is sent as the count, as in the
+            // sibling methods below.
+            if (pt1.Length == 0 || pt2.Length == 0)
             {
                 return ErrorInfoEnum.MVP_ERR_INPUT_CONTROL_VALUE;
             }
 
-            int ret = MvpHomMat2dApi.mvpVectorToHomMat2d(ref pt1[0], ref pt2[0], pt2.Length, ref homMat);
+            int ret = MvpHomMat2dApi.mvpVectorToHomMat2d(ref pt1[0], ref pt2[0], Math.Min(pt1.Length, pt2.Length), ref homMat);
             ErrorInfoEnum err = (ErrorInfoEnum)ret;
             return err;
         }
