@@ -442,7 +442,8 @@ int mvpTupleString(MvpTuple t, const char *format, MvpTuple *out)
     int i;
     char buf[2048];
     const char *f = format && *format ? format : t.dataType == MVP_TUPLE_STRING ? "%s" : t.dataType == MVP_TUPLE_INTEGER ? "%d" : "%g";
-    char conv = f[strcspn(f, "diouxXcfFeEgGaAs")];
+    const char *pc = strchr(f, '%');
+    char conv = pc ? pc[1 + strcspn(pc + 1, "diouxXcfFeEgGaAs")] : 0;
     MvpTuple r;
     if (!conv || (conv == 's') != (t.dataType == MVP_TUPLE_STRING))
         return MVP_TUPLE_ERR_PARAMTYPE;

@@ -183,8 +183,8 @@ namespace MvpAlgorithmsApi.Tests
             Assert.Equal(new[] { 0.5f }, r.GetMvpTupleFloatValue());
             tool.mvpTupleString(Ints(1, 22), "%.2f", ref r);
             Assert.Equal(new[] { "1.00", "22.00" }, r.GetMvpTupleStringValue());
-            tool.mvpTupleString(Doubles(7.9), "n=%03d", ref r);
-            Assert.Equal(new[] { "n=007" }, r.GetMvpTupleStringValue());
+            tool.mvpTupleString(Doubles(7.9), "at %03d", ref r);
+            Assert.Equal(new[] { "at 007" }, r.GetMvpTupleStringValue());
             tool.mvpTupleString(Strings("x"), "[%s]", ref r);
             Assert.Equal(new[] { "[x]" }, r.GetMvpTupleStringValue());
         }
