@@ -840,6 +840,7 @@ namespace MvpAlgorithmsApi.Windows
             {
                 rectangleWidth = length2In;
                 rectangleHeight = length1In;
+                Phi = phiIn + 90;
             }
 
             Rect2LeftUP.X = rectangleCenterP.X - rectangleWidth / 2;
