@@ -87,7 +87,8 @@ static unsigned char *roi_mask(const MvpRegions *r, int w, int h)
     return m;
 }
 
-static int bgr_gray(const unsigned char *p) { return (29 * p[0] + 150 * p[1] + 77 * p[2] + 128) >> 8; }
+/* 0.114 B + 0.587 G + 0.299 R */
+static int bgr_gray(const unsigned char *p) { return (1868 * p[0] + 9617 * p[1] + 4899 * p[2] + 8192) >> 14; }
 
 /* Hue in 0..180 (degrees / 2), saturation and value in 0..255 */
 static void hsv(int r, int g, int b, unsigned char *h, unsigned char *s, unsigned char *v)
@@ -96,7 +97,7 @@ static void hsv(int r, int g, int b, unsigned char *h, unsigned char *s, unsigne
     int d = mx - mn;
     double hue = d == 0 ? 0 : mx == r ? 60.0 * (g - b) / d : mx == g ? 120 + 60.0 * (b - r) / d : 240 + 60.0 * (r - g) / d;
     if (hue < 0) hue += 360;
-    *h = (unsigned char)(hue / 2 + 0.5);
+    *h = (unsigned char)((int)(hue / 2 + 0.5) % 180);
     *s = mx ? (unsigned char)(255 * d / mx) : 0;
     *v = (unsigned char)mx;
 }
