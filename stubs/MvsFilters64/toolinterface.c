@@ -1,6 +1,7 @@
 /* Plain stand-in for the native library MvsFilters64 (ToolInterfaceApi part), which cannot be had
  * here. It lets the C# code run on real pixels; it is not the real engine. */
 #define _GNU_SOURCE
+#include <errno.h>
 #include <math.h>
 #include <stdio.h>
 #include <strings.h>
@@ -566,7 +567,8 @@ int mvpClearAllWindow(void) { return MVP_OK; }
 int mvpWaitSeconds(int delay)
 {
     struct timespec t = { delay / 1000, (long)(delay % 1000) * 1000000 };
-    if (delay > 0) nanosleep(&t, NULL);
+    while (delay > 0 && nanosleep(&t, &t) && errno == EINTR) /* Mono's signals wake it early */
+        ;
     return MVP_OK;
 }
 
