@@ -27,7 +27,7 @@ namespace MvpAlgorithmsApi.Calibration.CheckerBoardCalibration
             if (width == 0 || height == 0)
             {
                 param.width = MvpInitHandle.Width;
-                param.height = MvpInitHandle.Width;
+                param.height = MvpInitHandle.Height;
             }
             else
             {
