@@ -55,7 +55,7 @@ namespace MvpAlgorithmsApi.Location.Blob.Params
             else
             {
                 param.width = MvpInitHandle.Width;
-                param.height = MvpInitHandle.Width;
+                param.height = MvpInitHandle.Height;
             }
             BlobApi.mvpBlobCreate(ref handle, ref param);
             _IsDisposed = false;

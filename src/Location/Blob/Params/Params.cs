@@ -187,6 +187,40 @@ namespace MvpAlgorithmsApi.Location.Blob.Params
         MVP_BLOB_THRESHOLD_AUTO = 0,           //!< 自动截取阈值
         MVP_BLOB_THRESHOLD_HARD = 1,           //!< 固定阈值
     };
+
+    public struct MvpBlobChannelParam
+    {
+        public Int32 width;             //!< [in] 输入图像宽
+        public Int32 height;            //!< [in] 输入图像高
+    }
+
+    /// <summary>
+    /// Blob配置参数; the stand-in blob64 mirrors this field order.
+    /// </summary>
+    public struct MvpBlobConfigParam
+    {
+        public MvpBlobPolar polar;                  //!< 极性
+        public MvpBlobThresholdType thresholdType;  //!< 阈值类型
+        public MvpBlobThreshold threshold;          //!< 阈值
+        public MvpBlobFilter filter;                //!< 过滤条件
+        public MvpBlobMorph morph;                  //!< 形态学操作
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)]
+        public Int32[] reserved;                    //!< 保留参数
+    }
+}
+
+namespace MvpAlgorithmsApi.Location.Blob.BlobEnum
+{
+    /// <summary>
+    /// 形态学操作类型 (MvpBlobMorph.morphMode)
+    /// </summary>
+    public enum MvpBlobMorphMode
+    {
+        MVP_BLOB_MORPH_EROSION = 0,         //!< 腐蚀
+        MVP_BLOB_MORPH_DILATION = 1,        //!< 膨胀
+        MVP_BLOB_MORPH_OPENING = 2,         //!< 开运算
+        MVP_BLOB_MORPH_CLOSING = 3,         //!< 闭运算
+    };
 }
 
 // FindCircle
