@@ -161,7 +161,7 @@ namespace MvpAlgorithmsApi.Location.FindCircle
             if (ev == ErrorInfoEnum.MVP_SYS_OK)
             {
                 // version is set only on success. Otherwise the caller's string is left as it was.
-                version = MarshalTool.MarshalPtrToStruct<String>(ptr2);
+                version = Marshal.PtrToStringAnsi(ptr2);
             }
             return ev;
         }

@@ -14,7 +14,6 @@ namespace MvpAlgorithmsApi.Location.FindLine
     public class FindLineToolEx : System.IDisposable
     {
         private System.IntPtr handle;
-        private IntPtr version;
         private int _Width;
         private int _Height;
         private bool _IsDisposed = false;
@@ -157,20 +156,19 @@ namespace MvpAlgorithmsApi.Location.FindLine
             return ev;
         }
 
-        public ErrorInfoEnum mvpFlGetVersion()
+        public ErrorInfoEnum mvpFlGetVersion(ref string version)
         {
             if (this.handle == new IntPtr(0))
             {
                 Console.WriteLine("handle = 0");
             }
-            if (this.version == new IntPtr(0))
-            {
-                Console.WriteLine("version = 0");
-            }
-            // The version pointer is stored in the private field and is not returned to the
-            // caller.
-            int nRet = FindLineApi.mvpFlGetVersion(handle, ref version);
+            IntPtr ptr = IntPtr.Zero;
+            int nRet = FindLineApi.mvpFlGetVersion(handle, ref ptr);
             ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            if (ev == ErrorInfoEnum.MVP_SYS_OK)
+            {
+                version = Marshal.PtrToStringAnsi(ptr);
+            }
             return ev;
         }
 
