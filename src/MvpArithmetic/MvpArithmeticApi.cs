@@ -501,12 +501,12 @@ namespace MvpAlgorithmsApi.MvpArithmetic
             );
 
         /// <summary>
-        /// homSrc is passed by value and the result is written to homDst. A caller can pass the
-        /// same matrix for both without the input being changed mid-call.
+        /// homSrc is passed by ref, as in MvpHomMat2dApi (the same native symbol), and the result
+        /// is written to homDst.
         /// </summary>
         [DllImport(dllName)]
         public static extern int mvpHomMat2dInvert(
-            MvpHomMat homSrc,
+            ref MvpHomMat homSrc,
             ref MvpHomMat homDst
             );
 
@@ -515,7 +515,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         [DllImport(dllName)]
         public static extern int mvpHomMat2dTranslate(
-            MvpHomMat homSrc,
+            ref MvpHomMat homSrc,
             double tRow,
             double tCol,
             ref MvpHomMat homDst
@@ -523,13 +523,13 @@ namespace MvpAlgorithmsApi.MvpArithmetic
 
         /// <summary>
         /// This builds a rigid transform from two point-and-angle pairs, written into homMat. The
-        /// points are passed by value as MvpPoint2D64f.
+        /// points are passed by ref as MvpPoint2D64f, as in MvpHomMat2dApi (the same native symbol).
         /// </summary>
         [DllImport(dllName)]
         public static extern int mvpVectorAngleToRigid(
-            MvpPoint2D64f pt1,
+            ref MvpPoint2D64f pt1,
             double angle1,
-            MvpPoint2D64f pt2,
+            ref MvpPoint2D64f pt2,
             double angle2,
             ref MvpHomMat homMat
             );

@@ -487,7 +487,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpHomMat2dInvert(MvpHomMat homSrc, ref MvpHomMat homDst)
         {
-            int ret = (MvpArithmeticApi.mvpHomMat2dInvert(  homSrc, ref homDst));
+            int ret = (MvpArithmeticApi.mvpHomMat2dInvert(ref homSrc, ref homDst));
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -498,7 +498,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpHomMat2dTranslate(MvpHomMat homSrc, double tRow, double tCol, ref MvpHomMat homDst)
         {
-            int ret = (MvpArithmeticApi.mvpHomMat2dTranslate(  homSrc, tRow, tCol, ref homDst));
+            int ret = (MvpArithmeticApi.mvpHomMat2dTranslate(ref homSrc, tRow, tCol, ref homDst));
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -509,7 +509,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpVectorAngleToRigid(MvpPoint2D64f pt1, double angle1, MvpPoint2D64f pt2, double angle2, ref MvpHomMat homMat)
         {
-            int ret = (MvpArithmeticApi.mvpVectorAngleToRigid( pt1, angle1, pt2, angle2, ref homMat));
+            int ret = (MvpArithmeticApi.mvpVectorAngleToRigid(ref pt1, angle1, ref pt2, angle2, ref homMat));
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
