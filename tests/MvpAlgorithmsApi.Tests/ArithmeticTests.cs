@@ -15,12 +15,13 @@ namespace MvpAlgorithmsApi.Tests
 
         private readonly MvpArithmeticTool t = new MvpArithmeticTool();
 
-        /// <summary>Runs op into a new image and returns its pixels.</summary>
-        private static byte[] Run(Op op)
+        /// <summary>Runs op into a new image and returns its pixels (count of them from start).</summary>
+        private static byte[] Run(Op op, int start = 0, int count = -1)
         {
             var dst = new MvpImage();
             Assert.Equal(ErrorInfoEnum.MVP_OK, op(ref dst));
-            return TestImages.Bytes(dst);
+            var px = TestImages.Bytes(dst);
+            return count < 0 ? px : px.Skip(start).Take(count).ToArray();
         }
 
         /// <summary>A region of rows r0..r1, columns c0..c1, as runs (row, first col, last col).</summary>
@@ -44,24 +45,24 @@ namespace MvpAlgorithmsApi.Tests
             var a = TestImages.Gray(4, 2, (r, c) => (byte)(40 * c + 10)); // 10 50 90 130
             var b = TestImages.Gray(4, 2, (r, c) => 60);
             var row0 = Rows(0, 0, 0, 3);
-            Assert.Equal(new byte[] { 50, 10, 30, 70 }, Run((ref MvpImage d) => t.mvpAbsDiffImage(ref a, ref b, ref d, 1)).Skip(0).Take(4).ToArray());
+            Assert.Equal(new byte[] { 50, 10, 30, 70 }, Run((ref MvpImage d) => t.mvpAbsDiffImage(ref a, ref b, ref d, 1), 0, 4));
             Assert.Equal(TestImages.Bytes(a), Run((ref MvpImage d) => t.mvpAbsImage(ref a, ref d)));
-            Assert.Equal(new byte[] { 35, 55, 75, 95 }, Run((ref MvpImage d) => t.mvpAddImage(ref a, ref b, ref d, 0.5f, 0)).Skip(0).Take(4).ToArray());
+            Assert.Equal(new byte[] { 35, 55, 75, 95 }, Run((ref MvpImage d) => t.mvpAddImage(ref a, ref b, ref d, 0.5f, 0), 0, 4));
             Assert.Equal(new byte[] { 70, 110, 150, 190, 10, 50, 90, 130 }, Run((ref MvpImage d) => t.mvpAddImageRoi(ref a, ref b, ref d, ref row0, 1, 0)));
-            Assert.Equal(new byte[] { 2, 8, 15, 22 }, Run((ref MvpImage d) => t.mvpDivImage(ref a, ref b, ref d, 10, 0)).Skip(0).Take(4).ToArray());
-            Assert.Equal(new byte[] { 245, 205, 165, 125 }, Run((ref MvpImage d) => t.mvpInvertImage(ref a, ref d)).Skip(4).Take(4).ToArray());
+            Assert.Equal(new byte[] { 2, 8, 15, 22 }, Run((ref MvpImage d) => t.mvpDivImage(ref a, ref b, ref d, 10, 0), 0, 4));
+            Assert.Equal(new byte[] { 245, 205, 165, 125 }, Run((ref MvpImage d) => t.mvpInvertImage(ref a, ref d), 4, 4));
             Assert.Equal(new byte[] { 245, 205, 165, 125, 10, 50, 90, 130 }, Run((ref MvpImage d) => t.mvpInvertImageRoi(ref a, ref d, ref row0)));
-            Assert.Equal(new byte[] { 60, 60, 90, 130 }, Run((ref MvpImage d) => t.mvpMaxImage(ref a, ref b, ref d)).Skip(0).Take(4).ToArray());
-            Assert.Equal(new byte[] { 10, 50, 60, 60 }, Run((ref MvpImage d) => t.mvpMinImage(ref a, ref b, ref d)).Skip(0).Take(4).ToArray());
-            Assert.Equal(new byte[] { 6, 30, 54, 78 }, Run((ref MvpImage d) => t.mvpMultImage(ref a, ref b, ref d, 0.01f, 0)).Skip(0).Take(4).ToArray());
-            Assert.Equal(new byte[] { 0, 80, 160, 240 }, Run((ref MvpImage d) => t.mvpScaleImage(a, ref d, 2, -20)).Skip(0).Take(4).ToArray());
+            Assert.Equal(new byte[] { 60, 60, 90, 130 }, Run((ref MvpImage d) => t.mvpMaxImage(ref a, ref b, ref d), 0, 4));
+            Assert.Equal(new byte[] { 10, 50, 60, 60 }, Run((ref MvpImage d) => t.mvpMinImage(ref a, ref b, ref d), 0, 4));
+            Assert.Equal(new byte[] { 6, 30, 54, 78 }, Run((ref MvpImage d) => t.mvpMultImage(ref a, ref b, ref d, 0.01f, 0), 0, 4));
+            Assert.Equal(new byte[] { 0, 80, 160, 240 }, Run((ref MvpImage d) => t.mvpScaleImage(a, ref d, 2, -20), 0, 4));
             Assert.Equal(new byte[] { 0, 80, 160, 240, 10, 50, 90, 130 }, Run((ref MvpImage d) => t.mvpScaleImageRoi(a, ref d, ref row0, 2, -20)));
-            Assert.Equal(new byte[] { 78, 118, 158, 198 }, Run((ref MvpImage d) => t.mvpSubImage(ref a, ref b, ref d, 1, 128)).Skip(0).Take(4).ToArray());
+            Assert.Equal(new byte[] { 78, 118, 158, 198 }, Run((ref MvpImage d) => t.mvpSubImage(ref a, ref b, ref d, 1, 128), 0, 4));
             Assert.Equal(new byte[] { 0, 0, 30, 70, 10, 50, 90, 130 }, Run((ref MvpImage d) => t.mvpSubImageRoi(ref a, ref b, ref d, ref row0, 1, 0)));
             // overflow modes: bounded, wrap, shift, absolute
-            Assert.Equal(new byte[] { 206, 246, 30, 70 }, Run((ref MvpImage d) => t.mvpSubImageModel(ref a, ref b, ref d, 1)).Skip(0).Take(4).ToArray());
-            Assert.Equal(new byte[] { 103, 123, 143, 163 }, Run((ref MvpImage d) => t.mvpSubImageModel(ref a, ref b, ref d, 2)).Skip(0).Take(4).ToArray());
-            Assert.Equal(new byte[] { 3, 7, 9, 11 }, Run((ref MvpImage d) => t.mvpSqrtImage(ref a, ref d)).Skip(0).Take(4).ToArray());
+            Assert.Equal(new byte[] { 206, 246, 30, 70 }, Run((ref MvpImage d) => t.mvpSubImageModel(ref a, ref b, ref d, 1), 0, 4));
+            Assert.Equal(new byte[] { 103, 123, 143, 163 }, Run((ref MvpImage d) => t.mvpSubImageModel(ref a, ref b, ref d, 2), 0, 4));
+            Assert.Equal(new byte[] { 3, 7, 9, 11 }, Run((ref MvpImage d) => t.mvpSqrtImage(ref a, ref d), 0, 4));
         }
 
         [Fact]
@@ -71,16 +72,16 @@ namespace MvpAlgorithmsApi.Tests
             var down = TestImages.Gray(10, 6, (r, c) => (byte)(c >= 5 ? 0 : 200));
             var top = Rows(0, 1, 0, 9);
             byte[] edge = { 0, 0, 0, 0, 200, 200, 0, 0, 0, 0 };
-            Assert.Equal(edge, Run((ref MvpImage d) => t.mvpSobelAmp(ref up, ref d, MvpEdgeType.MVP_SUM_SQRT, 3)).Skip(20).Take(10).ToArray());
-            Assert.Equal(new byte[] { 0, 0, 0, 67, 200, 200, 67, 0, 0, 0 }, Run((ref MvpImage d) => t.mvpSobelAmp(ref up, ref d, MvpEdgeType.MVP_SUM_ABS, 5)).Skip(20).Take(10).ToArray());
+            Assert.Equal(edge, Run((ref MvpImage d) => t.mvpSobelAmp(ref up, ref d, MvpEdgeType.MVP_SUM_SQRT, 3), 20, 10));
+            Assert.Equal(new byte[] { 0, 0, 0, 67, 200, 200, 67, 0, 0, 0 }, Run((ref MvpImage d) => t.mvpSobelAmp(ref up, ref d, MvpEdgeType.MVP_SUM_ABS, 5), 20, 10));
             var roi = Run((ref MvpImage d) => t.mvpSobelAmpRoi(ref up, ref d, ref top, MvpEdgeType.MVP_SUM_SQRT, 3));
             Assert.Equal(200, roi[14]);
             Assert.Equal(0, roi[24]);
-            Assert.Equal(edge, Run((ref MvpImage d) => t.mvpPrewittAmp(ref up, ref d)).Skip(20).Take(10).ToArray());
-            Assert.Equal(edge, Run((ref MvpImage d) => t.mvpRobinsonAmp(ref up, ref d)).Skip(20).Take(10).ToArray());
+            Assert.Equal(edge, Run((ref MvpImage d) => t.mvpPrewittAmp(ref up, ref d), 20, 10));
+            Assert.Equal(edge, Run((ref MvpImage d) => t.mvpRobinsonAmp(ref up, ref d), 20, 10));
             var half = TestImages.Gray(10, 6, (r, c) => (byte)(c >= 5 ? 100 : 0));
-            Assert.Equal(new byte[] { 0, 141, 0 }, Run((ref MvpImage d) => t.mvpRoberts(ref half, ref d, 0)).Skip(24).Take(3).ToArray());
-            Assert.Equal(new byte[] { 0, 200, 0 }, Run((ref MvpImage d) => t.mvpRoberts(ref half, ref d, 1)).Skip(24).Take(3).ToArray());
+            Assert.Equal(new byte[] { 0, 141, 0 }, Run((ref MvpImage d) => t.mvpRoberts(ref half, ref d, 0), 24, 3));
+            Assert.Equal(new byte[] { 0, 200, 0 }, Run((ref MvpImage d) => t.mvpRoberts(ref half, ref d, 1), 24, 3));
 
             // falling edge: gradient points left (180 degrees, stored as 90); the suppression keeps one column
             MvpImage amp = new MvpImage(), dir = new MvpImage(), ampR = new MvpImage(), dirR = new MvpImage();
@@ -90,10 +91,10 @@ namespace MvpAlgorithmsApi.Tests
             Assert.Equal(ErrorInfoEnum.MVP_OK, t.mvpSobelDirRoi(ref down, ref ampR, ref dirR, ref top, MvpEdgeType.MVP_SUM_SQRT, 3));
             Assert.Equal(new byte[] { 200, 0 }, new[] { TestImages.Bytes(ampR)[14], TestImages.Bytes(ampR)[24] });
             Assert.Equal(new byte[] { 0, 0, 0, 0, 200, 0, 0, 0, 0, 0 },
-                Run((ref MvpImage d) => t.mvpNonmaxSuppressionDir(amp, dir, ref d, EMvpEdgeCurbType.MVP_EDGE_NONMAX_NMS)).Skip(20).Take(10).ToArray());
+                Run((ref MvpImage d) => t.mvpNonmaxSuppressionDir(amp, dir, ref d, EMvpEdgeCurbType.MVP_EDGE_NONMAX_NMS), 20, 10));
             var nmsRoi = Run((ref MvpImage d) => t.mvpNonmaxSuppressionDirRoi(amp, dir, ref d, ref top, EMvpEdgeCurbType.MVP_EDGE_NONMAX_INMS));
             Assert.Equal(new byte[] { 200, 0 }, new[] { nmsRoi[14], nmsRoi[24] });
-            Assert.Equal(new byte[] { 0, 0, 0, 0, 0, 255, 0, 0, 0, 0 }, Run((ref MvpImage d) => t.mvpCannyAmp(ref up, ref d, 50, 100, 1)).Skip(20).Take(10).ToArray());
+            Assert.Equal(new byte[] { 0, 0, 0, 0, 0, 255, 0, 0, 0, 0 }, Run((ref MvpImage d) => t.mvpCannyAmp(ref up, ref d, 50, 100, 1), 20, 10));
 
             // a bar three rows thick thins to its middle row
             var bar = TestImages.Gray(15, 11, (r, c) => (byte)(r >= 4 && r <= 6 && c >= 2 && c <= 12 ? 255 : 0));
@@ -112,7 +113,7 @@ namespace MvpAlgorithmsApi.Tests
             Assert.Equal(130, Run((ref MvpImage d) => t.mvpEmphasizeRoi(ref spot, ref d, ref row0, 3, 3, 1))[12]);
 
             var halves = TestImages.Gray(4, 2, (r, c) => (byte)(c < 2 ? 50 : 200));
-            Assert.Equal(new byte[] { 128, 128, 255, 255 }, Run((ref MvpImage d) => t.mvpEquHistoImage(ref halves, ref d)).Skip(0).Take(4).ToArray());
+            Assert.Equal(new byte[] { 128, 128, 255, 255 }, Run((ref MvpImage d) => t.mvpEquHistoImage(ref halves, ref d), 0, 4));
             var ramp = TestImages.Gray(10, 1, (r, c) => (byte)(50 + 10 * c)); // 50..140
             var st = Run((ref MvpImage d) => t.mvpHistStretch(ref ramp, ref d, 0.1f, 0));
             Assert.Equal(new byte[] { 0, 0, 128, 255 }, new[] { st[0], st[1], st[5], st[9] });
