@@ -38,6 +38,10 @@ namespace MvpAlgorithmsApi.SmartPredict
         /// </summary>
         private IntPtr bitPtr;
         /// <summary>
+        /// 字节指针大小
+        /// </summary>
+        private int bitSize;
+        /// <summary>
         /// 图像宽
         /// </summary>
         private int _Width;
@@ -52,7 +56,7 @@ namespace MvpAlgorithmsApi.SmartPredict
         /// <summary>
         /// 异常检测构造函数
         /// </summary>
-        public SmartPredictTool()
+        public SmartPredictTool() : this(0, 0, 1)
         {
             Thread initThread = new Thread(new ThreadStart(mvpJsonInit));
             initThread.IsBackground = true;                              //将线程设置为后台
@@ -123,10 +127,9 @@ namespace MvpAlgorithmsApi.SmartPredict
             int _pResult = SmartPredictApi.mvpSmartPredictCreate(ref SmartPredictHandle, param);
 
             //初始化用于返回分割图像
-            bitPtr = Marshal.AllocHGlobal(param.width * param.height);
+            bitPtr = Marshal.AllocHGlobal(param.width * param.height * param.channel);
+            bitSize = param.width * param.height * param.channel;
 
-            // The buffer holds width*height bytes, one byte per pixel, which is the amount
-            // mvpBitArrayToPtrImgDate copies.
             return (ErrorInfoEnum)_pResult;
         }
 
@@ -185,11 +188,11 @@ namespace MvpAlgorithmsApi.SmartPredict
                 IntPtr tempOldHandle = SmartPredictHandle;
                 SmartPredictHandle = IntPtr.Zero;
                 //进行资源释放
-                MvpSmartPredictChannelParam param = new MvpSmartPredictChannelParam();
-                param.width = paramEx.img.width;
-                param.height = paramEx.img.height;
-                param.channel = paramEx.img.channel;
-                SmartPredictApi.mvpSmartPredictCreate(ref SmartPredictHandle, param);
+                MvpSmartPredictChannelParam chParam = new MvpSmartPredictChannelParam();
+                chParam.width = paramEx.img.width;
+                chParam.height = paramEx.img.height;
+                chParam.channel = paramEx.img.channel;
+                SmartPredictApi.mvpSmartPredictCreate(ref SmartPredictHandle, chParam);
                 // The old handle is released only after the new one holds its config, which keeps
                 // the model owned during the move.
                 SmartPredictApi.mvpSmartPredictSetConfig(SmartPredictHandle, ref OldModeConfig);
@@ -376,7 +379,7 @@ namespace MvpAlgorithmsApi.SmartPredict
         /// <returns>分割模型获取结果</returns>
         public ErrorInfoEnum mvpSmartPredictGetModelInfo(ref EMvpSmartPredictTaskInfo type)
         {
-            int _pResult = SmartPredictApi.mvpSmartPredictGetModelInfo(SmartPredictHandle, ref type);
+            int _pResult = SmartPredictApi.mvpSmartPredictGetModelInfo(modelHandle, ref type);
 
             return (ErrorInfoEnum)_pResult;
         }
@@ -535,8 +538,10 @@ namespace MvpAlgorithmsApi.SmartPredict
             // 如果图像为空则返回
             if (bitImg.imgDate.Length == 0)
                 return;
-            // 将bit数组拷贝到Marshal中
-            Marshal.Copy(bitImg.imgDate, 0, bitPtr, bitImg.width * bitImg.height);
+            // 缓冲为空或不足时按图像大小重新分配，再将bit数组拷贝到Marshal中
+            int size = bitImg.width * bitImg.height * bitImg.channel;
+            if (bitPtr == IntPtr.Zero || size > bitSize) { freeIntp(); bitPtr = Marshal.AllocHGlobal(size); bitSize = size; }
+            Marshal.Copy(bitImg.imgDate, 0, bitPtr, size);
 
             // 初始化图像img
             img.channel = bitImg.channel;
