@@ -132,17 +132,13 @@ namespace MvpStitch
                     byte[] data_ras = new byte[images[i].width * images[i].height * images[i].channel];
                     Marshal.Copy(images[i].imageData, data_ras, 0, data_ras.Length);
                     byte[] data_ras_456 = new byte[images[i].width * images[i].height * 3];
-                    // Row strides are padded to a multiple of 4 bytes. Example: for width 10, the
-                    // 8-bit stride is 12 and the 24-bit stride is 32.
-                    int dwByteWidth = (images[i].width * (8) + 31) / 32 * 4;
-                    int newdwByteWidth = (images[i].width * (24) + 31) / 32 * 4;
+                    // Rows are packed: the 8-bit stride is the width, the 24-bit stride three times it.
+                    int dwByteWidth = images[i].width;
+                    int newdwByteWidth = images[i].width * 3;
                     for (int j = 0; j < images[i].height; j++)
                     {
                         for (int k = 0; k < images[i].width; k++)
                         {
-                            // The source is indexed with a padded stride, so when the width is not
-                            // a multiple of 4 the later rows read past the unpadded copy made
-                            // above.
                             data_ras_456[j * newdwByteWidth + 3 * k] = data_ras[j * dwByteWidth + k];//R
                             data_ras_456[j * newdwByteWidth + 3 * k + 1] = data_ras[j * dwByteWidth + k]; //G
                             data_ras_456[j * newdwByteWidth + 3 * k + 2] = data_ras[j * dwByteWidth + k]; //B
