@@ -24,6 +24,7 @@ typedef struct {
     MvpSmartPredictChannelParam size;
     MvpSmartPredictConfigParam config;
     int task, nObj;
+    char name[64];         /* the model's task and name at the last Process */
     MvpSmartPredictObjProperty obj[MAX_OBJ];
     MvpImage index;        /* label of each pixel, 0 = background */
     float *layer;          /* gray / 255 of the last image */
@@ -180,6 +181,7 @@ int mvpSmartPredictProcess(void *hv, MvpSmartPredictProcessParam *p, MvpSmartPre
         o->box = b;
     }
     h->task = m->task;
+    strcpy(h->name, m->name);
     r->numObject = h->nObj;
     r->pObjProp = h->obj;
     r->pIndexImg = &h->index;
@@ -194,7 +196,6 @@ int mvpSmartPredictResult2Json(void *hv, char **json)
     char date[32];
     int k, n = 0, cap;
     if (!h || !json) return MVP_ERR_INPUT_NULL_POINTER;
-    Model *m = h->config.pSmartModel;
     time_t t = time(NULL);
     strftime(date, sizeof date, "%Y-%m-%d %H:%M:%S", localtime(&t));
     cap = 512 + h->nObj * 512;
@@ -209,7 +210,7 @@ int mvpSmartPredictResult2Json(void *hv, char **json)
                       "\"vertex number\":4,\"vertex\":[%d,%d,%d,%d,%d,%d,%d,%d],\"name\":[\"%s\"],"
                       "\"contents\":[\"%d\"],\"confidence\":%.4f}", k ? "," : "", k, task_names[h->task],
                       c[0].x, c[0].y, c[2].x, c[2].y, c[0].x, c[0].y, c[1].x, c[1].y, c[2].x, c[2].y, c[3].x, c[3].y,
-                      m ? m->name : "", o->label, o->confidence);
+                      h->name, o->label, o->confidence);
     }
     snprintf(h->json + n, cap - n, "}}");
     *json = h->json;
