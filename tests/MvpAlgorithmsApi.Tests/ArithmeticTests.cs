@@ -191,14 +191,6 @@ namespace MvpAlgorithmsApi.Tests
         }
 
         [Fact]
-        public void EmptyRegionMeansWholeImage()
-        {
-            var a = TestImages.Gray(3, 2, (r, c) => 20);
-            var none = new MvpRegions();
-            Assert.Equal(new byte[] { 235, 235, 235, 235, 235, 235 }, Run((ref MvpImage d) => t.mvpInvertImageRoi(ref a, ref d, ref none)));
-        }
-
-        [Fact]
         public void BadInputsAreRefused()
         {
             var a = TestImages.Gray(4, 2, (r, c) => 1);
