@@ -26,10 +26,6 @@ namespace MvpAlgorithmsApi.MeasureTool
         /// </summary>
         public ErrorInfoEnum mvpDistancePointSegment(MvpPoint2D64f point, MvpLineSeg lineSeg, ref double distance, ref MvpPoint2D64f foot)
         {
-            if (lineSeg.type != MvpLineSegType.MVP_LINESEG_TOW_POINT)
-            {
-                return ErrorInfoEnum.MVP_ERR_INPUT_CONTROL_VALUE;
-            }
             MvpPoint2f a = lineSeg.lineSeg.twoPt.pt1;
             MvpPoint2f b = lineSeg.lineSeg.twoPt.pt2;
             double dx = b.x - a.x;
