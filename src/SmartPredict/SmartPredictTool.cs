@@ -127,8 +127,8 @@ namespace MvpAlgorithmsApi.SmartPredict
             int _pResult = SmartPredictApi.mvpSmartPredictCreate(ref SmartPredictHandle, param);
 
             //初始化用于返回分割图像
-            bitPtr = Marshal.AllocHGlobal(param.width * param.height * param.channel);
             bitSize = param.width * param.height * param.channel;
+            bitPtr = Marshal.AllocHGlobal(bitSize);
 
             return (ErrorInfoEnum)_pResult;
         }
