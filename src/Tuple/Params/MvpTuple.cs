@@ -31,6 +31,5 @@ namespace MvpAlgorithmsApi.Tuple.Params
     /// </summary>
     public class MvpUnionDataEx
     {
-        public System.IntPtr v;
     }
 }
