@@ -9,14 +9,13 @@ static int clamp8(double v) { return v < 0 ? 0 : v > 255 ? 255 : (int)(v + 0.5);
 
 static int bad(const MvpImage *a)
 {
-    if (!a || !a->imageData) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!a->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     return a->width > 0 && a->height > 0 && a->channel > 0 ? MVP_OK : MVP_ERR_INPUT_CONTROL_VALUE;
 }
 
 /* (Re)allocates dst; a dst sharing its pixels with a source gets a new buffer. */
 static int out(MvpImage *dst, const unsigned char *s1, const unsigned char *s2, int w, int h, int ch)
 {
-    if (!dst) return MVP_ERR_INPUT_NULL_POINTER;
     if (dst->imageData == s1 || dst->imageData == s2) dst->imageData = NULL;
     return mvp_image_alloc(dst, w, h, ch);
 }
@@ -195,7 +194,7 @@ static int morph(MvpImage *s0, MvpImage *dst, const MvpRegions *r, int first, in
     int ret;
     if ((ret = bad(s0))) return ret;
     s = *s0;
-    if (dst && dst->imageData == s.imageData) dst->imageData = NULL;
+    if (dst->imageData == s.imageData) dst->imageData = NULL;
     if (!(ret = win(&s, &t, NULL, first, mh, mw, shape, 0, 0))) ret = win(&t, dst, NULL, second, mh, mw, shape, 0, 0);
     free(t.imageData);
     return ret ? ret : roi_keep(dst, &s, r);

@@ -12,21 +12,18 @@
 
 int mvpCreateEmptyImage(MvpImage *img)
 {
-    if (!img) return MVP_ERR_INPUT_NULL_POINTER;
     memset(img, 0, sizeof(*img));
     return MVP_OK;
 }
 
 int mvpCreateImage(MvpImage *img, int height, int width, int dataType, int channel)
 {
-    if (!img) return MVP_ERR_INPUT_NULL_POINTER;
     img->imageData = NULL;
     return mvp_image_alloc(img, width, height, channel);
 }
 
 int mvpReleaseImage(MvpImage *img)
 {
-    if (!img) return MVP_ERR_INPUT_NULL_POINTER;
     free(img->imageData);
     memset(img, 0, sizeof(*img));
     return MVP_OK;
@@ -35,7 +32,7 @@ int mvpReleaseImage(MvpImage *img)
 int mvpCopyImage(MvpImage *src, MvpImage *dst)
 {
     int ret;
-    if (!src || !dst || !src->imageData) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!src->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     if (dst->imageData == src->imageData) dst->imageData = NULL;
     if ((ret = mvp_image_alloc(dst, src->width, src->height, src->channel))) return ret;
     memcpy(dst->imageData, src->imageData, (size_t)src->width * src->height * src->channel);
@@ -45,7 +42,7 @@ int mvpCopyImage(MvpImage *src, MvpImage *dst)
 int mvpGenImage1(MvpImage *img, int dataType, int height, int width, const unsigned char *pix)
 {
     int ret;
-    if (!img || !pix) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!pix) return MVP_ERR_INPUT_NULL_POINTER;
     img->imageData = NULL;
     if ((ret = mvp_image_alloc(img, width, height, 1))) return ret;
     memcpy(img->imageData, pix, (size_t)width * height);
@@ -56,7 +53,7 @@ int mvpGenImage3(MvpImage *img, int dataType, int height, int width,
                  const unsigned char *r, const unsigned char *g, const unsigned char *b)
 {
     int ret, i;
-    if (!img || !r || !g || !b) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!r || !g || !b) return MVP_ERR_INPUT_NULL_POINTER;
     img->imageData = NULL;
     if ((ret = mvp_image_alloc(img, width, height, 3))) return ret;
     for (i = 0; i < width * height; i++) {
@@ -68,14 +65,13 @@ int mvpGenImage3(MvpImage *img, int dataType, int height, int width,
 }
 
 /* ---- helpers ---- */
-#define NEED(img) if (!(img) || !(img)->imageData) return MVP_ERR_INPUT_NULL_POINTER
+#define NEED(img) if (!(img)->imageData) return MVP_ERR_INPUT_NULL_POINTER
 /* the gray (first) sample of pixel i */
 #define GRAY(img, i) ((img)->imageData[(size_t)(i) * (img)->channel])
 
 /* (Re)allocates an output image, never sharing the buffer of the input src. */
 static int out_image(MvpImage *dst, const MvpImage *src, int w, int h, int ch)
 {
-    if (!dst) return MVP_ERR_INPUT_NULL_POINTER;
     if (src && dst->imageData == src->imageData) dst->imageData = NULL;
     return mvp_image_alloc(dst, w, h, ch);
 }
@@ -108,7 +104,7 @@ int mvpReadImage(const char *fileName, MvpImage *img)
 {
     int w, h, n, ret, i;
     unsigned char *pix;
-    if (!fileName || !img) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!fileName) return MVP_ERR_INPUT_NULL_POINTER;
     if (!stbi_info(fileName, &w, &h, &n)) return MVP_SYS_EIO;
     n = n < 3 ? 1 : 3;
     if (!(pix = stbi_load(fileName, &w, &h, &i, n))) return MVP_SYS_EIO;
@@ -157,7 +153,7 @@ int mvpGenImageInterleaved(MvpImage *img, const unsigned char *pix, int srcType,
                            int dstHeight, int startRow, int startColumn, int bitsPerChannel, int bitShift)
 {
     int ch = srcType ? 3 : 1, a = alignment > 0 ? alignment : 1, stride, r, c, ret;
-    if (!img || !pix) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!pix) return MVP_ERR_INPUT_NULL_POINTER;
     stride = (srcWidth * ch + a - 1) / a * a;
     if (!img->imageData || img->width != dstWidth || img->height != dstHeight || img->channel != ch)
         if ((ret = mvp_image_alloc(img, dstWidth, dstHeight, ch))) return ret;
@@ -171,7 +167,6 @@ int mvpGenImageInterleaved(MvpImage *img, const unsigned char *pix, int srcType,
 
 int mvpGetImageSize(MvpImage img, int *height, int *width)
 {
-    if (!height || !width) return MVP_ERR_INPUT_NULL_POINTER;
     *height = img.height;
     *width = img.width;
     return MVP_OK;
@@ -179,7 +174,6 @@ int mvpGetImageSize(MvpImage img, int *height, int *width)
 
 int mvpGetImagePointer1(MvpImage img, void **p, int *dataType, int *width, int *height)
 {
-    if (!p || !dataType || !width || !height) return MVP_ERR_INPUT_NULL_POINTER;
     if (!img.imageData) return MVP_ERR_INPUT_NULL_POINTER;
     *p = img.imageData;
     *dataType = img.dataType;
@@ -190,7 +184,6 @@ int mvpGetImagePointer1(MvpImage img, void **p, int *dataType, int *width, int *
 
 int mvpCountChannels(MvpImage *img, int *channels)
 {
-    if (!img || !channels) return MVP_ERR_INPUT_NULL_POINTER;
     *channels = img->channel;
     return MVP_OK;
 }
@@ -368,7 +361,6 @@ int mvpCropDomain(MvpImage src, MvpRegions *region, MvpImage *dst)
 int mvpGetGrayVal(MvpImage *img, int row, int column, int *grayval)
 {
     NEED(img);
-    if (!grayval) return MVP_ERR_INPUT_NULL_POINTER;
     if (row < 0 || column < 0 || row >= img->height || column >= img->width) return MVP_ERR_INPUT_CONTROL_VALUE;
     *grayval = GRAY(img, row * img->width + column);
     return MVP_OK;
@@ -391,7 +383,6 @@ int mvpIntensity(MvpImage *img, float *mean, float *dev)
     int i, n;
     double s = 0, s2 = 0, m;
     NEED(img);
-    if (!mean || !dev) return MVP_ERR_INPUT_NULL_POINTER;
     n = img->width * img->height;
     for (i = 0; i < n; i++) { s += GRAY(img, i); s2 += (double)GRAY(img, i) * GRAY(img, i); }
     m = s / n;
@@ -405,7 +396,6 @@ int mvpMinMaxGary(MvpImage *img, int percent, intptr_t *minVal, intptr_t *maxVal
 {
     int histo[256] = {0}, i, n, cut, lo, hi, acc;
     NEED(img);
-    if (!minVal || !maxVal || !range) return MVP_ERR_INPUT_NULL_POINTER;
     if (percent < 0 || percent >= 50) return MVP_ERR_INPUT_CONTROL_VALUE;
     n = img->width * img->height;
     for (i = 0; i < n; i++) histo[GRAY(img, i)]++;
@@ -424,7 +414,6 @@ int mvpSharpnessRect(MvpImage *img, MvpRect *rect, double *score)
     int r, c, n = 0, x0, y0, x1, y1, p, dx, dy;
     double s = 0;
     NEED(img);
-    if (!rect || !score) return MVP_ERR_INPUT_NULL_POINTER;
     x0 = rect->x < 0 ? 0 : rect->x; y0 = rect->y < 0 ? 0 : rect->y;
     x1 = rect->x + rect->width < img->width ? rect->x + rect->width : img->width;
     y1 = rect->y + rect->height < img->height ? rect->y + rect->height : img->height;
@@ -487,7 +476,6 @@ static void box(MvpImage *img, int x0, int y0, int x1, int y1, MvpColor col, int
 int mvpDrawRectangle(MvpImage *img, MvpRect *rect, MvpColor color, int thickness, int lineType, int shift)
 {
     NEED(img);
-    if (!rect) return MVP_ERR_INPUT_NULL_POINTER;
     box(img, rect->x >> shift, rect->y >> shift, (rect->x + rect->width) >> shift, (rect->y + rect->height) >> shift,
         color, thickness);
     return MVP_OK;
@@ -496,7 +484,6 @@ int mvpDrawRectangle(MvpImage *img, MvpRect *rect, MvpColor color, int thickness
 int mvpDrawLine(MvpImage *img, MvpPoint *pt1, MvpPoint *pt2, MvpColor color, int thickness, int lineType, int shift)
 {
     NEED(img);
-    if (!pt1 || !pt2) return MVP_ERR_INPUT_NULL_POINTER;
     line(img, pt1->x >> shift, pt1->y >> shift, pt2->x >> shift, pt2->y >> shift, color, thickness);
     return MVP_OK;
 }
@@ -506,7 +493,6 @@ int mvpDrawCircle(MvpImage *img, MvpPoint *center, int radius, MvpColor color, i
     int x, y, cx, cy, rad = radius >> shift;
     double d, half = (thickness < 1 ? 1 : thickness) / 2.0;
     NEED(img);
-    if (!center) return MVP_ERR_INPUT_NULL_POINTER;
     cx = center->x >> shift; cy = center->y >> shift;
     for (y = cy - rad - thickness; y <= cy + rad + thickness; y++)
         for (x = cx - rad - thickness; x <= cx + rad + thickness; x++) {
@@ -523,7 +509,6 @@ int mvpDrawArrow(MvpImage *img, MvpPoint *pt1, MvpPoint *pt2, MvpColor color, in
     int x1, y1, x2, y2, k;
     double a, len;
     NEED(img);
-    if (!pt1 || !pt2) return MVP_ERR_INPUT_NULL_POINTER;
     x1 = pt1->x >> shift; y1 = pt1->y >> shift; x2 = pt2->x >> shift; y2 = pt2->y >> shift;
     line(img, x1, y1, x2, y2, color, thickness);
     a = atan2(y1 - y2, x1 - x2);
@@ -537,7 +522,7 @@ int mvpDrawArrow(MvpImage *img, MvpPoint *pt1, MvpPoint *pt2, MvpColor color, in
 /* A character cell is 8 x 13 pixels times fontScale; the baseline lies 3 x fontScale below. */
 int mvpGetTextRectSize(const char *text, int fontFace, double fontScale, int thickness, intptr_t *baseLine, MvpSize *size)
 {
-    if (!text || !baseLine || !size) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!text) return MVP_ERR_INPUT_NULL_POINTER;
     size->width = (int)strlen(text) * (int)lround(8 * fontScale);
     size->height = (int)lround(13 * fontScale);
     *baseLine = lround(3 * fontScale) + (thickness > 0 ? thickness : 0);
@@ -550,7 +535,7 @@ int mvpDrawText(MvpImage *img, const char *text, MvpPoint *origin, int fontFace,
 {
     int cw = (int)lround(8 * fontScale), ch = (int)lround(13 * fontScale), i, x;
     NEED(img);
-    if (!text || !origin) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!text) return MVP_ERR_INPUT_NULL_POINTER;
     for (i = 0; text[i]; i++) {
         x = origin->x + i * cw;
         if (text[i] != ' ') box(img, x + 1, origin->y - ch + 1, x + cw - 2, origin->y, color, thickness);
@@ -579,7 +564,6 @@ int mvpGetErrorInfo(int errCode, const char **errInfo)
         "MVP_TUPLE_ERR_PARAMTYPE", "MVP_TUPLE_ERR_INVALID_RANGE", "MVP_TUPLE_ERR_INPUT_DATA_INVALID",
         "MVP_TUPLE_ERR_INDEX", "MVP_TUPLE_ERR_BOOLEAN", "MVP_TUPLE_ERR_INVALID_TYPE" };
     static char buf[96];
-    if (!errInfo) return MVP_ERR_INPUT_NULL_POINTER;
     snprintf(buf, sizeof buf, "MVP error %d: %s", errCode,
              errCode >= 0 && errCode <= MVP_TUPLE_ERR_INVALID_TYPE ? names[errCode] : "unknown code");
     *errInfo = buf;
@@ -589,7 +573,6 @@ int mvpGetErrorInfo(int errCode, const char **errInfo)
 int mvpCountSeconds(double *milliSeconds)
 {
     struct timespec t;
-    if (!milliSeconds) return MVP_ERR_INPUT_NULL_POINTER;
     clock_gettime(CLOCK_MONOTONIC, &t);
     *milliSeconds = t.tv_sec * 1000.0 + t.tv_nsec / 1e6;
     return MVP_OK;
