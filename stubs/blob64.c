@@ -47,7 +47,6 @@ typedef struct {
 int mvpBlobCreate(void **handle, MvpBlobChannelParam *p)
 {
     BlobHandle *h;
-    if (!handle || !p) return MVP_ERR_INPUT_NULL_POINTER;
     if (p->width <= 0 || p->height <= 0) return MVP_ERR_INPUT_CONTROL_VALUE;
     h = calloc(1, sizeof(BlobHandle));
     h->width = p->width;
@@ -63,14 +62,14 @@ int mvpBlobCreate(void **handle, MvpBlobChannelParam *p)
 
 int mvpBlobGetConfig(void *handle, MvpBlobConfigParam *p)
 {
-    if (!handle || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!handle) return MVP_ERR_INPUT_NULL_POINTER;
     *p = ((BlobHandle *)handle)->config;
     return MVP_OK;
 }
 
 int mvpBlobSetConfig(void *handle, MvpBlobConfigParam *p)
 {
-    if (!handle || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!handle) return MVP_ERR_INPUT_NULL_POINTER;
     ((BlobHandle *)handle)->config = *p;
     return MVP_OK;
 }
@@ -93,7 +92,7 @@ int mvpBlobProcess(void *handle, MvpBlobProcessParam *p, MvpBlobProcessResult *r
     MvpBlobFilter *f;
     int w, ht, ch, i, k, n = 0, nBlob = 0, nPts = 0, thr;
     long long sum = 0, cnt = 0;
-    if (!h || !p || !r || !p->img || !p->img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h || !p->img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     img = p->img;
     w = img->width; ht = img->height; ch = img->channel > 0 ? img->channel : 1;
     if (w <= 0 || ht <= 0) return MVP_ERR_INPUT_CONTROL_VALUE;
@@ -194,9 +193,7 @@ int mvpBlobProcess(void *handle, MvpBlobProcessParam *p, MvpBlobProcessResult *r
 
 int mvpBlobRelease(void **handle)
 {
-    BlobHandle *h;
-    if (!handle) return MVP_ERR_INPUT_NULL_POINTER;
-    h = *handle;
+    BlobHandle *h = *handle;
     if (h) {
         free(h->labels); free(h->stack); free(h->blobs); free(h->points);
         free(h);

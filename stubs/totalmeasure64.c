@@ -62,20 +62,18 @@ static void cp_defaults(MvpCpConfigParam *c)
     c->maxResNum = 4;
 }
 
-static int create(void **handle, int w, int h, Handle **out)
+static Handle *create(void **handle, int w, int h)
 {
-    if (!handle) return MVP_ERR_INPUT_NULL_POINTER;
-    *out = calloc(1, sizeof(Handle));
-    (*out)->width = w;
-    (*out)->height = h;
-    *handle = *out;
-    return MVP_OK;
+    Handle *out = calloc(1, sizeof(Handle));
+    out->width = w;
+    out->height = h;
+    *handle = out;
+    return out;
 }
 
 static int release(void **handle)
 {
     Handle *h;
-    if (!handle) return MVP_ERR_INPUT_NULL_POINTER;
     if ((h = *handle)) { free(h->res); free(h->res2); free(h); }
     *handle = NULL;
     return MVP_OK;
@@ -136,24 +134,21 @@ static int edges(const MvpImage *im, float x, float y, float ux, float uy, int n
 
 int mvpCpCreate(void **handle, MvpCpChannelParam *p)
 {
-    Handle *h;
-    int ret;
-    if (!p) return MVP_ERR_INPUT_NULL_POINTER;
-    if ((ret = create(handle, p->caliperWidth, p->caliperHeight, &h))) return ret;
+    Handle *h = create(handle, p->caliperWidth, p->caliperHeight);
     cp_defaults(&h->cfg.cp);
     return MVP_OK;
 }
 
 int mvpCpSetConfig(void *h, MvpCpConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     ((Handle *)h)->cfg.cp = *p;
     return MVP_OK;
 }
 
 int mvpCpGetConfig(void *h, MvpCpConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *p = ((Handle *)h)->cfg.cp;
     return MVP_OK;
 }
@@ -169,7 +164,7 @@ int mvpCpProcess(void *handle, MvpCpProcessParam *p, MvpCpProcessResult *r)
     MvpCpEdgeInfo e[MAX_EDGES];
     float ux, uy;
     int i, j, n, np = 0, max;
-    if (!h || !p || !r || !p->image || !p->image->imageData) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h || !p->image->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     c = &h->cfg.cp;
     rc = &p->roiRect;
     if (rc->lx <= 0 || rc->ly < 0) return MVP_ERR_INPUT_CONTROL_VALUE;
@@ -209,7 +204,7 @@ int mvpCpProcess(void *handle, MvpCpProcessParam *p, MvpCpProcessResult *r)
 
 int mvpCpGetVersion(void *h, const char **v)
 {
-    if (!h || !v) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *v = "totalmeasure64 stand-in: caliper 1.0";
     return MVP_OK;
 }
@@ -244,10 +239,7 @@ static int fit_points(Handle *h, const MvpImage *im, const Scan *s, int nScan, i
 
 int mvpFcCreate(void **handle, MvpFcChannelParam *p)
 {
-    Handle *h;
-    int ret;
-    if (!p) return MVP_ERR_INPUT_NULL_POINTER;
-    if ((ret = create(handle, p->width, p->height, &h))) return ret;
+    Handle *h = create(handle, p->width, p->height);
     h->cfg.fc.nCaliper = 36;
     h->cfg.fc.ProjectedLen = 3;
     cp_defaults(&h->cfg.fc.cpConfig);
@@ -256,14 +248,14 @@ int mvpFcCreate(void **handle, MvpFcChannelParam *p)
 
 int mvpFcSetConfig(void *h, MvpFcConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     ((Handle *)h)->cfg.fc = *p;
     return MVP_OK;
 }
 
 int mvpFcGetConfig(void *h, MvpFcConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *p = ((Handle *)h)->cfg.fc;
     return MVP_OK;
 }
@@ -277,7 +269,7 @@ int mvpFcProcess(void *handle, MvpFitProcessParam *p, MvpFcProcessResult *r)
     Scan s[360];
     double m[3][4] = { { 0 } }, det, sol[3], mx = 0, my = 0, rr, ss = 0;
     int i, j, k, n, len;
-    if (!h || !p || !r || !p->image || !p->image->imageData || !p->rois) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h || !p->image->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     c = &h->cfg.fc;
     n = c->nCaliper > 0 && c->nCaliper <= 360 ? c->nCaliper : 360;
     len = (int)(p->rois->lx < p->rois->ly ? p->rois->lx : p->rois->ly) + 1;
@@ -322,7 +314,7 @@ int mvpFcProcess(void *handle, MvpFitProcessParam *p, MvpFcProcessResult *r)
 
 int mvpFcGetVersion(void *h, const char **v)
 {
-    if (!h || !v) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *v = "totalmeasure64 stand-in: find circle 1.0";
     return MVP_OK;
 }
@@ -331,10 +323,7 @@ int mvpFcRelease(void **h) { return release(h); }
 
 int mvpFlCreate(void **handle, MvpFlChannelParam *p)
 {
-    Handle *h;
-    int ret;
-    if (!p) return MVP_ERR_INPUT_NULL_POINTER;
-    if ((ret = create(handle, p->width, p->height, &h))) return ret;
+    Handle *h = create(handle, p->width, p->height);
     h->cfg.fl.nCaliper = 10;
     h->cfg.fl.searchLen = 40;
     h->cfg.fl.ProjectedLen = 3;
@@ -344,14 +333,14 @@ int mvpFlCreate(void **handle, MvpFlChannelParam *p)
 
 int mvpFlSetConfig(void *h, MvpFlConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     ((Handle *)h)->cfg.fl = *p;
     return MVP_OK;
 }
 
 int mvpFlGetConfig(void *h, MvpFlConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *p = ((Handle *)h)->cfg.fl;
     return MVP_OK;
 }
@@ -368,7 +357,7 @@ int mvpFlProcess(void *handle, MvpFitProcessParam *p, MvpFlProcessResult *r)
     double mx = 0, my = 0, sxx = 0, syy = 0, sxy = 0, a, ss = 0, tmin = 1e30, tmax = -1e30;
     float ux, uy;
     int i, n;
-    if (!h || !p || !r || !p->image || !p->image->imageData) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h || !p->image->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     c = &h->cfg.fl;
     if (p->rois) rc = *p->rois;
     else {
@@ -410,7 +399,7 @@ int mvpFlProcess(void *handle, MvpFitProcessParam *p, MvpFlProcessResult *r)
 
 int mvpFlGetVersion(void *h, const char **v)
 {
-    if (!h || !v) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *v = "totalmeasure64 stand-in: find line 1.0";
     return MVP_OK;
 }
