@@ -24,7 +24,6 @@ typedef struct {
 
 int mvpCalibCreate(CalibHandle **h, MvpCalibChannelParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
     *h = calloc(1, sizeof(CalibHandle));
     (*h)->channel = *p;
     (*h)->H[0] = (*h)->H[4] = (*h)->H[8] = 1;
@@ -33,7 +32,7 @@ int mvpCalibCreate(CalibHandle **h, MvpCalibChannelParam *p)
 
 int mvpCalibRelease(CalibHandle **h)
 {
-    if (!h || !*h) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!*h) return MVP_ERR_INPUT_NULL_POINTER;
     free((*h)->imagePts);
     free((*h)->worldPts);
     free(*h);
@@ -43,14 +42,14 @@ int mvpCalibRelease(CalibHandle **h)
 
 int mvpCalibGetConfig(CalibHandle *h, MvpCalibConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *p = h->config;
     return MVP_OK;
 }
 
 int mvpCalibSetConfig(CalibHandle *h, MvpCalibConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     h->config = *p;
     return MVP_OK;
 }
@@ -74,7 +73,7 @@ int mvpCalibExtractCorners(CalibHandle *h, MvpCalibProcessParam *p, MvpCalibCorn
     MvpImage *img;
     int rows, cols, n = 0, cap, x, y, i, k, ch;
     double mean = 0;
-    if (!h || !p || !c || !p->img || !p->img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h || !p->img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     img = p->img; ch = img->channel;
     rows = h->config.rows; cols = h->config.cols;
     if (rows <= 0 || cols <= 0) return MVP_ERR_CONFIG_CONTROL_VALUE;
@@ -126,7 +125,7 @@ int mvpCalibCalcHomography(CalibHandle *h, MvpCalibCorners *c, MvpCalibHomResult
 {
     double A[8][9] = {{0}}, row[2][9], e = 0;
     int i, j, k, q;
-    if (!h || !c || !r) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     if (c->nPts < 4) return MVP_ERR_INPUT_CONTROL_VALUE;
     for (i = 0; i < c->nPts; i++) {
         double x = c->imagePts[i].x, y = c->imagePts[i].y, X = c->worldPts[i].x, Y = c->worldPts[i].y;
@@ -165,7 +164,7 @@ int mvpCalibTransPoint(CalibHandle *h, int npt, const MvpPoint2D64f *in, MvpPoin
     const double *H;
     double *a, inv[9], det;
     int i;
-    if (!h || !in || !out) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     H = h->H;
     a = h->H;
     if (flag == 1) {
@@ -209,7 +208,7 @@ int mvpCalibReadCamPar(CalibHandle *h, const char *file)
 
 int mvpCalibInitRectifyMap(CalibHandle *h, MvpCalibUndistortParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     h->undistort = *p;
     return MVP_OK;
 }
@@ -218,7 +217,7 @@ int mvpCalibInitRectifyMap(CalibHandle *h, MvpCalibUndistortParam *p)
 int mvpCalibRemap(CalibHandle *h, MvpImage *src, MvpImage **dst)
 {
     int w, ht, r;
-    if (!h || !src || !src->imageData || !dst || !*dst) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h || !src->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     w = h->undistort.width > 0 ? h->undistort.width : src->width;
     ht = h->undistort.height > 0 ? h->undistort.height : src->height;
     (*dst)->imageData = NULL;
@@ -234,7 +233,7 @@ int mvpCalibGenPlate(int type, MvpCalibPlate *p, const char *file)
 {
     FILE *f;
     int w, h, x, y, s;
-    if (!p || !file) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!file) return MVP_ERR_INPUT_NULL_POINTER;
     s = p->squareSize;
     if (type != 0 || p->rows <= 0 || p->cols <= 0 || s <= 0) return MVP_ERR_INPUT_CONTROL_VALUE;
     w = (p->cols + 2) * s; h = (p->rows + 2) * s;

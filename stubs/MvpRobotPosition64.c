@@ -10,7 +10,6 @@ static int angleInvert;
 int fnMvpRobotPositionCal(const MvpPos2D64f *model, const MvpPos2D64f *teach, const MvpPos2D64f *run, int type, MvpPos2D64f *out)
 {
     double d, c, s, dx, dy;
-    if (!model || !teach || !run || !out) return MVP_ERR_INPUT_NULL_POINTER;
     if (type != 0 && type != 1) return MVP_ERR_INPUT_CONTROL_VALUE;
     d = (run->angle - model->angle) * (angleInvert ? -1 : 1);
     c = cos(d * M_PI / 180); s = sin(d * M_PI / 180);
