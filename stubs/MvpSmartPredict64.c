@@ -49,7 +49,6 @@ int mvpSmartPredictGetRectangleVertex(const MvpRectangle *r, MvpPoint *pts)
 {
     static const int sx[4] = { -1, 1, 1, -1 }, sy[4] = { -1, -1, 1, 1 };
     int k;
-    if (!r || !pts) return MVP_ERR_INPUT_NULL_POINTER;
     double a = r->ra * M_PI / 180, ca = cos(a), sa = sin(a);
     for (k = 0; k < 4; k++) {
         double dx = sx[k] * r->lx, dy = sy[k] * r->ly;
@@ -61,7 +60,6 @@ int mvpSmartPredictGetRectangleVertex(const MvpRectangle *r, MvpPoint *pts)
 
 int mvpSmartPredictCreate(void **h, MvpSmartPredictChannelParam p)
 {
-    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     Handle *s = calloc(1, sizeof(Handle));
     s->size = p;
     *h = s;
@@ -70,7 +68,7 @@ int mvpSmartPredictCreate(void **h, MvpSmartPredictChannelParam p)
 
 int mvpSmartPredictRelease(void **h)
 {
-    if (!h || !*h) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!*h) return MVP_ERR_INPUT_NULL_POINTER;
     Handle *s = *h;
     free(s->index.imageData); free(s->layer); free(s->colors); free(s->json); free(s);
     *h = NULL;
@@ -79,14 +77,14 @@ int mvpSmartPredictRelease(void **h)
 
 int mvpSmartPredictGetConfig(void *h, MvpSmartPredictConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *p = ((Handle *)h)->config;
     return MVP_OK;
 }
 
 int mvpSmartPredictSetConfig(void *h, MvpSmartPredictConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     ((Handle *)h)->config = *p;
     return MVP_OK;
 }
@@ -97,7 +95,7 @@ int mvpSmartPredictReadModel(void **model, const char *path)
     char task[16], name[64];
     int k, n;
     FILE *f = path ? fopen(path, "r") : NULL;
-    if (!model || !f) return 0;
+    if (!f) return 0;
     n = fscanf(f, "%15s %63s", task, name);
     fclose(f);
     for (k = 0; n >= 1 && k < 4 && strcmp(task, task_names[k]); k++);
@@ -111,7 +109,7 @@ int mvpSmartPredictReadModel(void **model, const char *path)
 
 int mvpSmartPredictFreeModel(void **model)
 {
-    if (!model || !*model) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!*model) return MVP_ERR_INPUT_NULL_POINTER;
     free(*model);
     *model = NULL;
     return MVP_OK;
@@ -119,21 +117,20 @@ int mvpSmartPredictFreeModel(void **model)
 
 int mvpSmartPredictGetModelInfo(void *model, int *task)
 {
-    if (!model || !task) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!model) return MVP_ERR_INPUT_NULL_POINTER;
     *task = ((Model *)model)->task;
     return MVP_OK;
 }
 
 int mvpSmartPredictGetDeviceInfo(void *h, int *device)
 {
-    if (!h || !device) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *device = 0; /* CPU */
     return MVP_OK;
 }
 
 int mvpSmartPredictGetVersion(char **version)
 {
-    if (!version) return MVP_ERR_INPUT_NULL_POINTER;
     *version = "MvpSmartPredict64 stand-in 1.0";
     return MVP_OK;
 }
@@ -141,11 +138,11 @@ int mvpSmartPredictGetVersion(char **version)
 int mvpSmartPredictProcess(void *hv, MvpSmartPredictProcessParam *p, MvpSmartPredictProcessResult *r)
 {
     Handle *h = hv;
-    if (!h || !p || !r || !p->img || !p->img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h || !p->img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     Model *m = h->config.pSmartModel;
     if (!m) return MVP_ERR_CONFIG_CONTROL_VALUE;
     const MvpImage *im = p->img;
-    int w = im->width, hh = im->height, i, k, x, y, nRoi = p->maskRoi ? p->maskRoi->roi.num : 0;
+    int w = im->width, hh = im->height, i, k, x, y, nRoi = p->maskRoi->roi.num;
     double mean = 0;
     if (w <= 0 || hh <= 0 || im->channel <= 0) return MVP_ERR_INPUT_CONTROL_VALUE;
     h->layer = realloc(h->layer, sizeof(float) * w * hh);
@@ -156,7 +153,7 @@ int mvpSmartPredictProcess(void *hv, MvpSmartPredictProcessParam *p, MvpSmartPre
     h->nObj = 0;
     for (k = 0; k < (nRoi > 0 ? nRoi : 1); k++) {
         int ex1 = 0, ey1 = 0, ex2 = w - 1, ey2 = hh - 1, x1 = w, y1 = hh, x2 = -1, y2 = -1, n = 0;
-        if (nRoi > 0 && p->pGraph[k]) { /* the ROI's extent, clipped to the image */
+        if (nRoi > 0) { /* the ROI's extent, clipped to the image */
             MvpPoint c[4];
             mvpSmartPredictGetRectangleVertex(p->pGraph[k], c);
             ex1 = w; ey1 = hh; ex2 = ey2 = -1;
@@ -195,7 +192,7 @@ int mvpSmartPredictResult2Json(void *hv, char **json)
     Handle *h = hv;
     char date[32];
     int k, n = 0, cap;
-    if (!h || !json) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     time_t t = time(NULL);
     strftime(date, sizeof date, "%Y-%m-%d %H:%M:%S", localtime(&t));
     cap = 512 + h->nObj * 512;
@@ -221,7 +218,7 @@ int mvpSmartPredictGetLabelColor(void *hv, int num, MvpColor **colors)
 {
     Handle *h = hv;
     int k;
-    if (!h || !colors) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     if (num <= 0) return MVP_ERR_INPUT_CONTROL_VALUE;
     h->colors = realloc(h->colors, sizeof(MvpColor) * num);
     for (k = 0; k < num; k++) h->colors[k] = label_color(k);
@@ -234,7 +231,7 @@ int mvpSmartPredictGetSegmentColorImg(void *hv, MvpImage *seg)
 {
     Handle *h = hv;
     int i, w, hh;
-    if (!h || !seg) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     if (!h->index.imageData) return MVP_ERR_INPUT_CONTROL_VALUE;
     w = h->index.width; hh = h->index.height;
     mvp_image_alloc(seg, w, hh, 3);
@@ -249,7 +246,7 @@ int mvpSmartPredictGetSegmentColorImg(void *hv, MvpImage *seg)
 int mvpSmartPredictGetLayerMaps(void *hv, const char *layer, float **data, int *shape)
 {
     Handle *h = hv;
-    if (!h || !data || !shape) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     if (!h->layer) return MVP_ERR_INPUT_CONTROL_VALUE;
     *data = h->layer;
     shape[0] = h->index.width * h->index.height;

@@ -65,7 +65,6 @@ static void free_gray(Handle *h)
 
 int mvpMTStitchCreate(void **h, MvpStitchparam p)
 {
-    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     Handle *s = calloc(1, sizeof(Handle));
     s->param = p; /* the xml and bin paths are only recorded */
     *h = s;
@@ -74,7 +73,7 @@ int mvpMTStitchCreate(void **h, MvpStitchparam p)
 
 int mvpMTStitchRelease(void **h)
 {
-    if (!h || !*h) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!*h) return MVP_ERR_INPUT_NULL_POINTER;
     free_gray(*h);
     free(*h);
     *h = NULL;
@@ -85,7 +84,7 @@ int mvpMTStitchAlgActionEx(void *hv, MvpStitchRoi roi, const MvpImage *imgs, int
                            int mobile_num, MvpStitchResBox *boxes, int *nBoxes)
 {
     Handle *h = hv;
-    if (!h || !imgs || n <= 0 || !out || !out->imageData || !boxes || !nBoxes) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h || n <= 0) return MVP_ERR_INPUT_NULL_POINTER;
     const MvpStitchparam *p = &h->param;
     int W = out->width, H = out->height, sw = p->img_single_width, sh = p->img_single_height;
     int cols = p->num_camrea > 0 ? p->num_camrea : n, i, k, x, y, useRoi = 0;
@@ -135,7 +134,7 @@ int mvpMTStitchAlgActionEx(void *hv, MvpStitchRoi roi, const MvpImage *imgs, int
 int mvpMTStitchAlgActionInspectGetGrayInfo(void *hv, MvpStitchGrayInfo **info)
 {
     Handle *h = hv;
-    if (!h || !info) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *info = h->gray;
     return MVP_OK;
 }
@@ -146,7 +145,7 @@ int mvpMTStitchAlgActionInspectBlock(void *hv, MvpMTStitchBlockParamT t, MvpImag
                                      int nBoxes, MvpMTStitchResInspect *res, int *nRes)
 {
     int b, ix, iy, n = 0;
-    if (!hv || !in || !in->imageData || !res || !nRes || (nBoxes > 0 && !boxes)) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!hv || !in->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     if (t.nx <= 0 || t.ny <= 0) return MVP_ERR_INPUT_CONTROL_VALUE;
     for (b = 0; b < nBoxes; b++) {
         MvpStitchResBox B = boxes[b];
