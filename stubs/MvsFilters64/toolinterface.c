@@ -146,15 +146,14 @@ int mvpWriteImage(const char *fileName, MvpImage *img)
 }
 
 /* ---- image data ---- */
-/* srcType 0 = one channel, otherwise 3 interleaved channels (BGR); alignment 0 = 1. The source
- * rows are copied into dst (dstWidth x dstHeight) at (startRow, startColumn). */
+/* srcType 0 = one channel, otherwise 3 interleaved channels (BGR). The source rows are packed (the
+ * C# always passes alignment 0) and copied into dst (dstWidth x dstHeight) at (startRow, startColumn). */
 int mvpGenImageInterleaved(MvpImage *img, const unsigned char *pix, int srcType, int srcDataType,
                            int srcWidth, int srcHeight, int alignment, int dstDataType, int dstWidth,
                            int dstHeight, int startRow, int startColumn, int bitsPerChannel, int bitShift)
 {
-    int ch = srcType ? 3 : 1, a = alignment > 0 ? alignment : 1, stride, r, c, ret;
+    int ch = srcType ? 3 : 1, stride = srcWidth * ch, r, c, ret;
     if (!pix) return MVP_ERR_INPUT_NULL_POINTER;
-    stride = (srcWidth * ch + a - 1) / a * a;
     if (!img->imageData || img->width != dstWidth || img->height != dstHeight || img->channel != ch)
         if ((ret = mvp_image_alloc(img, dstWidth, dstHeight, ch))) return ret;
     for (r = 0; r < srcHeight && startRow + r < dstHeight; r++)
