@@ -53,12 +53,11 @@ namespace MvpAlgorithmsApi.MvpNccMatching
             _Width = width;
             _Height = height;
 
-            // A zero width or height falls back to MvpInitHandle. Both the width and the height
-            // are taken from MvpInitHandle.Width.
+            // A zero width or height falls back to MvpInitHandle.
             if (width == 0 || height == 0)
             {
                 param.width = MvpInitHandle.Width;
-                param.height = MvpInitHandle.Width;
+                param.height = MvpInitHandle.Height;
             }
             else
             {
