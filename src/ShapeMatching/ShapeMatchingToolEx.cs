@@ -159,6 +159,7 @@ namespace MvpAlgorithmsApi.ShapeMatching
                 int value = ShapeMatchingApi.mvpAlignCreate(ref handle, ref param);
                 ShapeMatchingApi.mvpAlignSetConfig(handle, ref configParam);
                 ShapeMatchingApi.mvpAlignRelease(ref temp);
+                _LastfilePath = null;
                 if (value == 0)
                 {
                     this._IsDisposed = false;
@@ -186,7 +187,9 @@ namespace MvpAlgorithmsApi.ShapeMatching
             // array.
             if (paramEx.xldContour.nContour != 0)
             {
-                param2.contour = MarshalTool.MarshalStructArrayToPtr<XldContour>(paramEx.xldContour.contour.ToArray(), paramEx.xldContour.nContour);
+                // The native array holds a count and a vertex pointer per contour.
+                MvpXldContour[] contours = paramEx.xldContour.contour.ConvertAll(c => new MvpXldContour { nVertex = c.nVertex, pts = MarshalTool.MarshalStructArrayToPtr(c.pts, c.nVertex) }).ToArray();
+                param2.contour = MarshalTool.MarshalStructArrayToPtr(contours, paramEx.xldContour.nContour);
             }
             else
             {

@@ -629,11 +629,11 @@ namespace MvpAlgorithmsApi.MeasureTool.MvpXldContour.Params
     }
 
     /// <summary>
-    /// pts holds one vertex, not a list, even though nVertex is a count.
+    /// Managed form; pts holds the nVertex vertices.
     /// </summary>
     public struct XldContour
     {
         public Int32 nVertex;     //!< 轮廓点集包含元素
-        public MvpXldContourVertex pts;        //!< 轮廓点集
+        public MvpXldContourVertex[] pts;        //!< 轮廓点集
     }
 }
