@@ -141,22 +141,22 @@ namespace MvpAlgorithmsApi.MvpPatInspect
         /// <summary>
         /// 获取变差模型
         /// </summary>
-        /// <param name="minImage">最小阈值</param>
-        /// <param name="maxImage">最大阈值</param>
+        /// <param name="refImage">参考图像</param>
+        /// <param name="varImage">变差图像</param>
         /// <returns></returns>
-        public ErrorInfoEnum mvpGetVariationModel(ref MvpImage minImage, ref MvpImage maxImage)
+        public ErrorInfoEnum mvpGetVariationModel(ref MvpImage refImage, ref MvpImage varImage)
         {
-            IntPtr imgmin = IntPtr.Zero;
-            IntPtr imgmax = IntPtr.Zero;
-            int nRes = MvpPatInspectaApi.mvpGetVariationModel(handle, ref imgmin, ref imgmax);
+            IntPtr imgRef = IntPtr.Zero;
+            IntPtr imgVar = IntPtr.Zero;
+            int nRes = MvpPatInspectaApi.mvpGetVariationModel(handle, ref imgRef, ref imgVar);
             // The out images are only filled on success; on failure the caller's values are left
             // as they were.
             if (nRes == (int)ErrorInfoEnum.MVP_OK)
             {
                 // The native side returns pointers to image structs, and these are copied into
                 // managed structs here.
-                minImage = MarshalTool.MarshalPtrToStruct<MvpImage>(imgmin);
-                maxImage = MarshalTool.MarshalPtrToStruct<MvpImage>(imgmax);
+                refImage = MarshalTool.MarshalPtrToStruct<MvpImage>(imgRef);
+                varImage = MarshalTool.MarshalPtrToStruct<MvpImage>(imgVar);
             }
             ErrorInfoEnum enum_res = (ErrorInfoEnum)nRes;
             return enum_res;
