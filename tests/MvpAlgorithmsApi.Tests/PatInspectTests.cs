@@ -1,7 +1,11 @@
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using MvpAlgorithmsApi.Common;
 using MvpAlgorithmsApi.Common.Params;
+using MvpAlgorithmsApi.ImageRoi;
+using MvpAlgorithmsApi.ImageRoi.Params;
+using MvpAlgorithmsApi.Location.Blob.Params;
 using MvpAlgorithmsApi.MvpPatInspect;
 using MvpAlgorithmsApi.MvpPatInspect.Params;
 using Xunit;
@@ -81,6 +85,42 @@ namespace MvpAlgorithmsApi.Tests
                 Assert.Equal(ErrorInfoEnum.MVP_ERR_CONFIG_CONTROL_VALUE, tool.mvpPrepareVariationModel(new byte[0], new float[] { 1 }));
                 Assert.NotEqual(ErrorInfoEnum.MVP_OK, tool.mvpReadVariationModel(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())));
             }
+        }
+    
+        [Fact]
+        public void ImageRoiMaskLimitsBlobSearch()
+        {
+            var roiTool = new ImageRoiToolEx();
+            var channel = new MvpRoiChannelParam { width = 60, height = 40 };
+            Assert.Equal(ErrorInfoEnum.MVP_OK, roiTool.mvpRoiCreate(ref channel));
+            var graphs = MarshalTool.MarshalStructureToPtr(new MvpRectangle { cx = 15, cy = 20, lx = 10, ly = 8 });
+            var param = new MvpRoiProcessParamEx { roi = new MvpRoi { num = 1, graphs = graphs } };
+            var roi = new MvpRoiResultEx();
+            Assert.Equal(ErrorInfoEnum.MVP_OK, roiTool.mvpRoiProcessEx(ref param, ref roi));
+            Assert.Equal(new MvpRect { x = 5, y = 12, width = 21, height = 17 }, roi.maxRect);
+            Assert.Equal(1, roi.roi.roi.num);
+            Assert.Equal(60, roi.roi.mask.width);
+
+            // Bright 5 x 5 squares at cols 10 (inside the rectangle) and 40 (outside).
+            var image = TestImages.Gray(60, 40, (r, c) => r >= 15 && r < 20 && (c >= 10 && c < 15 || c >= 40 && c < 45) ? (byte)200 : (byte)20);
+            using (var blob = new BlobToolEx(64, 64))
+            {
+                var cfg = new MvpBlobConfigParam();
+                blob.mvpBlobGetConfig(ref cfg);
+                cfg.polar = MvpBlobPolar.MVP_BLOB_POLAR_LIGHT_ON_DARK;
+                cfg.thresholdType = MvpBlobThresholdType.MVP_BLOB_THRESHOLD_HARD;
+                cfg.threshold.thrHard.thr = 100;
+                blob.mvpBlobSetConfig(ref cfg);
+                var blobParam = new MvpBlobProcessParamEx { img = image, imgRoi = roi.roi };
+                var found = new MvpBlobProcessResultEx();
+                Assert.Equal(ErrorInfoEnum.MVP_OK, blob.mvpBlobProcess(ref blobParam, ref found));
+                Assert.Equal(1, found.nBlob);
+                Assert.Equal(10, found.pBlob[0].boundRect.x);
+            }
+            Assert.Equal(ErrorInfoEnum.MVP_OK, roiTool.mvpRoiRelease());
+            // The released handle is zero: the call still goes to native, which refuses it.
+            Assert.NotEqual(ErrorInfoEnum.MVP_OK, roiTool.mvpRoiProcessEx(ref param, ref roi));
+            Marshal.FreeCoTaskMem(graphs);
         }
     }
 }
