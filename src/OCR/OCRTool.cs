@@ -79,9 +79,9 @@ namespace MvpAlgorithmsApi.OCR
             var info = (ErrorInfoEnum)ret;
             return info;
         }
-        public ErrorInfoEnum mvpOCRGraph2Vertex(ref MvpOCRGraphBase graph, ref MvpPoint pts, int isAngle)
+        public ErrorInfoEnum mvpOCRGraph2Vertex(ref MvpOCRGraphBase graph, MvpPoint[] pts, int isAngle)
         {
-            int ret = OCRApi.mvpOCRGraph2Vertex(ref graph, ref pts, isAngle);
+            int ret = OCRApi.mvpOCRGraph2Vertex(ref graph, ref pts[0], isAngle);
             var info = (ErrorInfoEnum)ret;
             return info;
         }

@@ -343,12 +343,15 @@ namespace MvpAlgorithmsApi.OCR
             var info = (ErrorInfoEnum)ret;
             return info;
         }
-        public ErrorInfoEnum mvpOCRGraph2Vertex(ref MvpOCRGraphBaseEx graphEx, ref MvpPoint pts, int isAngle)
+        /// <summary>
+        /// pts needs at least four elements: the native side writes the four vertices.
+        /// </summary>
+        public ErrorInfoEnum mvpOCRGraph2Vertex(ref MvpOCRGraphBaseEx graphEx, MvpPoint[] pts, int isAngle)
         {
             MvpOCRGraphBase graph = new MvpOCRGraphBase();
             graph.graph = MarshalTool.MarshalStructureToPtr(graphEx.graph);
             graph.type = (int)graphEx.type;
-            int ret = OCRApi.mvpOCRGraph2Vertex(ref graph, ref pts, isAngle);
+            int ret = OCRApi.mvpOCRGraph2Vertex(ref graph, ref pts[0], isAngle);
             var info = (ErrorInfoEnum)ret;
             return info;
         }
@@ -384,7 +387,7 @@ namespace MvpAlgorithmsApi.OCR
                 // freed after the loop.
                 if (mvpGraphROI[i].graph.lx != 0 && mvpGraphROI[i].graph.ly != 0)
                 {
-                    mvpGraphROIBase[i] = mvpOCRGraphBase;
+                    mvpGraphROIBase[length] = mvpOCRGraphBase;
                     listPtr.Add(mvpOCRGraphBase.graph);
                     length++;
                 }
@@ -392,7 +395,7 @@ namespace MvpAlgorithmsApi.OCR
 
             mvpRestRect = new MvpOCRGraphBaseEx[length];
             int ret = 0;
-            for (int i = 0; i < mvpGraphROIBase.Length; i++)
+            for (int i = 0; i < length; i++)
             {
                 //先将数据结构转成IntPtr
                 IntPtr mvpGraphROISP = MarshalTool.MarshalStructureToPtr(mvpGraphROIBase[i]);

@@ -216,6 +216,14 @@ namespace MvpAlgorithmsApi.OCR.Params
     };
 
     /// <summary>
+    /// 图形类型（MvpOCRGraphBase.type）
+    /// </summary>
+    public enum EMvpGraphType
+    {
+        MVP_GRAPH_RECTANGLE = 0,  // 旋转矩形 MvpRectangle
+    }
+
+    /// <summary>
     /// graph is an untyped pointer whose layout depends on type.
     /// </summary>
     public struct MvpOCRGraphBase

@@ -137,11 +137,10 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
             int ret = DataCodeApi.mvpDcTrainning(this.handle, ref image, ref enable, ref result);
             ErrorInfoEnum err = (ErrorInfoEnum)ret;
 
-            // With zero codes, resultEx is left untouched, including its count and list, so it
-            // keeps whatever the caller passed in.
+            resultEx.nDataCode = result.nDataCode;
+            resultEx.pDataCode = new List<MvpDcCodeInfoEx>();
             if (result.nDataCode > 0)
             {
-                resultEx.nDataCode = result.nDataCode;
                 List<MvpDcCodeInfo> infos = new List<MvpDcCodeInfo>();
                 // Copies nDataCode structs from the native array at pDataCode. The count must
                 // match what the native call wrote there.
@@ -151,11 +150,8 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
                 foreach (var item in infos)
                 {
                     MvpDcCodeInfoEx itemEx = new MvpDcCodeInfoEx();
-                    // Reads pData as a null-terminated UTF-16 string, then reinterprets those
-                    // UTF-16 bytes as UTF-8 text.
-                    var bytes = System.Text.Encoding.Unicode.GetBytes(Marshal.PtrToStringUni(item.pData));
-                    String utf8 = System.Text.Encoding.UTF8.GetString(bytes);
-                    itemEx.pData = utf8;
+                    itemEx.pData = MarshalTool.PtrToStringUtf8(item.pData);
+                    itemEx.dataLen = item.dataLen;
                     // Point positions stay as the native value; only text and quality items are
                     // converted to managed objects.
                     itemEx.pPointPos = item.pPointPos;
@@ -163,8 +159,8 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
                     itemEx.type = item.type;
                     itemEx.angle = item.angle;
                     itemEx.dpmQE = MarshalTool.MarshalPtrToStruct<MvpQeItemsDPM>(item.dpmQE);
-                    itemEx.iso15415QE = MarshalTool.MarshalPtrToStruct<MvpQeItemsISO15415>(item.dpmQE);
-                    itemEx.semiQE = MarshalTool.MarshalPtrToStruct<MvpQeItemsSEMI>(item.dpmQE);
+                    itemEx.iso15415QE = MarshalTool.MarshalPtrToStruct<MvpQeItemsISO15415>(item.iso15415QE);
+                    itemEx.semiQE = MarshalTool.MarshalPtrToStruct<MvpQeItemsSEMI>(item.semiQE);
                     itemEx.signPolarity = item.signPolarity;
                     itemEx.version = item.version;
                     itemEx.signMirror = item.signMirror;

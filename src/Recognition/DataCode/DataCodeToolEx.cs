@@ -180,10 +180,10 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
 
             ErrorInfoEnum StatusEnum = (ErrorInfoEnum)status;
 
-            // With no codes found, resultEx keeps whatever count and list it already had.
+            resultEx.nDataCode = result.nDataCode;
+            resultEx.pDataCode = new List<MvpDcCodeInfoEx>();
             if (result.nDataCode > 0)
             {
-                resultEx.nDataCode = result.nDataCode;
 
                 List<MvpDcCodeInfo> tool = MarshalTool.MarshalPtrToStructArray<MvpDcCodeInfo>(result.pDataCode, resultEx.nDataCode);
 
@@ -202,12 +202,11 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
                     ex.type = codeInfo.type;
                     ex.angle = codeInfo.angle;
                         ex.dataLen = codeInfo.dataLen;
-                        // All three grading structs are read from the dpmQE pointer.
                         ex.dpmQE = MarshalTool.MarshalPtrToStruct<MvpQeItemsDPM>(codeInfo.dpmQE);
 
-                        ex.iso15415QE = MarshalTool.MarshalPtrToStruct<MvpQeItemsISO15415>(codeInfo.dpmQE);
+                        ex.iso15415QE = MarshalTool.MarshalPtrToStruct<MvpQeItemsISO15415>(codeInfo.iso15415QE);
 
-                        ex.semiQE = MarshalTool.MarshalPtrToStruct<MvpQeItemsSEMI>(codeInfo.dpmQE);
+                        ex.semiQE = MarshalTool.MarshalPtrToStruct<MvpQeItemsSEMI>(codeInfo.semiQE);
 
                         ex.signPolarity = codeInfo.signPolarity;
                     ex.version = codeInfo.version;
@@ -291,9 +290,10 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
 
             ErrorInfoEnum StatusEnum = (ErrorInfoEnum)status;
 
+            resultEx.nDataCode = result.nDataCode;
+            resultEx.pDataCode = new List<MvpDcCodeInfoEx>();
             if (result.nDataCode > 0)
             {
-                resultEx.nDataCode = result.nDataCode;
 
                 List<MvpDcCodeInfo> tool = MarshalTool.MarshalPtrToStructArray<MvpDcCodeInfo>(result.pDataCode, resultEx.nDataCode);
 
@@ -303,13 +303,8 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
                 {
                     MvpDcCodeInfoEx ex = new MvpDcCodeInfoEx();
 
-                    // The text is read as UTF-16, then its bytes are decoded as UTF-8, so this
-                    // result can differ from the process path for the same code.
-                    byte[] bufferUtf = UnicodeEncoding.Unicode.GetBytes(Marshal.PtrToStringUni(codeInfo.pData));
-
-                    string data = System.Text.Encoding.UTF8.GetString(bufferUtf);
-
-                    ex.pData = data;
+                    ex.pData = MarshalTool.PtrToStringUtf8(codeInfo.pData);
+                    ex.dataLen = codeInfo.dataLen;
 
                     ex.pPointPos = codeInfo.pPointPos;
 
@@ -318,9 +313,9 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
                     ex.angle = codeInfo.angle;
                     ex.dpmQE = MarshalTool.MarshalPtrToStruct<MvpQeItemsDPM>(codeInfo.dpmQE);
 
-                    ex.iso15415QE = MarshalTool.MarshalPtrToStruct<MvpQeItemsISO15415>(codeInfo.dpmQE);
+                    ex.iso15415QE = MarshalTool.MarshalPtrToStruct<MvpQeItemsISO15415>(codeInfo.iso15415QE);
 
-                    ex.semiQE = MarshalTool.MarshalPtrToStruct<MvpQeItemsSEMI>(codeInfo.dpmQE);
+                    ex.semiQE = MarshalTool.MarshalPtrToStruct<MvpQeItemsSEMI>(codeInfo.semiQE);
 
                     ex.signPolarity = codeInfo.signPolarity;
                     ex.version = codeInfo.version;

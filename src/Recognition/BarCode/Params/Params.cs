@@ -2,7 +2,10 @@ using MvpAlgorithmsApi.Common.Params;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using System.Runtime.InteropServices;
 
 namespace MvpAlgorithmsApi.Recognition.BarCode.Params
 {
@@ -40,5 +43,110 @@ namespace MvpAlgorithmsApi.Recognition.BarCode.Params
         MVP_BC_QE_ITEM_ISO15416_DEF = 1<<6,	//!< ISO15416缺陷
     }
 
-    
+    /// <summary>
+    /// 句柄创建参数：图像最大尺寸
+    /// </summary>
+    public struct MvpBcChannelParam
+    {
+        public int imgWidth;                     //!< [in] 图像宽度
+        public int imgHeight;                    //!< [in] 图像高度
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 30)]
+        public int[] reserved;
+    }
+
+    /// <summary>
+    /// 配置参数：码制掩码（MVP_*_CODE 位组合）与最大条码数量（不超过 MVP_MAX_CODE）
+    /// </summary>
+    public struct MvpBcConfigParam
+    {
+        public int codeTypeMask;                 //!< [in] 码制
+        public int maxCodeNum;                   //!< [in] 最大条码数量
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 62)]
+        public int[] reserved;
+    }
+
+    /// <summary>
+    /// 处理参数（非托管形式）：img 指向 MvpImage，roi 指向 MvpMaskRoi（0 表示整幅图像）
+    /// </summary>
+    public struct MvpBcProcessParam
+    {
+        public IntPtr img;
+        public IntPtr roi;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 34)]
+        public int[] reserved;
+    }
+
+    /// <summary>
+    /// 处理参数（托管形式）
+    /// </summary>
+    public struct MvpBcProcessParamEx
+    {
+        public MvpImage img;
+        public MvpMaskRoiEx maskRoi;
+    }
+
+    /// <summary>
+    /// 处理结果（非托管形式）：pBarCode 指向 nBarCode 个 MvpBcCodeInfo
+    /// </summary>
+    public struct MvpBcProcessResult
+    {
+        public int nBarCode;
+        public IntPtr pBarCode;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+        public int[] reserved;
+    }
+
+    /// <summary>
+    /// 处理结果（托管形式）
+    /// </summary>
+    public struct MvpBcProcessResultEx
+    {
+        public int nBarCode;
+        public List<MvpBcCodeInfoEx> pBarCode;
+        public int[] reserved;
+    }
+
+    /// <summary>
+    /// 单个条码信息（非托管形式）：code 为 UTF-8 字符串，iso15416QE 指向 MvpQeItemsISO15416（可为 0）
+    /// </summary>
+    public struct MvpBcCodeInfo
+    {
+        public IntPtr code;                      //!< 条码内容
+        public int len;                          //!< 内容长度
+        public int type;                         //!< 码制（MVP_*_CODE）
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+        public MvpPoint[] pts;                   //!< 四个角点
+        public float ppm;                        //!< 每模块像素数
+        public int edgeContrast;                 //!< 边缘对比度
+        public int symbolIntegrity;              //!< 符号完整度
+        public IntPtr iso15416QE;                //!< ISO15416 质量评级
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+        public int[] reserved;
+    }
+
+    /// <summary>
+    /// 单个条码信息（托管形式）
+    /// </summary>
+    public struct MvpBcCodeInfoEx
+    {
+        public string code;
+        public int len;
+        public int type;
+        public MvpPoint[] pts;
+        public float ppm;
+        public int edgeContrast;
+        public int symbolIntegrity;
+        public MvpQeItemsISO15416 iso15416QE;
+        public int[] reserved;
+    }
+
+    /// <summary>
+    /// ISO15416 质量评级：总等级（0-4）与各项测量值（下标为 EBcQEitemType 的位序）
+    /// </summary>
+    public struct MvpQeItemsISO15416
+    {
+        public int overallGrade;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+        public float[] items;
+    }
 }
