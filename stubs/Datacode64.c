@@ -1,0 +1,264 @@
+/* A plain stand-in for the native library Datacode64, which cannot be had here. It lets the C# code
+ * run, not the real algorithm: QR codes are decoded by zbar (libzbar0), DataMatrix by libdmtx;
+ * polarity, contrast and module size are plain pixel statistics around each code. Training keeps
+ * the first decoded code's type, polarity and mirror as the handle's settings; the trained file is
+ * those settings' bytes. */
+#include <math.h>
+#include <stdio.h>
+#include <dmtx.h>
+#include "mvp_types.h"
+
+/* The few zbar functions used (libzbar0 ships no header without libzbar-dev). */
+typedef struct zbar_image_scanner_s zbar_image_scanner_t;
+typedef struct zbar_image_s zbar_image_t;
+typedef struct zbar_symbol_s zbar_symbol_t;
+zbar_image_scanner_t *zbar_image_scanner_create(void);
+void zbar_image_scanner_destroy(zbar_image_scanner_t *s);
+int zbar_image_scanner_set_config(zbar_image_scanner_t *s, int symbology, int config, int value);
+zbar_image_t *zbar_image_create(void);
+void zbar_image_destroy(zbar_image_t *img);
+void zbar_image_set_format(zbar_image_t *img, unsigned long fourcc);
+void zbar_image_set_size(zbar_image_t *img, unsigned w, unsigned h);
+void zbar_image_set_data(zbar_image_t *img, const void *data, unsigned long len, void *cleanup);
+int zbar_scan_image(zbar_image_scanner_t *s, zbar_image_t *img);
+const zbar_symbol_t *zbar_image_first_symbol(const zbar_image_t *img);
+const zbar_symbol_t *zbar_symbol_next(const zbar_symbol_t *sym);
+const char *zbar_symbol_get_data(const zbar_symbol_t *sym);
+unsigned zbar_symbol_get_data_length(const zbar_symbol_t *sym);
+unsigned zbar_symbol_get_loc_size(const zbar_symbol_t *sym);
+int zbar_symbol_get_loc_x(const zbar_symbol_t *sym, unsigned i);
+int zbar_symbol_get_loc_y(const zbar_symbol_t *sym, unsigned i);
+
+#define MAX_CODE 100
+#define MAX_DATA 4000
+enum { MVP_DM = 0x01, MVP_QR = 0x02 };
+
+typedef struct { int imgWidth, imgHeight; int reserved[30]; } MvpDcChannelParam;
+typedef struct { int codeTypeMask, maxCodeNum, polarity, mirror; int reserved[60]; } MvpDcConfigParam;
+typedef struct { MvpImage *image; MvpMaskRoi *roi; int reserved[34]; } MvpDcProcessParam;
+typedef struct { int overallGrade; float items[16]; } MvpQeItems;
+typedef struct {
+    char *pData; int dataLen, type; MvpPoint pPointPos[4]; float angle;
+    int quality, signPolarity, signMirror, version, edgeContrast; float ppm;
+    MvpQeItems *dpmQE, *iso15415QE, *semiQE; int reserved[16];
+} MvpDcCodeInfo;
+typedef struct { int nDataCode; MvpDcCodeInfo *pDataCode; int reserved[16]; } MvpDcProcessResult;
+
+typedef struct {
+    MvpDcChannelParam ch;
+    MvpDcConfigParam cfg;
+    MvpDcCodeInfo codes[MAX_CODE];
+    MvpQeItems qe[MAX_CODE];
+    char data[MAX_CODE][MAX_DATA + 1];
+} DcHandle;
+
+/* Adds one decoded code with its corners; the rest is measured on the gray image. */
+static void add_code(DcHandle *dc, int *n, const unsigned char *gray, int w, int h, int type,
+                     const char *data, int len, const double cx[4], const double cy[4], int version)
+{
+    MvpDcCodeInfo *c = &dc->codes[*n];
+    int i, x, y, x0 = w, y0 = h, x1 = 0, y1 = 0, lo = 255, hi = 0, in = 0, nin = 0, out = 0, nout = 0;
+    int run = 0, minRun = w, prev = -1;
+    float sc;
+    if (*n >= dc->cfg.maxCodeNum || *n >= MAX_CODE || !(type & dc->cfg.codeTypeMask)) return;
+    memset(c, 0, sizeof(*c));
+    if (len > MAX_DATA) len = MAX_DATA;
+    memcpy(dc->data[*n], data, len);
+    dc->data[*n][len] = 0;
+    c->pData = dc->data[*n];
+    c->dataLen = len;
+    c->type = type;
+    for (i = 0; i < 4; i++) {
+        c->pPointPos[i].x = x = (int)(cx[i] + 0.5); c->pPointPos[i].y = y = (int)(cy[i] + 0.5);
+        if (x < x0) x0 = x;
+        if (x > x1) x1 = x;
+        if (y < y0) y0 = y;
+        if (y > y1) y1 = y;
+    }
+    x0 = x0 < 0 ? 0 : x0; y0 = y0 < 0 ? 0 : y0;
+    x1 = x1 >= w ? w - 1 : x1; y1 = y1 >= h ? h - 1 : y1;
+    c->angle = (float)(atan2(cy[1] - cy[0], cx[1] - cx[0]) * 180 / 3.14159265358979);
+    /* inside the box: contrast and mean; a ring 2 px outside it: the quiet zone */
+    for (y = y0 - 2; y <= y1 + 2; y++)
+        for (x = x0 - 2; x <= x1 + 2; x++) {
+            int v;
+            if (x < 0 || y < 0 || x >= w || y >= h) continue;
+            v = gray[y * w + x];
+            if (x >= x0 && x <= x1 && y >= y0 && y <= y1) {
+                in += v; nin++;
+                if (v < lo) lo = v;
+                if (v > hi) hi = v;
+            } else if (x == x0 - 2 || x == x1 + 2 || y == y0 - 2 || y == y1 + 2) { out += v; nout++; }
+        }
+    /* narrowest dark or light run along the middle row: pixels per module */
+    for (x = x0; x <= x1; x++) {
+        int b = gray[((y0 + y1) / 2) * w + x] * 2 < lo + hi;
+        if (b == prev) run++;
+        else { if (prev >= 0 && run < minRun) minRun = run; run = 1; prev = b; }
+    }
+    c->ppm = (float)minRun;
+    c->edgeContrast = hi - lo;
+    c->signPolarity = (nout && nin && out * nin < in * nout) ? 2 : 1; /* quiet zone darker: light on dark */
+    c->signMirror = 1;  /* both decoders read normal (not mirrored) symbols only */
+    c->version = version;
+    /* only ISO15415 symbol contrast (item bit 0) is measured; grade A >= 70 % */
+    sc = 100.0f * (hi - lo) / 255;
+    c->iso15415QE = &dc->qe[*n];
+    c->iso15415QE->items[0] = sc;
+    c->iso15415QE->overallGrade = sc >= 70 ? 4 : sc >= 55 ? 3 : sc >= 40 ? 2 : sc >= 20 ? 1 : 0;
+    c->quality = (int)sc;
+    (*n)++;
+}
+
+/* Decodes the image into dc->codes with the handle's settings; returns the count. */
+static int decode(DcHandle *dc, const MvpImage *im, const MvpMaskRoi *roi)
+{
+    int i, n = 0, w = im->width, h = im->height;
+    unsigned char *gray = malloc((size_t)w * h);
+    for (i = 0; i < w * h; i++) {
+        const unsigned char *px = im->imageData + (size_t)i * im->channel;
+        gray[i] = im->channel >= 3 ? (px[0] + 2 * px[1] + px[2]) / 4 : px[0];
+        if (dc->cfg.polarity == 2) gray[i] = 255 - gray[i];
+        /* outside the mask counts as background */
+        if (roi && roi->mask && roi->mask->imageData && !roi->mask->imageData[i]) gray[i] = 255;
+    }
+    if (dc->cfg.codeTypeMask & MVP_QR) {
+        zbar_image_scanner_t *sc = zbar_image_scanner_create();
+        zbar_image_t *zi = zbar_image_create();
+        const zbar_symbol_t *s;
+        zbar_image_scanner_set_config(sc, 0, 0, 0);   /* ZBAR_CFG_ENABLE off for all ... */
+        zbar_image_scanner_set_config(sc, 64, 0, 1);  /* ... but ZBAR_QRCODE */
+        zbar_image_set_format(zi, 0x30303859UL);      /* "Y800": 8-bit gray */
+        zbar_image_set_size(zi, w, h);
+        zbar_image_set_data(zi, gray, (unsigned long)w * h, NULL);
+        zbar_scan_image(sc, zi);
+        for (s = zbar_image_first_symbol(zi); s; s = zbar_symbol_next(s)) {
+            double cx[4], cy[4];
+            unsigned k;
+            for (k = 0; k < 4; k++) {
+                unsigned j = k < zbar_symbol_get_loc_size(s) ? k : 0;
+                cx[k] = zbar_symbol_get_loc_x(s, j); cy[k] = zbar_symbol_get_loc_y(s, j);
+            }
+            add_code(dc, &n, gray, w, h, MVP_QR, zbar_symbol_get_data(s), (int)zbar_symbol_get_data_length(s), cx, cy, 0);
+        }
+        zbar_image_destroy(zi);
+        zbar_image_scanner_destroy(sc);
+    }
+    if (dc->cfg.codeTypeMask & MVP_DM) {
+        DmtxImage *di = dmtxImageCreate(gray, w, h, DmtxPack8bppK);
+        DmtxDecode *dd = dmtxDecodeCreate(di, 1);
+        DmtxRegion *reg;
+        while (n < dc->cfg.maxCodeNum && (reg = dmtxRegionFindNext(dd, NULL))) {
+            DmtxMessage *msg = dmtxDecodeMatrixRegion(dd, reg, DmtxUndefined);
+            if (msg) {
+                double cx[4], cy[4];
+                static const double ux[4] = { 0, 1, 1, 0 }, uy[4] = { 0, 0, 1, 1 };
+                for (i = 0; i < 4; i++) {
+                    DmtxVector2 v = { ux[i], uy[i] };
+                    dmtxMatrix3VMultiplyBy(&v, reg->fit2raw);
+                    cx[i] = v.X; cy[i] = h - 1 - v.Y;  /* libdmtx counts rows upwards */
+                }
+                add_code(dc, &n, gray, w, h, MVP_DM, (const char *)msg->output, msg->outputIdx, cx, cy, reg->sizeIdx);
+                dmtxMessageDestroy(&msg);
+            }
+            dmtxRegionDestroy(&reg);
+        }
+        dmtxDecodeDestroy(&dd);
+        dmtxImageDestroy(&di);
+    }
+    free(gray);
+    return n;
+}
+
+int mvpDcCreate(void **h, MvpDcChannelParam *p)
+{
+    DcHandle *dc;
+    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (p->imgWidth <= 0 || p->imgHeight <= 0) return MVP_ERR_INPUT_CONTROL_VALUE;
+    dc = calloc(1, sizeof(DcHandle));
+    dc->ch = *p;
+    dc->cfg.codeTypeMask = MVP_DM | MVP_QR;
+    dc->cfg.maxCodeNum = MAX_CODE;
+    *h = dc;
+    return MVP_OK;
+}
+
+int mvpDcGetConfig(void *h, MvpDcConfigParam *p)
+{
+    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    *p = ((DcHandle *)h)->cfg;
+    return MVP_OK;
+}
+
+int mvpDcSetConfig(void *h, MvpDcConfigParam *p)
+{
+    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (p->maxCodeNum < 0 || p->maxCodeNum > MAX_CODE) return MVP_ERR_CONFIG_CONTROL_VALUE;
+    ((DcHandle *)h)->cfg = *p;
+    return MVP_OK;
+}
+
+int mvpDcProcess(void *h, MvpDcProcessParam *p, MvpDcProcessResult *r)
+{
+    DcHandle *dc = h;
+    if (!h || !p || !r || !p->image || !p->image->imageData) return MVP_ERR_INPUT_NULL_POINTER;
+    r->pDataCode = dc->codes;
+    r->nDataCode = decode(dc, p->image, p->roi);
+    return MVP_OK;
+}
+
+int mvpDcTrainning(void *h, MvpImage *img, MvpDcConfigParam *cfg, MvpDcProcessResult *r)
+{
+    DcHandle *dc = h;
+    if (!h || !img || !img->imageData || !cfg || !r) return MVP_ERR_INPUT_NULL_POINTER;
+    dc->cfg = *cfg;
+    r->pDataCode = dc->codes;
+    r->nDataCode = decode(dc, img, NULL);
+    if (r->nDataCode > 0) {
+        cfg->codeTypeMask = dc->codes[0].type;
+        cfg->polarity = dc->codes[0].signPolarity;
+        cfg->mirror = dc->codes[0].signMirror;
+    }
+    dc->cfg = *cfg;
+    return MVP_OK;
+}
+
+int mvpDcWriteTrained(void *h, const char *file)
+{
+    FILE *f;
+    size_t ok;
+    if (!h || !file) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!(f = fopen(file, "wb"))) return MVP_SYS_EIO;
+    ok = fwrite(&((DcHandle *)h)->cfg, sizeof(MvpDcConfigParam), 1, f);
+    fclose(f);
+    return ok == 1 ? MVP_OK : MVP_SYS_EIO;
+}
+
+int mvpDcReadTrained(void *h, const char *file)
+{
+    FILE *f;
+    MvpDcConfigParam cfg;
+    size_t ok;
+    if (!h || !file) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!(f = fopen(file, "rb"))) return MVP_SYS_EIO;
+    ok = fread(&cfg, sizeof(cfg), 1, f);
+    fclose(f);
+    if (ok != 1) return MVP_SYS_EIO;
+    ((DcHandle *)h)->cfg = cfg;
+    return MVP_OK;
+}
+
+int mvpDcGetVersion(void *h, const char **v)
+{
+    if (!h || !v) return MVP_ERR_INPUT_NULL_POINTER;
+    *v = "Datacode64 stand-in 1.0 (zbar, libdmtx)";
+    return MVP_OK;
+}
+
+int mvpDcRelease(void **h)
+{
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
+    free(*h);
+    *h = NULL;
+    return MVP_OK;
+}
