@@ -1,6 +1,7 @@
 /* A plain stand-in for the native library MvpOCRTool64, which cannot be had here. It lets the C# code
  * run, not the real algorithm: text is read by tesseract (libtesseract, tesseract-ocr-eng). A model
- * file is this stand-in's own one-line text format "MVPOCR <version> <tesseract language>". */
+ * file is this stand-in's own one-line text format "MVPOCR <version> <tesseract language>". Text is
+ * read inside the pDetectionGraph rectangles, else in the whole image (detectionRoi is not read). */
 #define _GNU_SOURCE
 #include <math.h>
 #include <stdio.h>

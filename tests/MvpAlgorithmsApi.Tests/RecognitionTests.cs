@@ -47,7 +47,7 @@ namespace MvpAlgorithmsApi.Tests
             });
         }
 
-        /// <summary>A shipped code image (data/), as a gray MvpImage pasted at column x0 of a white image.</summary>
+        /// <summary>Shipped code images (data/) side by side, each followed by 20 white columns, as one gray MvpImage.</summary>
         static MvpImage Codes(params string[] files)
         {
             var bmps = files.Select(f => new Bitmap(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../data", f))).ToArray();

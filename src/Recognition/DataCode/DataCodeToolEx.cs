@@ -184,7 +184,6 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
             resultEx.pDataCode = new List<MvpDcCodeInfoEx>();
             if (result.nDataCode > 0)
             {
-
                 List<MvpDcCodeInfo> tool = MarshalTool.MarshalPtrToStructArray<MvpDcCodeInfo>(result.pDataCode, resultEx.nDataCode);
 
                 List<MvpDcCodeInfoEx> listEx = new List<MvpDcCodeInfoEx>();
@@ -294,7 +293,6 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
             resultEx.pDataCode = new List<MvpDcCodeInfoEx>();
             if (result.nDataCode > 0)
             {
-
                 List<MvpDcCodeInfo> tool = MarshalTool.MarshalPtrToStructArray<MvpDcCodeInfo>(result.pDataCode, resultEx.nDataCode);
 
                 List<MvpDcCodeInfoEx> listEx = new List<MvpDcCodeInfoEx>();
