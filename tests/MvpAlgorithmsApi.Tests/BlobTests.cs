@@ -27,6 +27,20 @@ namespace MvpAlgorithmsApi.Tests
         }
 
         [Fact]
+        public void ConfigRoundTrip()
+        {
+            using (var tool = Configured())
+            {
+                var cfg = new MvpBlobConfigParam();
+                Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpBlobGetConfig(ref cfg));
+                Assert.Equal(MvpBlobPolar.MVP_BLOB_POLAR_LIGHT_ON_DARK, cfg.polar);
+                Assert.Equal(MvpBlobThresholdType.MVP_BLOB_THRESHOLD_HARD, cfg.thresholdType);
+                Assert.Equal(100, cfg.threshold.thrHard.thr);
+                Assert.Equal(10, cfg.filter.minArea);
+            }
+        }
+
+        [Fact]
         public void ProcessFindsSquaresOnLargerImage()
         {
             // The image is larger than the 64x64 tool: the handle is recreated with the config kept.
