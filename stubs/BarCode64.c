@@ -144,9 +144,8 @@ int mvpBcProcess(void *h, MvpBcProcessParam *p, MvpBcProcessResult *r)
         c->ppm = (float)minRun;
         c->edgeContrast = hi - lo;
         c->symbolIntegrity = zbar_symbol_get_quality(s);
-        /* ISO15416 items indexed by bit position: DEC 0, SC 1, MINR 5; grade from SC (A >= 70 %) */
+        /* ISO15416 items indexed by bit position: SC 1, MINR 5; grade from SC (A >= 70 %) */
         c->iso15416QE = &bc->qe[n];
-        c->iso15416QE->items[0] = 100.0f;
         c->iso15416QE->items[1] = 100.0f * (hi - lo) / 255;
         c->iso15416QE->items[5] = 100.0f * lo / 255;
         c->iso15416QE->overallGrade = c->iso15416QE->items[1] >= 70 ? 4 : c->iso15416QE->items[1] >= 55 ? 3 :
