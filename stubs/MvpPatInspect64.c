@@ -11,7 +11,6 @@ typedef struct { int imgWidth, imgHeight; char mode[256]; int reserve[30]; } Mvp
 
 typedef struct {
     int w, h, n, prepared;
-    char mode[256];
     double *sum, *sq;
     MvpImage ref, var;
     unsigned char *min, *max;
@@ -35,7 +34,6 @@ int mvpCreateVariationModel(void **handle, MvpPatInspectChannelParam_C *p)
     m = calloc(1, sizeof(Vm));
     m->w = p->imgWidth;
     m->h = p->imgHeight;
-    memcpy(m->mode, p->mode, sizeof(m->mode));
     n = (size_t)m->w * m->h;
     m->sum = calloc(n, sizeof(double));
     m->sq = calloc(n, sizeof(double));
