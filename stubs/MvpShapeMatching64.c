@@ -65,12 +65,12 @@ static void rect_box(const MvpImage *img, MvpRect roi, int box[4])
     if (box[3] < box[1]) box[3] = box[1];
 }
 
-/* Paints n points (shifted by ox, oy) green into d */
-static void paint(MvpImage *d, const MvpAlignEdgePixel *p, int n, float ox, float oy)
+/* Paints n points green into d */
+static void paint(MvpImage *d, const MvpAlignEdgePixel *p, int n)
 {
     int i, r, c;
     for (i = 0; i < n; i++) {
-        r = (int)(p[i].y + oy); c = (int)(p[i].x + ox);
+        r = (int)p[i].y; c = (int)p[i].x;
         if (r < 0 || c < 0 || r >= d->height || c >= d->width) continue;
         if (d->channel >= 3) {
             unsigned char *q = d->imageData + ((size_t)r * d->width + c) * d->channel;
@@ -80,13 +80,13 @@ static void paint(MvpImage *d, const MvpAlignEdgePixel *p, int n, float ox, floa
 }
 
 /* d = the w x h gray buffer g as a 3-channel image */
-static int gray3(MvpImage *d, const unsigned char *g, int w, int h, int stride, int step)
+static int gray3(MvpImage *d, const unsigned char *g, int w, int h, int step)
 {
     int r, c, k, ret = mvp_image_alloc(d, w, h, 3);
     if (ret) return ret;
     for (r = 0; r < h; r++)
         for (c = 0; c < w; c++)
-            for (k = 0; k < 3; k++) d->imageData[((size_t)r * w + c) * 3 + k] = g[((size_t)r * stride + c) * step];
+            for (k = 0; k < 3; k++) d->imageData[((size_t)r * w + c) * 3 + k] = g[((size_t)r * w + c) * step];
     return MVP_OK;
 }
 
@@ -283,8 +283,8 @@ int mvpDrawTrainingEdge(void *h, MvpImage *img, MvpImage *mask, MvpRect roi, Mvp
     MvpAlignPatternEdge e;
     int ret = mvpGetPatternTrainingEdge(h, img, mask, roi, &e, 0);
     if (ret || !draw) return ret ? ret : MVP_ERR_INPUT_NULL_POINTER;
-    if ((ret = gray3(draw, img->imageData, img->width, img->height, img->width, img->channel))) return ret;
-    paint(draw, e.pixels, e.nPixel, 0, 0);
+    if ((ret = gray3(draw, img->imageData, img->width, img->height, img->channel))) return ret;
+    paint(draw, e.pixels, e.nPixel);
     return MVP_OK;
 }
 
@@ -295,8 +295,8 @@ int mvpDrawShapeModel(void *h, MvpImage *draw)
     int ret;
     if (!a || !draw) return MVP_ERR_INPUT_NULL_POINTER;
     if (!a->tpl) return MVP_ERR_CONFIG_CONTROL_VALUE;
-    if ((ret = gray3(draw, a->tpl, a->tw, a->th, a->tw, 1))) return ret;
-    paint(draw, a->model, a->nModel, 0, 0);
+    if ((ret = gray3(draw, a->tpl, a->tw, a->th, 1))) return ret;
+    paint(draw, a->model, a->nModel);
     return MVP_OK;
 }
 
@@ -305,6 +305,6 @@ int mvpDrawPatternPyramidEdge(void *h, MvpImage *img)
 {
     Align *a = h;
     if (!a || !img || !img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
-    paint(img, a->match, a->nMatch, 0, 0);
+    paint(img, a->match, a->nMatch);
     return MVP_OK;
 }
