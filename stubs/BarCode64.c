@@ -59,7 +59,6 @@ static int mvp_type(int zt)
 int mvpBcCreate(void **h, MvpBcChannelParam *p)
 {
     BcHandle *bc;
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
     if (p->imgWidth <= 0 || p->imgHeight <= 0) return MVP_ERR_INPUT_CONTROL_VALUE;
     bc = calloc(1, sizeof(BcHandle));
     bc->ch = *p;
@@ -71,14 +70,14 @@ int mvpBcCreate(void **h, MvpBcChannelParam *p)
 
 int mvpBcGetConfig(void *h, MvpBcConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *p = ((BcHandle *)h)->cfg;
     return MVP_OK;
 }
 
 int mvpBcSetConfig(void *h, MvpBcConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     if (p->maxCodeNum < 0 || p->maxCodeNum > MAX_CODE) return MVP_ERR_CONFIG_CONTROL_VALUE;
     ((BcHandle *)h)->cfg = *p;
     return MVP_OK;
@@ -93,7 +92,7 @@ int mvpBcProcess(void *h, MvpBcProcessParam *p, MvpBcProcessResult *r)
     zbar_image_t *zi;
     const zbar_symbol_t *s;
     int i, n = 0, w, ht;
-    if (!h || !p || !r || !p->img || !p->img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h || !p->img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     im = p->img; w = im->width; ht = im->height;
     r->nBarCode = 0;
     r->pBarCode = bc->codes;
@@ -161,14 +160,13 @@ int mvpBcProcess(void *h, MvpBcProcessParam *p, MvpBcProcessResult *r)
 
 int mvpBcGetVersion(void *h, const char **v)
 {
-    if (!h || !v) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *v = "BarCode64 stand-in 1.0 (zbar)";
     return MVP_OK;
 }
 
 int mvpBcRelease(void **h)
 {
-    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     free(*h);
     *h = NULL;
     return MVP_OK;

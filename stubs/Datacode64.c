@@ -173,7 +173,6 @@ static int decode(DcHandle *dc, const MvpImage *im, const MvpMaskRoi *roi)
 int mvpDcCreate(void **h, MvpDcChannelParam *p)
 {
     DcHandle *dc;
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
     if (p->imgWidth <= 0 || p->imgHeight <= 0) return MVP_ERR_INPUT_CONTROL_VALUE;
     dc = calloc(1, sizeof(DcHandle));
     dc->ch = *p;
@@ -185,14 +184,14 @@ int mvpDcCreate(void **h, MvpDcChannelParam *p)
 
 int mvpDcGetConfig(void *h, MvpDcConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *p = ((DcHandle *)h)->cfg;
     return MVP_OK;
 }
 
 int mvpDcSetConfig(void *h, MvpDcConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     if (p->maxCodeNum < 0 || p->maxCodeNum > MAX_CODE) return MVP_ERR_CONFIG_CONTROL_VALUE;
     ((DcHandle *)h)->cfg = *p;
     return MVP_OK;
@@ -201,7 +200,7 @@ int mvpDcSetConfig(void *h, MvpDcConfigParam *p)
 int mvpDcProcess(void *h, MvpDcProcessParam *p, MvpDcProcessResult *r)
 {
     DcHandle *dc = h;
-    if (!h || !p || !r || !p->image || !p->image->imageData) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h || !p->image->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     r->pDataCode = dc->codes;
     r->nDataCode = decode(dc, p->image, p->roi);
     return MVP_OK;
@@ -210,7 +209,7 @@ int mvpDcProcess(void *h, MvpDcProcessParam *p, MvpDcProcessResult *r)
 int mvpDcTrainning(void *h, MvpImage *img, MvpDcConfigParam *cfg, MvpDcProcessResult *r)
 {
     DcHandle *dc = h;
-    if (!h || !img || !img->imageData || !cfg || !r) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h || !img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     dc->cfg = *cfg;
     r->pDataCode = dc->codes;
     r->nDataCode = decode(dc, img, NULL);
@@ -250,14 +249,13 @@ int mvpDcReadTrained(void *h, const char *file)
 
 int mvpDcGetVersion(void *h, const char **v)
 {
-    if (!h || !v) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *v = "Datacode64 stand-in 1.0 (zbar, libdmtx)";
     return MVP_OK;
 }
 
 int mvpDcRelease(void **h)
 {
-    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     free(*h);
     *h = NULL;
     return MVP_OK;

@@ -51,7 +51,6 @@ typedef struct {
 int mvpOCRCreate(void **h, MvpOCRChannelParam *p)
 {
     OcrHandle *o;
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
     if (p->imgWidth <= 0 || p->imgHeight <= 0) return MVP_ERR_INPUT_CONTROL_VALUE;
     o = calloc(1, sizeof(OcrHandle));
     o->ch = *p;
@@ -63,7 +62,6 @@ int mvpOCRCreate(void **h, MvpOCRChannelParam *p)
 int mvpOCRRelease(void **h)
 {
     OcrHandle *o;
-    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     if ((o = *h)) {
         if (o->api) TessBaseAPIDelete(o->api);
         free(o->bin.imageData);
@@ -77,7 +75,7 @@ int mvpOCRRelease(void **h)
 int mvpOCRSetConfig(void *h, MvpOCRConfigParam *p)
 {
     OcrHandle *o = h;
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     o->cfg = *p;
     if (p->modelTextRecData) strcpy(o->lang, ((OcrModel *)p->modelTextRecData)->lang);
     return MVP_OK;
@@ -85,7 +83,7 @@ int mvpOCRSetConfig(void *h, MvpOCRConfigParam *p)
 
 int mvpOCRGetConfig(void *h, MvpOCRConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *p = ((OcrHandle *)h)->cfg;
     return MVP_OK;
 }
@@ -104,7 +102,7 @@ int mvpOCRProcess(void *h, MvpOCRProcessParam *p, MvpOCRProcessResult *r)
     unsigned char *gray;
     long sum = 0;
     int i, g, w, ht, nl = 0, nc = 0, nr = 0, any = 0;
-    if (!h || !p || !r || !p->pImg || !p->pImg->imageData) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h || !p->pImg || !p->pImg->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     im = p->pImg; w = im->width; ht = im->height;
     r->nObject = 0;
     r->pTextInfo = o->lines;
@@ -177,14 +175,13 @@ int mvpOCRProcess(void *h, MvpOCRProcessParam *p, MvpOCRProcessResult *r)
 
 int mvpOCRGetDebug(void *h, MvpOCRDebugParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     p->imgBin = &((OcrHandle *)h)->bin;
     return MVP_OK;
 }
 
 int mvpOCRGetVersion(const char **v)
 {
-    if (!v) return MVP_ERR_INPUT_NULL_POINTER;
     *v = "MvpOCRTool64 stand-in 1.0 (tesseract)";
     return MVP_OK;
 }
@@ -210,7 +207,7 @@ int mvpOCRResult2Json(void *h, MvpOCRProcessResult *r, const char **json)
     size_t len;
     unsigned i, k;
     FILE *f;
-    if (!h || !r || !json) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     free(o->json);
     f = open_memstream(&o->json, &len);
     fprintf(f, "{\"nObject\":%u,\"texts\":[", r->nObject);
@@ -241,7 +238,7 @@ int mvpOCRReadModel(void **m, const char *file)
     OcrModel md;
     FILE *f;
     int ok;
-    if (!m || !file) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!file) return MVP_ERR_INPUT_NULL_POINTER;
     if (!(f = fopen(file, "r"))) return MVP_SYS_EIO;
     ok = fscanf(f, "MVPOCR %31s %31s", md.version, md.lang) == 2;
     fclose(f);
@@ -253,7 +250,6 @@ int mvpOCRReadModel(void **m, const char *file)
 
 int mvpOCRFreeModel(void **m)
 {
-    if (!m) return MVP_ERR_INPUT_NULL_POINTER;
     free(*m);
     *m = NULL;
     return MVP_OK;
@@ -261,7 +257,7 @@ int mvpOCRFreeModel(void **m)
 
 int mvpOCRGetModelVersion(void *m, char **v)
 {
-    if (!m || !v) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!m) return MVP_ERR_INPUT_NULL_POINTER;
     *v = strdup(((OcrModel *)m)->version);
     return MVP_OK;
 }
@@ -270,7 +266,6 @@ int mvpOCRGetModelFileVersion(const char *path, char **v)
 {
     void *m = NULL;
     int ret;
-    if (!v) return MVP_ERR_INPUT_NULL_POINTER;
     if ((ret = mvpOCRReadModel(&m, path))) return ret;
     ret = mvpOCRGetModelVersion(m, v);
     mvpOCRFreeModel(&m);
@@ -284,7 +279,7 @@ int mvpOCRGraph2Vertex(MvpOCRGraphBase *g, MvpPoint *pts, int isAngle)
     static const int sx[4] = { -1, 1, 1, -1 }, sy[4] = { -1, -1, 1, 1 };
     double a, c, s;
     int i;
-    if (!g || !g->graph || !pts) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!g->graph) return MVP_ERR_INPUT_NULL_POINTER;
     a = isAngle ? g->graph->ra * 3.14159265358979 / 180 : 0;
     c = cos(a); s = sin(a);
     for (i = 0; i < 4; i++) {
@@ -300,7 +295,6 @@ int mvpOCRResetGraphROI(MvpOCRGraphBase *in, int width, int height, MvpOCRGraphB
 {
     MvpRectangle *r;
     float x0, y0, x1, y1;
-    if (!in || !in->graph || !out || !out->graph) return MVP_ERR_INPUT_NULL_POINTER;
     r = in->graph;
     x0 = fmaxf(r->cx - r->lx, 0); x1 = fminf(r->cx + r->lx, width);
     y0 = fmaxf(r->cy - r->ly, 0); y1 = fminf(r->cy + r->ly, height);
