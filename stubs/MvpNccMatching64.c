@@ -25,7 +25,6 @@ typedef struct {
 int mvpNccCreate(void **handle, MvpNccChannelParam *p)
 {
     Ncc *n;
-    if (!handle || !p) return MVP_ERR_INPUT_NULL_POINTER;
     n = calloc(1, sizeof(Ncc));
     n->ch = *p;
     n->cfg.maxMatching = 1;
@@ -38,14 +37,14 @@ int mvpNccCreate(void **handle, MvpNccChannelParam *p)
 
 int mvpNccSetConfig(void *h, MvpNccConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     ((Ncc *)h)->cfg = *p;
     return MVP_OK;
 }
 
 int mvpNccGetConfig(void *h, MvpNccConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *p = ((Ncc *)h)->cfg;
     return MVP_OK;
 }
@@ -53,7 +52,7 @@ int mvpNccGetConfig(void *h, MvpNccConfigParam *p)
 /* none = the number of positions scored by the last search */
 int mvpNccGetDebug(void *h, MvpNccDebugParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     p->none = ((Ncc *)h)->nScored;
     return MVP_OK;
 }
@@ -64,7 +63,7 @@ int mvpNccProcess(void *h, MvpNccProcessParam *p, MvpNccProcessResult *res)
     MvpImage *img;
     MmMatch *m;
     int box[4], i, k, cnt;
-    if (!n || !p || !res || !p->imgSrc || !p->imgSrc->imageData) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!n || !p->imgSrc->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     img = p->imgSrc;
     mm_box(p->roi, img->width, img->height, box);
     res->nMatching = 0;
@@ -101,7 +100,6 @@ int mvpNccProcess(void *h, MvpNccProcessParam *p, MvpNccProcessResult *res)
 
 int mvpNccGetVersion(void *h, char **version)
 {
-    if (!version) return MVP_ERR_INPUT_NULL_POINTER;
     *version = strdup("MvpNccMatching64 stand-in 1.0");
     return MVP_OK;
 }
@@ -109,7 +107,6 @@ int mvpNccGetVersion(void *h, char **version)
 int mvpNccRelease(void **handle)
 {
     Ncc *n;
-    if (!handle) return MVP_ERR_INPUT_NULL_POINTER;
     if ((n = *handle)) {
         free(n->tpl);
         free(n->info);

@@ -93,7 +93,6 @@ static int gray3(MvpImage *d, const unsigned char *g, int w, int h, int step)
 int mvpAlignCreate(void **handle, MvpAlignChannelParam *p)
 {
     Align *a;
-    if (!handle || !p) return MVP_ERR_INPUT_NULL_POINTER;
     a = calloc(1, sizeof(Align));
     a->ch = *p;
     a->cfg.maxMatching = 1;
@@ -108,14 +107,14 @@ int mvpAlignCreate(void **handle, MvpAlignChannelParam *p)
 
 int mvpAlignSetConfig(void *h, MvpAlignConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     ((Align *)h)->cfg = *p;
     return MVP_OK;
 }
 
 int mvpAlignGetConfig(void *h, MvpAlignConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *p = ((Align *)h)->cfg;
     return MVP_OK;
 }
@@ -126,7 +125,7 @@ int mvpAlignProcess(void *h, MvpAlignProcessParam *p, MvpAlignProcessResult *res
     MvpImage *img;
     MmMatch *m;
     int box[4], i, k, j, n, scored;
-    if (!a || !p || !res || !p->image || !p->image->imageData) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!a || !p->image->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     img = p->image;
     mm_box(p->maskRoi, img->width, img->height, box);
     res->nMatching = 0;
@@ -175,7 +174,6 @@ int mvpAlignProcess(void *h, MvpAlignProcessParam *p, MvpAlignProcessResult *res
 
 int mvpAlignGetVersion(char **version)
 {
-    if (!version) return MVP_ERR_INPUT_NULL_POINTER;
     *version = strdup("MvpShapeMatching64 stand-in 1.0");
     return MVP_OK;
 }
@@ -183,7 +181,6 @@ int mvpAlignGetVersion(char **version)
 int mvpAlignRelease(void **handle)
 {
     Align *a;
-    if (!handle) return MVP_ERR_INPUT_NULL_POINTER;
     if ((a = *handle)) {
         free(a->tpl); free(a->model); free(a->train); free(a->match); free(a->info);
         free(a);
@@ -234,7 +231,7 @@ int mvpGetTrainingThresh(void *h, MvpImage *img, MvpRect roi, int *edgeThresh, i
 {
     int box[4], r, c;
     float mx = 0;
-    if (!h || !img || !img->imageData || !edgeThresh || !compThresh) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h || !img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     rect_box(img, roi, box);
     for (r = box[1]; r < box[3]; r++)
         for (c = box[0]; c < box[2]; c++)
@@ -249,7 +246,7 @@ int mvpGetPatternTrainingEdge(void *h, MvpImage *img, MvpImage *mask, MvpRect ro
 {
     Align *a = h;
     int box[4], i;
-    if (!a || !img || !img->imageData || !e) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!a || !img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     rect_box(img, roi, box);
     a->nTrain = edges(img, box, mask, a->cfg.edgeThresh, &a->train);
     for (i = 0; i < a->nTrain; i++) { a->train[i].x += box[0]; a->train[i].y += box[1]; }
@@ -261,7 +258,7 @@ int mvpGetPatternTrainingEdge(void *h, MvpImage *img, MvpImage *mask, MvpRect ro
 int mvpGetPatternModelEdge(void *h, MvpAlignPatternEdge *e)
 {
     Align *a = h;
-    if (!a || !e) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!a) return MVP_ERR_INPUT_NULL_POINTER;
     if (!a->tpl) return MVP_ERR_CONFIG_CONTROL_VALUE;
     e->nPixel = a->nModel;
     e->pixels = a->model;
@@ -271,7 +268,7 @@ int mvpGetPatternModelEdge(void *h, MvpAlignPatternEdge *e)
 int mvpGetPatternMatchingEdge(void *h, MvpAlignPatternEdge *e)
 {
     Align *a = h;
-    if (!a || !e) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!a) return MVP_ERR_INPUT_NULL_POINTER;
     e->nPixel = a->nMatch;
     e->pixels = a->match;
     return MVP_OK;
@@ -282,7 +279,7 @@ int mvpDrawTrainingEdge(void *h, MvpImage *img, MvpImage *mask, MvpRect roi, Mvp
 {
     MvpAlignPatternEdge e;
     int ret = mvpGetPatternTrainingEdge(h, img, mask, roi, &e, 0);
-    if (ret || !draw) return ret ? ret : MVP_ERR_INPUT_NULL_POINTER;
+    if (ret) return ret;
     if ((ret = gray3(draw, img->imageData, img->width, img->height, img->channel))) return ret;
     paint(draw, e.pixels, e.nPixel);
     return MVP_OK;
@@ -293,7 +290,7 @@ int mvpDrawShapeModel(void *h, MvpImage *draw)
 {
     Align *a = h;
     int ret;
-    if (!a || !draw) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!a) return MVP_ERR_INPUT_NULL_POINTER;
     if (!a->tpl) return MVP_ERR_CONFIG_CONTROL_VALUE;
     if ((ret = gray3(draw, a->tpl, a->tw, a->th, 1))) return ret;
     paint(draw, a->model, a->nModel);
@@ -304,7 +301,7 @@ int mvpDrawShapeModel(void *h, MvpImage *draw)
 int mvpDrawPatternPyramidEdge(void *h, MvpImage *img)
 {
     Align *a = h;
-    if (!a || !img || !img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!a || !img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     paint(img, a->match, a->nMatch);
     return MVP_OK;
 }
