@@ -22,14 +22,13 @@ static unsigned char clamp(double v) { return v < 0 ? 0 : v > 255 ? 255 : (unsig
 
 static int same_size(const Vm *m, const MvpImage *img)
 {
-    return img && img->imageData && img->width == m->w && img->height == m->h;
+    return img->imageData && img->width == m->w && img->height == m->h;
 }
 
 int mvpCreateVariationModel(void **handle, MvpPatInspectChannelParam_C *p)
 {
     Vm *m;
     size_t n;
-    if (!handle || !p) return MVP_ERR_INPUT_NULL_POINTER;
     if (p->imgWidth <= 0 || p->imgHeight <= 0) return MVP_ERR_INPUT_CONTROL_VALUE;
     m = calloc(1, sizeof(Vm));
     m->w = p->imgWidth;
@@ -48,7 +47,6 @@ int mvpCreateVariationModel(void **handle, MvpPatInspectChannelParam_C *p)
 int mvpClearVariationModel(void *h)
 {
     Vm *m = h;
-    if (!m) return MVP_ERR_INPUT_NULL_POINTER;
     free(m->sum); free(m->sq); free(m->min); free(m->max);
     free(m->ref.imageData); free(m->var.imageData);
     free(m);
@@ -60,7 +58,7 @@ int mvpTrainVariationModel(void *h, const MvpImage *imgs, int num)
 {
     Vm *m = h;
     int i, k, n;
-    if (!m || !imgs) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!m) return MVP_ERR_INPUT_NULL_POINTER;
     for (k = 0; k < num; k++)
         if (!same_size(m, &imgs[k])) return MVP_ERR_INPUT_CONTROL_VALUE;
     n = m->w * m->h;
@@ -86,7 +84,7 @@ int mvpPrepareVariationModel(void *h, const unsigned char *absThr, int absNum, c
 {
     Vm *m = h;
     int i, n;
-    if (!m || !absThr || !varThr) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!m) return MVP_ERR_INPUT_NULL_POINTER;
     if (absNum < 1 || varNum < 1) return MVP_ERR_INPUT_CONTROL_VALUE;
     n = m->w * m->h;
     for (i = 0; i < n; i++) {
@@ -118,7 +116,7 @@ int mvpPrepareDirectVariationModel(MvpImage *refImage, MvpImage *varImage, void 
 static int compare(Vm *m, const MvpImage *img, MvpImage *resMask, int dark, int light)
 {
     int i, n, ret;
-    if (!m || !resMask) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!m) return MVP_ERR_INPUT_NULL_POINTER;
     if (!m->prepared) return MVP_ERR_CONFIG_CONTROL_VALUE;
     if (!same_size(m, img)) return MVP_ERR_INPUT_CONTROL_VALUE;
     if ((ret = mvp_image_alloc(resMask, m->w, m->h, 1))) return ret;
@@ -137,7 +135,6 @@ int mvpCompareVariationModel(void *h, MvpImage *image, MvpImage *resMask)
 
 int mvpCompareExtVariationModel(void *h, MvpImage *image, MvpImage *resMask, const char *mode)
 {
-    if (!mode) return MVP_ERR_INPUT_NULL_POINTER;
     if (!strcmp(mode, "light")) return compare(h, image, resMask, 0, 1);
     if (!strcmp(mode, "dark")) return compare(h, image, resMask, 1, 0);
     if (!strcmp(mode, "absolute")) return compare(h, image, resMask, 1, 1);
@@ -148,7 +145,7 @@ int mvpGetThreshImagesVariationModel(void *h, MvpImage *minImage, MvpImage *maxI
 {
     Vm *m = h;
     size_t n;
-    if (!m || !minImage || !maxImage) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!m) return MVP_ERR_INPUT_NULL_POINTER;
     if (!m->prepared) return MVP_ERR_CONFIG_CONTROL_VALUE;
     n = (size_t)m->w * m->h;
     mvp_image_alloc(minImage, m->w, m->h, 1);
@@ -162,7 +159,7 @@ int mvpGetThreshImagesVariationModel(void *h, MvpImage *minImage, MvpImage *maxI
 int mvpGetVariationModel(void *h, MvpImage **refImage, MvpImage **varImage)
 {
     Vm *m = h;
-    if (!m || !refImage || !varImage) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!m) return MVP_ERR_INPUT_NULL_POINTER;
     *refImage = &m->ref;
     *varImage = &m->var;
     return MVP_OK;

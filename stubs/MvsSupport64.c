@@ -14,7 +14,6 @@ typedef struct { MvpRoiChannelParam ch; MvpImage mask; } RoiTool;
 int mvpRoiCreate(void **handle, MvpRoiChannelParam *p)
 {
     RoiTool *t;
-    if (!handle || !p) return MVP_ERR_INPUT_NULL_POINTER;
     if (p->width <= 0 || p->height <= 0) return MVP_ERR_INPUT_CONTROL_VALUE;
     t = calloc(1, sizeof(RoiTool));
     t->ch = *p;
@@ -26,7 +25,7 @@ int mvpRoiProcessExt(void *h, MvpRoiProcessParamEx *p, MvpRoiResult *res)
 {
     RoiTool *t = h;
     int w, hh, r, c, i, x0, y0, x1 = -1, y1 = -1;
-    if (!t || !p || !res) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!t) return MVP_ERR_INPUT_NULL_POINTER;
     w = t->ch.width; hh = t->ch.height;
     x0 = w; y0 = hh;
     mvp_image_alloc(&t->mask, w, hh, 1);
@@ -58,7 +57,6 @@ int mvpRoiProcessExt(void *h, MvpRoiProcessParamEx *p, MvpRoiResult *res)
 int mvpRoiRelease(void **handle)
 {
     RoiTool *t;
-    if (!handle) return MVP_ERR_INPUT_NULL_POINTER;
     if ((t = *handle)) {
         free(t->mask.imageData);
         free(t);
