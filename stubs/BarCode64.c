@@ -59,7 +59,6 @@ static int mvp_type(int zt)
 int mvpBcCreate(void **h, MvpBcChannelParam *p)
 {
     BcHandle *bc;
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
     if (p->imgWidth <= 0 || p->imgHeight <= 0) return MVP_ERR_INPUT_CONTROL_VALUE;
     bc = calloc(1, sizeof(BcHandle));
     bc->ch = *p;
@@ -71,14 +70,14 @@ int mvpBcCreate(void **h, MvpBcChannelParam *p)
 
 int mvpBcGetConfig(void *h, MvpBcConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *p = ((BcHandle *)h)->cfg;
     return MVP_OK;
 }
 
 int mvpBcSetConfig(void *h, MvpBcConfigParam *p)
 {
-    if (!h || !p) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     if (p->maxCodeNum < 0 || p->maxCodeNum > MAX_CODE) return MVP_ERR_CONFIG_CONTROL_VALUE;
     ((BcHandle *)h)->cfg = *p;
     return MVP_OK;
@@ -93,7 +92,7 @@ int mvpBcProcess(void *h, MvpBcProcessParam *p, MvpBcProcessResult *r)
     zbar_image_t *zi;
     const zbar_symbol_t *s;
     int i, n = 0, w, ht;
-    if (!h || !p || !r || !p->img || !p->img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h || !p->img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     im = p->img; w = im->width; ht = im->height;
     r->nBarCode = 0;
     r->pBarCode = bc->codes;
@@ -144,9 +143,8 @@ int mvpBcProcess(void *h, MvpBcProcessParam *p, MvpBcProcessResult *r)
         c->ppm = (float)minRun;
         c->edgeContrast = hi - lo;
         c->symbolIntegrity = zbar_symbol_get_quality(s);
-        /* ISO15416 items indexed by bit position: DEC 0, SC 1, MINR 5; grade from SC (A >= 70 %) */
+        /* ISO15416 items indexed by bit position: SC 1, MINR 5; grade from SC (A >= 70 %) */
         c->iso15416QE = &bc->qe[n];
-        c->iso15416QE->items[0] = 100.0f;
         c->iso15416QE->items[1] = 100.0f * (hi - lo) / 255;
         c->iso15416QE->items[5] = 100.0f * lo / 255;
         c->iso15416QE->overallGrade = c->iso15416QE->items[1] >= 70 ? 4 : c->iso15416QE->items[1] >= 55 ? 3 :
@@ -162,14 +160,13 @@ int mvpBcProcess(void *h, MvpBcProcessParam *p, MvpBcProcessResult *r)
 
 int mvpBcGetVersion(void *h, const char **v)
 {
-    if (!h || !v) return MVP_ERR_INPUT_NULL_POINTER;
+    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     *v = "BarCode64 stand-in 1.0 (zbar)";
     return MVP_OK;
 }
 
 int mvpBcRelease(void **h)
 {
-    if (!h) return MVP_ERR_INPUT_NULL_POINTER;
     free(*h);
     *h = NULL;
     return MVP_OK;
