@@ -131,7 +131,7 @@ namespace MvpAlgorithmsApi.Region
         /// <param name="min">特征最小值</param>
         /// <param name="max">特征最大值</param>
         /// <returns>错误信息</returns>
-        public ErrorInfoEnum mvpSelectGraySfea(MvpRegions regSrc, ref MvpImage imgSrc,ref MvpRegions regDst, ERegionType features,
+        public ErrorInfoEnum mvpSelectGraySfea(MvpRegions regSrc, ref MvpImage imgSrc,ref MvpRegions regDst, ERegionGrayType features,
             double min, double max)
         {
             int ret = -1;
@@ -267,7 +267,7 @@ namespace MvpAlgorithmsApi.Region
         /// <param name="width">二值化图像宽度</param>
         /// <param name="height">二值化图像高度</param>
         /// <returns></returns>
-        public ErrorInfoEnum mvpRegionToBin(MvpRegions regSrc, MvpImage imgBin, byte foregroundGray,
+        public ErrorInfoEnum mvpRegionToBin(MvpRegions regSrc, ref MvpImage imgBin, byte foregroundGray,
             byte backgroundGray,
             ref int width, ref int height)
         {
@@ -2540,9 +2540,8 @@ namespace MvpAlgorithmsApi.Region
         public ErrorInfoEnum mvpMoveRegion(MvpRegions regSrc, ref MvpRegions regMoved, int row, int column)
         {
             var ret = -1;
-            // Here, sharing is decided by comparing struct hash codes, not pRegions as in the
-            // other methods. Equal hash codes send the call through the temporary-region path.
-            if (regSrc.GetHashCode() == regMoved.GetHashCode())
+            // Source and destination sharing one buffer take the temporary-region path.
+            if (regSrc.pRegions == regMoved.pRegions && regSrc.pRegions != IntPtr.Zero)
             {
                 var tmp = new MvpRegions();
                 RegionApi.mvpCreateEmptyRegion(ref tmp);
@@ -2884,13 +2883,13 @@ namespace MvpAlgorithmsApi.Region
             IntPtr p1 = IntPtr.Zero;
             int nRegion = 0;
             int nLength = 0;
-            // The projections are sized by nLength, the projection length, not by nRegion.
+            // The horizontal projection has nRegion entries and the vertical one nLength.
             int ret = RegionApi.mvpGrayProjections(handle, ref regions, ref image, (int)mode,  ref p0, ref p1, 
                 ref nRegion, ref nLength);
             if (ret == 0)
             {
-                horProjection = new double[nLength];
-                Marshal.Copy(p0, horProjection, 0, nLength);
+                horProjection = new double[nRegion];
+                Marshal.Copy(p0, horProjection, 0, nRegion);
                 vertProjection = new double[nLength];
                 Marshal.Copy(p1, vertProjection, 0, nLength);
                 RegionApi.mvpClearBuffer(handle, p0);

@@ -15,7 +15,7 @@ namespace MvpAlgorithmsApi.Region.Params
 
         /// <summary>
         /// Frees native region memory through the handle stored in reserved[5]. pRegions is cleared
-        /// only when mvpClearRegion returns 1, so after a failed free a later Dispose retries.
+        /// only when mvpClearRegion returns 0, so after a failed free a later Dispose retries.
         /// Being a struct, only this copy is cleared.
         /// </summary>
         public void Dispose()
@@ -23,7 +23,7 @@ namespace MvpAlgorithmsApi.Region.Params
             if (pRegions != IntPtr.Zero)
             {
                 int ret = RegionApi.mvpClearRegion((IntPtr)reserved[5],this);
-                if (ret == 1)
+                if (ret == 0)
                 {
                     pRegions = IntPtr.Zero;
                 }

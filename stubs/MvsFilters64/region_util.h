@@ -1,0 +1,14 @@
+/* Helpers shared by region.c and contour.c of the MvsFilters64 stand-in (not a real engine header). */
+#ifndef REGION_UTIL_H
+#define REGION_UTIL_H
+#include "mvp_types.h"
+
+typedef struct { double r, c; } RgnPt;
+
+void *rgn_track(void *p);                 /* registers a pointer handed to C# */
+int rgn_untrack(void *p);                 /* 1 if p was registered (and is now forgotten) */
+void *rgn_buf(size_t bytes);              /* zeroed, registered, never NULL */
+int rgn_trace(const MvpRegion *g, int **rows, int **cols);   /* outer border, closed; malloc'd */
+int rgn_hull(RgnPt *p, int n, RgnPt *out);                   /* convex hull, sorts p */
+int rgn_simplify(const RgnPt *p, int n, double tol, char *keep); /* Douglas-Peucker; marks kept */
+#endif
