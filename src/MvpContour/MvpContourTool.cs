@@ -840,13 +840,12 @@ namespace MvpAlgorithmsApi.MvpContour
             }
             else
             {
-                // Only features[0] is copied into an int local, and its address is passed with
-                // features.Length. The native side therefore gets a single valid int; any further
-                // features are not passed in a contiguous buffer.
-                var features_int = (int)features[0];
+                // All features are copied into a contiguous int array, whose first element is passed
+                // with features.Length.
+                var features_int = features.Select(x => (int)x).ToArray();
                 // min[0] and max[0] assume both arrays are non-empty; an empty one throws
                 // IndexOutOfRangeException here, before the native call.
-                return (ErrorInfoEnum)MvpContourApi.mvpSelectShapeContoursXld(this.handle, ref contourSrc, ref contourDst, ref features_int,
+                return (ErrorInfoEnum)MvpContourApi.mvpSelectShapeContoursXld(this.handle, ref contourSrc, ref contourDst, ref features_int[0],
                 features.Length, operation, ref min[0], min.Length, ref max[0], max.Length);
             }
 

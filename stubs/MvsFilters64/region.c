@@ -218,6 +218,14 @@ static int region_holes(const MvpRegion *g, Regs *out)
     return n;
 }
 
+int rgn_holes(const MvpRegion *g, MvpRegion **holes)
+{
+    Regs l = { 0 };
+    if (g->nRuns) region_holes(g, &l);
+    *holes = l.g;
+    return l.n;
+}
+
 /* ---- contour, hull, simplification ---- */
 static const int DR[8] = { 0, -1, -1, -1, 0, 1, 1, 1 }, DC[8] = { -1, -1, 0, 1, 1, 1, 0, -1 };
 

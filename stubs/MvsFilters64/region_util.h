@@ -9,6 +9,7 @@ void *rgn_track(void *p);                 /* registers a pointer handed to C# */
 int rgn_untrack(void *p);                 /* 1 if p was registered (and is now forgotten) */
 void *rgn_buf(size_t bytes);              /* zeroed, registered, never NULL */
 int rgn_trace(const MvpRegion *g, int **rows, int **cols);   /* outer border, closed; malloc'd */
+int rgn_holes(const MvpRegion *g, MvpRegion **holes);               /* hole regions; malloc'd */
 int rgn_hull(RgnPt *p, int n, RgnPt *out);                   /* convex hull, sorts p */
 int rgn_simplify(const RgnPt *p, int n, double tol, char *keep); /* Douglas-Peucker; marks kept */
 #endif

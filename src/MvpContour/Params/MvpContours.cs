@@ -23,9 +23,9 @@ namespace MvpAlgorithmsApi.MvpContour.Params
 			if (pContours != IntPtr.Zero)
 			{
 				// The handle passed for clearing is taken from the last reserved slot; pContours
-				// is zeroed only when the call returns 1, so a failed clear can be retried.
+				// is zeroed only when the call returns 0, so a failed clear can be retried.
 				int ret = MvpContourApi.mvpClearContourXld(new IntPtr((long)reserved[5]), this);
-				if (ret == 1)
+				if (ret == 0)
 				{
 					this.pContours = IntPtr.Zero;
 				}
