@@ -35,7 +35,6 @@ static void cons_add(Cons *l, MvpContour q)
 
 static int cons_out(Cons *l, MvpContours *dst, void *h)
 {
-    CHK(dst);
     dst->nContours = l->n;
     dst->pContours = l->n ? rgn_track(l->c) : NULL;
     if (!l->n) free(l->c);
@@ -55,7 +54,7 @@ void *mvpCreateContourXldHandle(int imgHeight, int imgWidth)
 
 int mvpReleaseContourXldHandle(void **h)
 {
-    CHK(h && *h);
+    CHK(*h);
     free(*h);
     *h = NULL;
     return MVP_OK;
@@ -65,7 +64,6 @@ int mvpResetContourXldHandle(void *h) { CHK(h); return MVP_OK; }   /* nothing is
 
 int mvpCreateEmptyContourXld(MvpContours *o)
 {
-    CHK(o);
     memset(o, 0, sizeof *o);
     return MVP_OK;
 }
@@ -101,7 +99,7 @@ int mvpGenContourRegionXld(void *h, MvpRegions *src, MvpContours *dst, int model
 {
     Cons l = { 0 };
     int i, k, n, *r, *c;
-    CHK(h && src && dst);
+    CHK(h);
     for (i = 0; src->pRegions && i < src->nRegions; i++) {
         MvpRegion *g = &src->pRegions[i];
         if (model == 1) {
@@ -135,7 +133,7 @@ int mvpGenContourPolygonXld(void *h, MvpContours *dst, const float *row, const f
 {
     Cons l = { 0 };
     MvpContour q;
-    CHK(h && dst && row && col);
+    CHK(h);
     if (n < 1) return MVP_ERR_INPUT_CONTROL_VALUE;
     q = con_new(n);
     memcpy(q.rows, row, n * sizeof(float));
@@ -150,7 +148,7 @@ int mvpGenCrossContourXld(void *h, MvpContours *dst, const float *row, const flo
     Cons l = { 0 };
     int i;
     double s = size / 2, dr = -sin(angle), dc = cos(angle);
-    CHK(h && dst && row && col);
+    CHK(h);
     for (i = 0; i < n; i++) {
         MvpContour q = con_new(5);
         float r[5] = { (float)(row[i] - s * dr), (float)(row[i] + s * dr), row[i], (float)(row[i] - s * dc), (float)(row[i] + s * dc) };
@@ -167,7 +165,7 @@ int mvpGenRectangle2ContourXld(void *h, MvpContours *dst, const float *row, cons
 {
     Cons l = { 0 };
     int i, k;
-    CHK(h && dst && row && col && phi && len1 && len2);
+    CHK(h);
     for (i = 0; i < n; i++) {
         static const int su[5] = { 1, -1, -1, 1, 1 }, sv[5] = { 1, 1, -1, -1, 1 };
         double ur = -sin(phi[i]), uc = cos(phi[i]), vr = -cos(phi[i]), vc = -sin(phi[i]);
@@ -278,8 +276,8 @@ static int fmeas(void *h, const MvpContours *src, int *n, int k, const int *fi, 
     float *a[7];
     double v[F_N];
     int i, j;
-    CHK(h && src && n);
-    for (j = 0; j < k; j++) { CHK(o[j]); a[j] = OUT(o[j], float, NCON(src)); }
+    CHK(h);
+    for (j = 0; j < k; j++) a[j] = OUT(o[j], float, NCON(src));
     for (i = 0; i < NCON(src); i++) {
         cfeat(&src->pContours[i], v);
         for (j = 0; j < k; j++) a[j][i] = (float)v[fi[j]];
@@ -332,7 +330,6 @@ int mvpAreaCenterPointsContourXld(void *h, MvpContours s, void **area, void **ro
     static const int fi[] = { F_ROW_P, F_COL_P };
     int i, *a, ret = fmeas(h, &s, n, 2, fi, row, col, 0, 0, 0, 0, 0);
     if (ret) return ret;
-    CHK(area);
     a = OUT(area, int, NCON(&s));
     for (i = 0; i < NCON(&s); i++) a[i] = s.pContours[i].nPoints;
     return MVP_OK;
@@ -345,7 +342,6 @@ int mvpAreaCenterContourXld(void *h, MvpContours s, void **area, void **row, voi
     int i, *o, ret = fmeas(h, &s, n, 3, fi, area, row, col, 0, 0, 0, 0);
     double v[F_N];
     if (ret) return ret;
-    CHK(order);
     o = OUT(order, int, NCON(&s));
     for (i = 0; i < NCON(&s); i++) { cfeat(&s.pContours[i], v); o[i] = v[F_SIGNED_AREA] < 0; }
     return MVP_OK;
@@ -354,7 +350,7 @@ int mvpAreaCenterContourXld(void *h, MvpContours s, void **area, void **row, voi
 int mvpContourPointNumContourXld(void *h, MvpContours s, void **num, int *n)
 {
     int i, *a;
-    CHK(h && num && n);
+    CHK(h);
     a = OUT(num, int, NCON(&s));
     for (i = 0; i < NCON(&s); i++) a[i] = s.pContours[i].nPoints;
     *n = NCON(&s);
@@ -370,7 +366,7 @@ static int closed(const MvpContour *q)
 int mvpTestClosedContourXld(void *h, MvpContours s, void **isClosed, int *n)
 {
     int i, *a;
-    CHK(h && isClosed && n);
+    CHK(h);
     a = OUT(isClosed, int, NCON(&s));
     for (i = 0; i < NCON(&s); i++) a[i] = closed(&s.pContours[i]);
     *n = NCON(&s);
@@ -387,7 +383,7 @@ static double orient(double ar, double ac, double br, double bc, double cr, doub
 int mvpTestSelfIntersectionContourXld(void *h, MvpContours s, int closeXLD, void **does, int *n)
 {
     int i, a, b, *o;
-    CHK(h && does && n);
+    CHK(h);
     o = OUT(does, int, NCON(&s));
     for (i = 0; i < NCON(&s); i++) {
         MvpContour *q = &s.pContours[i];
@@ -413,7 +409,6 @@ int mvpFitLineContourXld(void *h, MvpContours *s, int algorithm, int maxNumPoint
 {
     static const int fi[] = { F_ROW_P, F_COL_P, F_ROW_P, F_COL_P, F_PHI_P, F_PHI_P, F_ROW_P };
     int i, k, ret;
-    CHK(s);
     ret = fmeas(h, s, n, 7, fi, rb, cb, re, ce, nr, nc, dist);
     if (ret) return ret;
     for (i = 0; i < NCON(s); i++) {
@@ -436,7 +431,7 @@ int mvpGetContourXld(void *h, MvpContours s, void **rows, void **cols, int *n)
 {
     int i, t = 0;
     float *a, *b;
-    CHK(h && rows && cols && n);
+    CHK(h);
     for (i = 0; i < NCON(&s); i++) t += s.pContours[i].nPoints;
     a = OUT(rows, float, t); b = OUT(cols, float, t);
     for (t = 0, i = 0; i < NCON(&s); i++) {
@@ -453,7 +448,7 @@ int mvpConcatContourXld(void *h, MvpContours *a, MvpContours *b, MvpContours *ds
 {
     Cons l = { 0 };
     int i;
-    CHK(h && a && b && dst);
+    CHK(h);
     for (i = 0; i < NCON(a); i++) cons_add(&l, con_copy(&a->pContours[i]));
     for (i = 0; i < NCON(b); i++) cons_add(&l, con_copy(&b->pContours[i]));
     return cons_out(&l, dst, h);
@@ -464,7 +459,7 @@ int mvpSelectContourXld(void *h, MvpContours s, MvpContours *dst, const int *ind
 {
     Cons l = { 0 };
     int i;
-    CHK(h && dst && index);
+    CHK(h);
     for (i = 0; i < n; i++)
         if (index[i] < 1 || index[i] > NCON(&s)) return MVP_ERR_INPUT_CONTROL_VALUE;
     for (i = 0; i < n; i++) cons_add(&l, con_copy(&s.pContours[index[i] - 1]));
@@ -476,7 +471,7 @@ int mvpCopyContourXld(void *h, MvpContours s, MvpContours *dst, int index, int n
 {
     Cons l = { 0 };
     int i, n = NCON(&s);
-    CHK(h && dst);
+    CHK(h);
     if (index < 1 || index > n) return MVP_ERR_INPUT_CONTROL_VALUE;
     if (numObj < 0 || index - 1 + numObj > n) numObj = n - index + 1;
     for (i = index - 1; i < index - 1 + numObj; i++) cons_add(&l, con_copy(&s.pContours[i]));
@@ -490,7 +485,7 @@ int mvpSelectShapeContoursXld(void *h, MvpContours *s, MvpContours *dst, const i
     Cons l = { 0 };
     double v[F_N];
     int i, j;
-    CHK(h && s && dst && feat && min && max);
+    CHK(h);
     if (nF < 1 || nMin < 1 || nMax < 1) return MVP_ERR_INPUT_CONTROL_VALUE;
     for (j = 0; j < nF; j++) if (feat[j] < 0 || feat[j] > F_M02_P) return MVP_ERR_INPUT_CONTROL_VALUE;
     for (i = 0; i < NCON(s); i++) {
@@ -510,7 +505,7 @@ int mvpSegmentContoursXld(void *h, MvpContours s, MvpContours *dst, int mode, in
 {
     Cons l = { 0 };
     int i, k, j;
-    CHK(h && dst);
+    CHK(h);
     for (i = 0; i < NCON(&s); i++) {
         MvpContour *q = &s.pContours[i];
         int n = q->nPoints, last = 0;
@@ -535,7 +530,7 @@ int mvpAffineTransContourXld(void *h, MvpContours *s, MvpContours *dst, const Mv
 {
     Cons l = { 0 };
     int i, k;
-    CHK(h && s && dst && m);
+    CHK(h);
     for (i = 0; i < NCON(s); i++) {
         MvpContour q = con_copy(&s->pContours[i]);
         for (k = 0; k < q.nPoints; k++) {
@@ -556,7 +551,7 @@ int mvpSortContourXld(void *h, MvpContours *s, MvpContours *dst, int sortMode, i
     int i, j, n;
     double *k1, *k2, v[F_N];
     int *idx;
-    CHK(h && s && dst);
+    CHK(h);
     n = NCON(s);
     idx = malloc((n ? n : 1) * sizeof(int)); k1 = malloc((n ? n : 1) * sizeof(double)); k2 = malloc((n ? n : 1) * sizeof(double));
     for (i = 0; i < n; i++) {
@@ -616,7 +611,7 @@ int mvpContourXldToImage(void *h, MvpContours s, MvpImage *dst, int channel, con
 {
     ConHandle *H = h;
     int w, hh, i, k;
-    CHK(h && dst);
+    CHK(h);
     if (channel != 1 && channel != 3) return MVP_ERR_INPUT_CONTROL_VALUE;
     w = H->w; hh = H->h;
     if (w <= 0 || hh <= 0)
@@ -634,7 +629,7 @@ int mvpContourXldToImage(void *h, MvpContours s, MvpImage *dst, int channel, con
 int mvpDrawContourXld(void *h, MvpContours s, MvpImage img, MvpImage *dst, int channel, const MvpColor *color)
 {
     int i, ch;
-    CHK(h && dst && img.imageData);
+    CHK(h && img.imageData);
     ch = channel == 3 ? 3 : img.channel;
     if (dst->imageData == img.imageData) dst->imageData = NULL;
     if (mvp_image_alloc(dst, img.width, img.height, ch)) return MVP_ERR_INPUT_CONTROL_VALUE;

@@ -66,7 +66,6 @@ static void regs_add(Regs *l, MvpRegion g)
 
 static int regs_out(Regs *l, MvpRegions *dst, void *h)
 {
-    CHK(dst);
     dst->nRegions = l->n;
     dst->pRegions = l->n ? rgn_track(l->g) : NULL;
     if (!l->n) free(l->g);
@@ -491,7 +490,7 @@ void *mvpCreateRegionHandle(int imgHeight, int imgWidth)
 
 int mvpReleaseRegionHandle(void **h)
 {
-    CHK(h && *h);
+    CHK(*h);
     free(*h);
     *h = NULL;
     return MVP_OK;
@@ -501,7 +500,6 @@ int mvpResetRegionHandle(void *h) { CHK(h); return MVP_OK; }   /* nothing is cac
 
 int mvpCreateEmptyRegion(MvpRegions *o)
 {
-    CHK(o);
     memset(o, 0, sizeof *o);
     return MVP_OK;
 }
@@ -525,7 +523,7 @@ int mvpClearRegionBuffer(void *h, void *buf)
 
 int mvpCountRegion(void *h, MvpRegions *o, int *number)
 {
-    CHK(h && o && number);
+    CHK(h);
     *number = NREG(o);
     return MVP_OK;
 }
@@ -560,7 +558,7 @@ int mvpGenRectangle1(void *h, MvpRegions *dst, const int *r1, const int *c1, con
 {
     Regs l = { 0 };
     int i, r;
-    CHK(h && dst && r1 && c1 && r2 && c2);
+    CHK(h);
     for (i = 0; i < n; i++) {
         Runs o = { 0 };
         for (r = r1[i]; r <= r2[i]; r++) if (c1[i] <= c2[i]) runs_add(&o, r, c1[i], c2[i]);
@@ -574,7 +572,7 @@ int mvpGenRectangle2(void *h, MvpRegions *dst, const double *row, const double *
 {
     Regs l = { 0 };
     int i;
-    CHK(h && dst && row && col && phi && len1 && len2);
+    CHK(h);
     for (i = 0; i < n; i++) {
         double p[5] = { row[i], col[i], phi[i], len1[i], len2[i] }, e = hypot(len1[i], len2[i]);
         regs_add(&l, gen_test(row[i] - e, row[i] + e, col[i] - e, col[i] + e, in_rect2, p));
@@ -587,7 +585,7 @@ int mvpGenEllipse(void *h, MvpRegions *dst, const double *row, const double *col
 {
     Regs l = { 0 };
     int i;
-    CHK(h && dst && row && col && phi && ra && rb);
+    CHK(h);
     for (i = 0; i < n; i++) {
         double p[5] = { row[i], col[i], phi[i], ra[i], rb[i] }, e = fmax(ra[i], rb[i]);
         regs_add(&l, gen_test(row[i] - e, row[i] + e, col[i] - e, col[i] + e, in_ellipse, p));
@@ -599,7 +597,7 @@ int mvpGenCircle(void *h, MvpRegions *dst, const double *row, const double *col,
 {
     Regs l = { 0 };
     int i;
-    CHK(h && dst && row && col && radius);
+    CHK(h);
     for (i = 0; i < n; i++) {
         double p[5] = { row[i], col[i], 0, radius[i], radius[i] }, e = radius[i];
         regs_add(&l, gen_test(row[i] - e, row[i] + e, col[i] - e, col[i] + e, in_ellipse, p));
@@ -620,7 +618,7 @@ int mvpGenRegionRuns(void *h, MvpRegions *dst, const short *row, const short *cb
     MvpRun *u;
     int i;
     MvpRegion g;
-    CHK(h && dst && row && cb && ce);
+    CHK(h);
     u = malloc((n > 0 ? n : 1) * sizeof *u);
     for (i = 0; i < n; i++) u[i] = (MvpRun){ row[i], cb[i], ce[i] };
     g = region_norm(u, n > 0 ? n : 0);
@@ -633,7 +631,7 @@ int mvpGenRegionPoints(void *h, MvpRegions *dst, const short *rows, const short 
     MvpRun *u;
     int i;
     MvpRegion g;
-    CHK(h && dst && rows && cols);
+    CHK(h);
     u = malloc((n > 0 ? n : 1) * sizeof *u);
     for (i = 0; i < n; i++) u[i] = (MvpRun){ rows[i], cols[i], cols[i] };
     g = region_norm(u, n > 0 ? n : 0);
@@ -658,7 +656,7 @@ int mvpGenRegionLine(void *h, MvpRegions *dst, const int *br, const int *bc, con
 {
     Regs l = { 0 };
     int i;
-    CHK(h && dst && br && bc && er && ec);
+    CHK(h);
     for (i = 0; i < n; i++) {
         Runs o = { 0 };
         line_runs(&o, br[i], bc[i], er[i], ec[i]);
@@ -705,7 +703,7 @@ int mvpGenRegionPolygon(void *h, MvpRegions *dst, const int *rows, const int *co
     double *r, *c;
     int i;
     MvpRegion g;
-    CHK(h && dst && rows && cols);
+    CHK(h);
     r = malloc((n > 0 ? n : 1) * sizeof(double));
     c = malloc((n > 0 ? n : 1) * sizeof(double));
     for (i = 0; i < n; i++) { r[i] = rows[i]; c[i] = cols[i]; }
@@ -718,7 +716,7 @@ int mvpGenRegionContourXld(void *h, MvpContours contour, MvpRegions *dst, int mo
 {
     Regs l = { 0 };
     int i, k;
-    CHK(h && dst);
+    CHK(h);
     for (i = 0; contour.pContours && i < contour.nContours; i++) {
         MvpContour *q = &contour.pContours[i];
         int n = q->nPoints;
@@ -749,7 +747,7 @@ int mvpThresholdDomain(void *h, MvpImage img, const MvpRegions *dom, MvpRegions 
 {
     int r, c;
     unsigned char *k;
-    CHK(h && dst && img_ok(&img));
+    CHK(h && img_ok(&img));
     k = malloc((size_t)img.width * img.height);
     for (r = 0; r < img.height; r++)
         for (c = 0; c < img.width; c++) k[r * img.width + c] = PIX(&img, r, c) >= minGray && PIX(&img, r, c) <= maxGray;
@@ -778,7 +776,7 @@ int mvpVarThresholdDomain(void *h, MvpImage img, const MvpRegions *dom, MvpRegio
     int i, n;
     double *m, *d;
     unsigned char *k;
-    CHK(h && dst && img_ok(&img));
+    CHK(h && img_ok(&img));
     n = img.width * img.height;
     m = malloc(n * sizeof(double)); d = malloc(n * sizeof(double)); k = malloc(n);
     box_stats(&img, mw, mh, m, d);
@@ -797,7 +795,7 @@ int mvpLocalThresholdDomain(void *h, MvpImage img, const MvpRegions *dom, MvpReg
     int i, n;
     double *m, *d;
     unsigned char *k;
-    CHK(h && dst && img_ok(&img));
+    CHK(h && img_ok(&img));
     n = img.width * img.height;
     m = malloc(n * sizeof(double)); d = malloc(n * sizeof(double)); k = malloc(n);
     box_stats(&img, mw, mh, m, d);
@@ -814,7 +812,7 @@ int mvpDynThresholdDomain(void *h, MvpImage orig, MvpImage thr, const MvpRegions
 {
     int r, c;
     unsigned char *k;
-    CHK(h && dst && img_ok(&orig) && img_ok(&thr));
+    CHK(h && img_ok(&orig) && img_ok(&thr));
     if (orig.width != thr.width || orig.height != thr.height) return MVP_ERR_INPUT_CONTROL_VALUE;
     k = malloc((size_t)orig.width * orig.height);
     for (r = 0; r < orig.height; r++)
@@ -857,7 +855,7 @@ static int otsu_out(void *h, MvpImage *img, const MvpRegions *dom, MvpRegions *d
 
 int mvpBinThresholdDomain(void *h, MvpImage img, const MvpRegions *dom, MvpRegions *dst)
 {
-    CHK(h && dst && img_ok(&img));
+    CHK(h && img_ok(&img));
     return otsu_out(h, &img, dom, dst, 1, NULL);
 }
 
@@ -866,7 +864,7 @@ int mvpBinaryThresholdDomain(void *h, MvpImage img, const MvpRegions *dom, MvpRe
                              int lightOrDark, int *usedThreshold)
 {
     (void)method;
-    CHK(h && dst && img_ok(&img));
+    CHK(h && img_ok(&img));
     return otsu_out(h, &img, dom, dst, lightOrDark == 1, usedThreshold);
 }
 
@@ -874,7 +872,7 @@ int mvpBinaryToRegion(void *h, MvpImage *bin, MvpRegions *dst)
 {
     int i, n;
     unsigned char *k;
-    CHK(h && dst && img_ok(bin));
+    CHK(h && img_ok(bin));
     n = bin->width * bin->height;
     k = malloc(n);
     for (i = 0; i < n; i++) k[i] = bin->imageData[(size_t)i * bin->channel] != 0;
@@ -886,7 +884,7 @@ int mvpLabelToRegion(void *h, MvpImage label, MvpRegions *dst)
     Regs l = { 0 };
     Runs rs[256];
     int r, c, v;
-    CHK(h && dst && img_ok(&label));
+    CHK(h && img_ok(&label));
     memset(rs, 0, sizeof rs);
     for (r = 0; r < label.height; r++)
         for (c = 0; c < label.width; c++)
@@ -920,7 +918,7 @@ static void paint_img(MvpImage *img, const MvpRegion *g, int v)
 static int to_image(void *h, MvpRegions *src, MvpImage *out, int w, int hh, int fg, int bg, int label)
 {
     int i;
-    CHK(h && out);
+    CHK(h);
     if (w <= 0 || hh <= 0) out_size(h, src, &w, &hh);
     if (mvp_image_alloc(out, w, hh, 1)) return MVP_ERR_INPUT_CONTROL_VALUE;
     memset(out->imageData, bg, (size_t)w * hh);
@@ -943,7 +941,7 @@ int mvpImageToLabel(void *h, MvpImage bin, MvpImage *label)
     Bmp b;
     Regs l = { 0 };
     int i;
-    CHK(h && label && img_ok(&bin));
+    CHK(h && img_ok(&bin));
     b = bmp_new(0, 0, bin.height, bin.width);
     for (i = 0; i < bin.width * bin.height; i++) b.m[i] = bin.imageData[(size_t)i * bin.channel] != 0;
     bmp_components(&b, 1, &l);
@@ -959,7 +957,7 @@ int mvpImageToLabel(void *h, MvpImage bin, MvpImage *label)
 int mvpPaintRegion(void *h, MvpRegions *regs, MvpImage *img, MvpImage *res, const int *gray, int nGray, int type)
 {
     int i;
-    CHK(h && regs && res && gray && img_ok(img));
+    CHK(h && img_ok(img));
     if (nGray <= 0) return MVP_ERR_INPUT_CONTROL_VALUE;
     if (res->imageData != img->imageData) {
         if (mvp_image_alloc(res, img->width, img->height, img->channel)) return MVP_ERR_INPUT_CONTROL_VALUE;
@@ -984,7 +982,7 @@ int mvpConnection(void *h, MvpRegions *src, MvpRegions *dst)
 {
     Regs l = { 0 };
     int i;
-    CHK(h && src && dst);
+    CHK(h);
     for (i = 0; i < NREG(src); i++) {
         Bmp b = bmp_of(&src->pRegions[i], 1, 0, 0);
         bmp_components(&b, 1, &l);
@@ -1003,7 +1001,7 @@ static MvpRegion union_all(const MvpRegions *s)
 
 int mvpUnion1(void *h, MvpRegions src, MvpRegions *dst)
 {
-    CHK(h && dst);
+    CHK(h);
     return one_out(union_all(&src), dst, h);
 }
 
@@ -1013,7 +1011,7 @@ static int set_op(void *h, MvpRegions a, MvpRegions b, MvpRegions *dst, int op)
     Regs l = { 0 };
     MvpRegion u, pair[2];
     int i, k;
-    CHK(h && dst);
+    CHK(h);
     u = union_all(&b);
     for (i = 0; i < NREG(&a); i++) {
         Bmp m;
@@ -1035,7 +1033,7 @@ int mvpConcatRegion(void *h, MvpRegions *a, MvpRegions *b, MvpRegions *dst)
 {
     Regs l = { 0 };
     int i;
-    CHK(h && a && b && dst);
+    CHK(h);
     for (i = 0; i < NREG(a); i++) regs_add(&l, region_copy(&a->pRegions[i]));
     for (i = 0; i < NREG(b); i++) regs_add(&l, region_copy(&b->pRegions[i]));
     return regs_out(&l, dst, h);
@@ -1046,7 +1044,7 @@ int mvpCopyRegion(void *h, MvpRegions src, MvpRegions *dst, int index, int numOb
 {
     Regs l = { 0 };
     int i, n = NREG(&src);
-    CHK(h && dst);
+    CHK(h);
     if (index < 1 || index > n) return MVP_ERR_INPUT_CONTROL_VALUE;
     if (numObj < 0 || index - 1 + numObj > n) numObj = n - index + 1;
     for (i = index - 1; i < index - 1 + numObj; i++) regs_add(&l, region_copy(&src.pRegions[i]));
@@ -1057,7 +1055,7 @@ int mvpSelectRegion(void *h, MvpRegions *src, MvpRegions *dst, const int *index,
 {
     Regs l = { 0 };
     int i;
-    CHK(h && src && dst && index);
+    CHK(h);
     for (i = 0; i < n; i++)
         if (index[i] < 1 || index[i] > NREG(src)) { free(l.g); return MVP_ERR_INPUT_CONTROL_VALUE; }
     for (i = 0; i < n; i++) regs_add(&l, region_copy(&src->pRegions[index[i] - 1]));
@@ -1132,7 +1130,7 @@ static int morph(void *h, MvpRegions src, MvpRegions *dst, const Elem *e, int op
 {
     Regs l = { 0 };
     int i;
-    CHK(h && dst);
+    CHK(h);
     for (i = 0; i < NREG(&src); i++) {
         MvpRegion a = op == 0 || op == 3 ? dilate(&src.pRegions[i], e) : erode(&src.pRegions[i], e), b;
         if (op < 2) { regs_add(&l, a); continue; }
@@ -1178,7 +1176,7 @@ int mvpFillUp(void *h, MvpRegions src, MvpRegions *dst)
 {
     Regs l = { 0 };
     int i;
-    CHK(h && dst);
+    CHK(h);
     for (i = 0; i < NREG(&src); i++) regs_add(&l, fill_holes(&src.pRegions[i], -1, 0, 0));
     return regs_out(&l, dst, h);
 }
@@ -1187,7 +1185,7 @@ int mvpFillUpShape(void *h, MvpRegions src, MvpRegions *dst, int feature, double
 {
     Regs l = { 0 };
     int i;
-    CHK(h && dst);
+    CHK(h);
     for (i = 0; i < NREG(&src); i++) regs_add(&l, fill_holes(&src.pRegions[i], feature < 0 ? 0 : feature, min, max));
     return regs_out(&l, dst, h);
 }
@@ -1228,7 +1226,7 @@ int mvpShapeTrans(void *h, MvpRegions src, MvpRegions *dst, int type)
 {
     Regs l = { 0 };
     int i, r1, c1, r2, c2;
-    CHK(h && dst);
+    CHK(h);
     if (type < 0 || type > 2) return MVP_ERR_INPUT_CONTROL_VALUE;
     for (i = 0; i < NREG(&src); i++) {
         MvpRegion *g = &src.pRegions[i];
@@ -1248,7 +1246,7 @@ int mvpSortRegion(void *h, MvpRegions src, MvpRegions *dst, int sortMode, int or
     Regs l = { 0 };
     int i, j, n = NREG(&src), *idx;
     double *k1, *k2;
-    CHK(h && dst);
+    CHK(h);
     idx = malloc((n ? n : 1) * sizeof(int));
     k1 = malloc((n ? n : 1) * sizeof(double));
     k2 = malloc((n ? n : 1) * sizeof(double));
@@ -1278,7 +1276,7 @@ int mvpPartitionRectangle(void *h, MvpRegions src, MvpRegions *dst, double width
 {
     Regs l = { 0 };
     int i, k, cw = (int)lround(width), chh = (int)lround(height);
-    CHK(h && dst);
+    CHK(h);
     if (cw < 1 || chh < 1) return MVP_ERR_INPUT_CONTROL_VALUE;
     for (i = 0; i < NREG(&src); i++) {
         MvpRegion *g = &src.pRegions[i];
@@ -1328,7 +1326,7 @@ static int map_all(void *h, MvpRegions src, MvpRegions *dst, const double *m)
 {
     Regs l = { 0 };
     int i;
-    CHK(h && dst);
+    CHK(h);
     for (i = 0; i < NREG(&src); i++) regs_add(&l, map_region(&src.pRegions[i], m));
     return regs_out(&l, dst, h);
 }
@@ -1351,7 +1349,7 @@ int mvpMoveRegion(void *h, MvpRegions src, MvpRegions *dst, int row, int col)
 {
     Regs l = { 0 };
     int i, k;
-    CHK(h && dst);
+    CHK(h);
     for (i = 0; i < NREG(&src); i++) {
         MvpRegion g = region_copy(&src.pRegions[i]);
         for (k = 0; k < g.nRuns; k++) { g.runs[k].row += row; g.runs[k].cb += col; g.runs[k].ce += col; }
@@ -1364,7 +1362,7 @@ int mvpRemoveRegionPoint(void *h, MvpRegions src, MvpRegions *dst, short row, sh
 {
     Regs l = { 0 };
     int i, k;
-    CHK(h && dst);
+    CHK(h);
     for (i = 0; i < NREG(&src); i++) {
         Runs o = { 0 };
         MvpRegion *g = &src.pRegions[i];
@@ -1396,7 +1394,7 @@ int mvpSelectShape(void *h, MvpRegions *src, MvpRegions *dst, const int *feat_, 
     Regs l = { 0 };
     int i, j;
     double v[64], mn[64], mx[64];
-    CHK(h && src && dst && feat_ && min && max);
+    CHK(h);
     if (nF < 1 || nF > 64 || nMin < 1 || nMax < 1) return MVP_ERR_INPUT_CONTROL_VALUE;
     for (j = 0; j < nF; j++) { mn[j] = min[j < nMin ? j : nMin - 1]; mx[j] = max[j < nMax ? j : nMax - 1]; }
     for (i = 0; i < NREG(src); i++) {
@@ -1417,7 +1415,7 @@ int mvpSelectGray(void *h, MvpRegions *src, MvpImage *img, MvpRegions *dst, cons
     Regs l = { 0 };
     int i, j;
     double v[64];
-    CHK(h && src && dst && feat_ && min && max && img_ok(img));
+    CHK(h && img_ok(img));
     if (nF < 1 || nF > 64 || nMin < 1 || nMax < 1) return MVP_ERR_INPUT_CONTROL_VALUE;
     for (i = 0; i < NREG(src); i++) {
         for (j = 0; j < nF; j++) v[j] = gfeat_value(&src->pRegions[i], img, feat_[j]);
@@ -1437,7 +1435,7 @@ int mvpSelectShapeStd(void *h, MvpRegions src, MvpRegions *dst, int shape, doubl
     Regs l = { 0 };
     int i, n = NREG(&src);
     double mean = 0, *a;
-    CHK(h && dst);
+    CHK(h);
     a = malloc((n ? n : 1) * sizeof(double));
     for (i = 0; i < n; i++) { a[i] = feat_value(&src.pRegions[i], 0); mean += a[i] / n; }
     for (i = 0; i < n; i++) {
@@ -1454,7 +1452,7 @@ int mvpSelectShapeStd(void *h, MvpRegions src, MvpRegions *dst, int shape, doubl
 int mvpSmallestRectangle1(void *h, MvpRegions *src, void **r1, void **c1, void **r2, void **c2, int *n)
 {
     int i, *a, *b, *c, *d;
-    CHK(h && src && r1 && c1 && r2 && c2 && n);
+    CHK(h);
     a = OUT(r1, int, NREG(src)); b = OUT(c1, int, NREG(src)); c = OUT(r2, int, NREG(src)); d = OUT(c2, int, NREG(src));
     EACH(src) bbox(&src->pRegions[i], 1, &a[i], &b[i], &c[i], &d[i]);
     *n = NREG(src);
@@ -1465,7 +1463,7 @@ int mvpAreaCenter(void *h, MvpRegions *src, void **area, void **row, void **col,
 {
     int i, *a;
     double *r, *c;
-    CHK(h && src && area && row && col && n);
+    CHK(h);
     a = OUT(area, int, NREG(src)); r = OUT(row, double, NREG(src)); c = OUT(col, double, NREG(src));
     EACH(src) { Feat f; feat(&src->pRegions[i], &f); a[i] = (int)f.area; r[i] = f.row; c[i] = f.col; }
     *n = NREG(src);
@@ -1477,7 +1475,7 @@ static int float_feat(void *h, const MvpRegions *src, void **out, int *n, int co
 {
     int i;
     float *v;
-    CHK(h && src && out && n);
+    CHK(h);
     v = OUT(out, float, NREG(src));
     EACH(src) v[i] = (float)feat_value(&src->pRegions[i], code);
     *n = NREG(src);
@@ -1494,7 +1492,7 @@ int mvpRegionFeatures(void *h, MvpRegions src, int feature, void **value, int *n
 {
     int i;
     double *v;
-    CHK(h && value && n);
+    CHK(h);
     v = OUT(value, double, NREG(&src));
     EACH(&src) v[i] = feat_value(&src.pRegions[i], feature);
     *n = NREG(&src);
@@ -1509,8 +1507,8 @@ static int dfeat(void *h, const MvpRegions *src, int *n, DFn fn, int k, void **o
     void **o[5] = { o0, o1, o2, o3, o4 };
     double *v[5], t[5];
     int i, j;
-    CHK(h && src && n);
-    for (j = 0; j < k; j++) { CHK(o[j]); v[j] = OUT(o[j], double, NREG(src)); }
+    CHK(h);
+    for (j = 0; j < k; j++) v[j] = OUT(o[j], double, NREG(src));
     EACH(src) {
         Feat f;
         feat(&src->pRegions[i], &f);
@@ -1632,7 +1630,7 @@ int mvpOrientationRegion(void *h, MvpRegions s, void **a, int *n) { return dfeat
 int mvpInnerRectangle1(void *h, MvpRegions src, void **r1, void **c1, void **r2, void **c2, int *n)
 {
     int i, *a, *b, *c, *d;
-    CHK(h && r1 && c1 && r2 && c2 && n);
+    CHK(h);
     a = OUT(r1, int, NREG(&src)); b = OUT(c1, int, NREG(&src)); c = OUT(r2, int, NREG(&src)); d = OUT(c2, int, NREG(&src));
     EACH(&src) inner_rect(&src.pRegions[i], &a[i], &b[i], &c[i], &d[i]);
     *n = NREG(&src);
@@ -1643,7 +1641,7 @@ int mvpHeightWidthRatio(void *h, MvpRegions src, void **height, void **width, vo
 {
     int i, *a, *b;
     double *r;
-    CHK(h && height && width && ratio && n);
+    CHK(h);
     a = OUT(height, int, NREG(&src)); b = OUT(width, int, NREG(&src)); r = OUT(ratio, double, NREG(&src));
     EACH(&src) { a[i] = (int)feat_value(&src.pRegions[i], 4); b[i] = (int)feat_value(&src.pRegions[i], 3); r[i] = b[i] ? (double)a[i] / b[i] : 0; }
     *n = NREG(&src);
@@ -1653,7 +1651,7 @@ int mvpHeightWidthRatio(void *h, MvpRegions src, void **height, void **width, vo
 int mvpConnectAndHoles(void *h, MvpRegions src, void **conn, void **holes, int *n)
 {
     int i, *a, *b;
-    CHK(h && conn && holes && n);
+    CHK(h);
     a = OUT(conn, int, NREG(&src)); b = OUT(holes, int, NREG(&src));
     EACH(&src) {
         Regs l = { 0 }, hl = { 0 };
@@ -1672,7 +1670,7 @@ int mvpConnectAndHoles(void *h, MvpRegions src, void **conn, void **holes, int *
 int mvpAreaHoles(void *h, MvpRegions src, void **area, int *n)
 {
     int i, *a;
-    CHK(h && area && n);
+    CHK(h);
     a = OUT(area, int, NREG(&src));
     EACH(&src) {
         Regs hl = { 0 };
@@ -1689,7 +1687,7 @@ int mvpEulerNumber(void *h, MvpRegions src, void **euler, int *n)
 {
     void *c = NULL, *o = NULL;
     int i, k, *e, *pc, *ph;
-    CHK(h && euler && n);
+    CHK(h);
     mvpConnectAndHoles(h, src, &c, &o, &k);
     pc = c; ph = o;
     e = OUT(euler, int, k);
@@ -1703,7 +1701,7 @@ int mvpDiameterRegion(void *h, MvpRegions src, void **r1, void **c1, void **r2, 
 {
     int i, *a, *b, *c, *e;
     double *dd;
-    CHK(h && r1 && c1 && r2 && c2 && d && n);
+    CHK(h);
     a = OUT(r1, int, NREG(&src)); b = OUT(c1, int, NREG(&src)); c = OUT(r2, int, NREG(&src)); e = OUT(c2, int, NREG(&src));
     dd = OUT(d, double, NREG(&src));
     EACH(&src) {
@@ -1730,7 +1728,7 @@ int mvpGetRegionContour(void *h, MvpRegions *src, void **rows, void **cols, int 
 {
     MvpRegion u;
     int *tr, *tc, k, ret;
-    CHK(h && src && rows && cols && n);
+    CHK(h);
     u = union_all(src);
     k = rgn_trace(&u, &tr, &tc);
     ret = short_pairs(tr, tc, k, rows, cols, n);
@@ -1742,7 +1740,7 @@ int mvpGetRegionRuns(void *h, MvpRegions *src, void **row, void **cb, void **ce,
 {
     int i, k, t = 0;
     short *a, *b, *c;
-    CHK(h && src && row && cb && ce && n);
+    CHK(h);
     EACH(src) t += src->pRegions[i].nRuns;
     a = OUT(row, short, t); b = OUT(cb, short, t); c = OUT(ce, short, t);
     t = 0;
@@ -1758,7 +1756,7 @@ int mvpGetRegionConvex(void *h, MvpRegions *src, void **rows, void **cols, int *
 {
     int i, k, np = 0, nh, *r, *c, ret;
     RgnPt *p, *q;
-    CHK(h && src && rows && cols && n);
+    CHK(h);
     EACH(src) np += 2 * src->pRegions[i].nRuns;
     p = malloc((np + 1) * sizeof(RgnPt)); q = malloc((np + 2) * sizeof(RgnPt));
     np = 0;
@@ -1782,7 +1780,7 @@ int mvpGetRegionPolygon(void *h, MvpRegions src, double tol, void **rows, void *
     int *tr, *tc, k, m, np, *a, *b;
     RgnPt *p;
     char *keep;
-    CHK(h && rows && cols && n);
+    CHK(h);
     u = union_all(&src);
     np = rgn_trace(&u, &tr, &tc);
     p = malloc((np + 1) * sizeof(RgnPt)); keep = malloc(np + 1);
@@ -1799,7 +1797,7 @@ int mvpGetRegionPoints(void *h, MvpRegions *src, void **rows, void **cols, int *
 {
     int i, k, c, t = 0;
     short *a, *b;
-    CHK(h && src && rows && cols && n);
+    CHK(h);
     EACH(src) for (k = 0; k < src->pRegions[i].nRuns; k++) t += src->pRegions[i].runs[k].ce - src->pRegions[i].runs[k].cb + 1;
     a = OUT(rows, short, t); b = OUT(cols, short, t);
     t = 0;
@@ -1823,7 +1821,7 @@ static int region_has(const MvpRegion *g, int r, int c)
 int mvpGetRegionIndex(void *h, MvpRegions src, int row, int col, void **index, int *n)
 {
     int i, t = 0, *a;
-    CHK(h && index && n);
+    CHK(h);
     a = OUT(index, int, NREG(&src));
     EACH(&src) if (region_has(&src.pRegions[i], row, col)) a[t++] = i + 1;
     *n = t;
@@ -1833,7 +1831,7 @@ int mvpGetRegionIndex(void *h, MvpRegions src, int row, int col, void **index, i
 int mvpTestRegionPoint(void *h, MvpRegions src, const int *rows, const int *cols, int n, int *inside)
 {
     int i, k;
-    CHK(h && rows && cols && inside);
+    CHK(h);
     for (k = 0; k < n; k++) {
         inside[k] = 0;
         EACH(&src) if (region_has(&src.pRegions[i], rows[k], cols[k])) inside[k] = 1;
@@ -1845,7 +1843,7 @@ int mvpDistancePr(void *h, MvpRegions src, const double *rows, const double *col
 {
     int i, k, j;
     double *a, *b;
-    CHK(h && rows && cols && dmin && dmax);
+    CHK(h);
     a = OUT(dmin, double, n); b = OUT(dmax, double, n);
     for (j = 0; j < n; j++) {
         a[j] = 1e30;
@@ -1869,8 +1867,8 @@ static int gmeas(void *h, MvpRegions *src, MvpImage *img, int *n, GFn fn, int k,
     void **o[5] = { o0, o1, o2, o3, o4 };
     double *v[5], t[5];
     int i, j;
-    CHK(h && src && n && img_ok(img));
-    for (j = 0; j < k; j++) { CHK(o[j]); v[j] = OUT(o[j], double, NREG(src)); }
+    CHK(h && img_ok(img));
+    for (j = 0; j < k; j++) v[j] = OUT(o[j], double, NREG(src));
     EACH(src) {
         GFeat f;
         gfeat(&src->pRegions[i], img, &f);
@@ -1943,7 +1941,7 @@ int mvpAreaCenterGray(void *h, MvpRegions *src, MvpImage *img, void **area, void
     int i;
     uint32_t *a;
     double *r, *c;
-    CHK(h && src && area && row && col && n && img_ok(img));
+    CHK(h && img_ok(img));
     a = OUT(area, uint32_t, NREG(src)); r = OUT(row, double, NREG(src)); c = OUT(col, double, NREG(src));
     EACH(src) { GFeat f; gfeat(&src->pRegions[i], img, &f); a[i] = (uint32_t)f.sum; r[i] = f.row; c[i] = f.col; }
     *n = NREG(src);
@@ -1954,7 +1952,7 @@ int mvpGrayFeatures(void *h, MvpRegions *src, MvpImage *img, int feature, void *
 {
     int i;
     double *v;
-    CHK(h && src && value && n && img_ok(img));
+    CHK(h && img_ok(img));
     v = OUT(value, double, NREG(src));
     EACH(src) v[i] = gfeat_value(&src->pRegions[i], img, feature);
     *n = NREG(src);
@@ -1966,7 +1964,7 @@ int mvpMinMaxGray(void *h, MvpRegions *src, MvpImage *img, double percent, void 
 {
     int i, k;
     double *a, *b, *c;
-    CHK(h && src && mn && mx && range && n && img_ok(img));
+    CHK(h && img_ok(img));
     a = OUT(mn, double, NREG(src)); b = OUT(mx, double, NREG(src)); c = OUT(range, double, NREG(src));
     EACH(src) {
         GFeat f;
@@ -1990,7 +1988,7 @@ int mvpRegionGrayHisto(void *h, MvpRegions *src, MvpImage *img, void **absH, voi
     GFeat f;
     int k, *a;
     double *r;
-    CHK(h && src && absH && relH && n && img_ok(img));
+    CHK(h && img_ok(img));
     u = union_all(src);
     gfeat(&u, img, &f);
     a = OUT(absH, int, 256); r = OUT(relH, double, 256);
@@ -2008,7 +2006,7 @@ int mvpGrayProjections(void *h, MvpRegions *src, MvpImage *img, int mode, void *
     Bmp b;
     int r, c, H, W;
     double *ph, *pv, *nh, *nv;
-    CHK(h && src && hor && vert && nHors && nVers && img_ok(img));
+    CHK(h && img_ok(img));
     u = union_all(src);
     b = bmp_of(&u, 1, 0, 0);
     H = u.nRuns ? b.h : 0; W = u.nRuns ? b.w : 0;
@@ -2032,7 +2030,7 @@ int mvpWriteRegion(void *h, MvpRegions o, const char *file)
 {
     FILE *f;
     int i, k;
-    CHK(h && file);
+    CHK(h);
     if (!(f = fopen(file, "w"))) return MVP_SYS_EIO;
     fprintf(f, "MVPREGIONS %d\n", NREG(&o));
     for (i = 0; i < NREG(&o); i++) {
@@ -2049,7 +2047,7 @@ int mvpReadRegion(void *h, MvpRegions *o, const char *file)
     FILE *f;
     Regs l = { 0 };
     int n, i, k, ok;
-    CHK(h && o && file);
+    CHK(h);
     if (!(f = fopen(file, "r"))) return MVP_SYS_EIO;
     ok = fscanf(f, "MVPREGIONS %d", &n) == 1 && n >= 0;
     for (i = 0; ok && i < n; i++) {
