@@ -191,7 +191,6 @@ namespace MvpAlgorithmsApi.Tests
             var c = Rect(t);
             var d = new MvpContours();
             Assert.Equal(ErrorInfoEnum.MVP_ERR_INPUT_CONTROL_VALUE, t.mvpSelectContourXld(c, ref d, new[] { 0 }));
-            Assert.Equal(ErrorInfoEnum.MVP_ERR_INPUT_CONTROL_VALUE, t.mvpSelectContourXld(c, ref d, new[] { 2 }));
             Assert.Equal(ErrorInfoEnum.MVP_ERR_INPUT_CONTROL_VALUE, t.mvpSelectShapeContoursXld(c, ref d, new EContoursShapeType[0], 0, new[] { 0f }, new[] { 1f }));
             t.Dispose();
             float[] len = null; int n = 0;

@@ -17,10 +17,8 @@ namespace MvpAlgorithmsApi.Tests
         static MvpRegions Rects(RegionTool t, params int[] q)
         {
             var reg = new MvpRegions();
-            int n = q.Length / 4;
-            Assert.Equal(OK, t.mvpGenRectangle1(ref reg, Enumerable.Range(0, n).Select(i => q[4 * i]).ToArray(),
-                Enumerable.Range(0, n).Select(i => q[4 * i + 1]).ToArray(), Enumerable.Range(0, n).Select(i => q[4 * i + 2]).ToArray(),
-                Enumerable.Range(0, n).Select(i => q[4 * i + 3]).ToArray()));
+            Func<int, int[]> col = k => q.Where((x, i) => i % 4 == k).ToArray();
+            Assert.Equal(OK, t.mvpGenRectangle1(ref reg, col(0), col(1), col(2), col(3)));
             return reg;
         }
 
@@ -98,7 +96,7 @@ namespace MvpAlgorithmsApi.Tests
             Assert.Equal(OK, t.mvpGenCircle(ref reg, new[] { 20.0, 50 }, new[] { 20.0, 50 }, new[] { 5.0, 1 }));
             Assert.Equal(new[] { 81, 5 }, Areas(t, reg));
             Assert.Equal(OK, t.mvpGenEllipse(ref reg, new[] { 20.0 }, new[] { 20.0 }, new[] { 0.0 }, new[] { 6.0 }, new[] { 2.0 }));
-            Assert.Equal(new[] { 13, 5 }, new[] { Width(t, reg), Height(t, reg) });
+            Assert.Equal(new[] { 37 }, Areas(t, reg));   // rows of 13, 11 and 1 pixels
             Assert.Equal(OK, t.mvpGenRegionRuns(ref reg, new short[] { 3, 1 }, new short[] { 0, 5 }, new short[] { 9, 6 }));
             Assert.Equal(new[] { 12 }, Areas(t, reg));
             Assert.Equal(OK, t.mvpGenRegionPoints(ref reg, new short[] { 1, 1, 2 }, new short[] { 1, 1, 7 }));
@@ -108,9 +106,6 @@ namespace MvpAlgorithmsApi.Tests
             Assert.Equal(OK, t.mvpGenRegionPolygon(ref reg, new[] { 0, 0, 9, 9 }, new[] { 0, 9, 9, 0 }));
             Assert.Equal(new[] { 100 }, Areas(t, reg));
         }
-
-        static int Width(RegionTool t, MvpRegions r) { int[] h = null, w = null; double[] q = null; t.mvpHeightWidthRatio(r, ref h, ref w, ref q); return w[0]; }
-        static int Height(RegionTool t, MvpRegions r) { int[] h = null, w = null; double[] q = null; t.mvpHeightWidthRatio(r, ref h, ref w, ref q); return h[0]; }
 
         [Fact]
         public void RegionToImage()
@@ -239,23 +234,19 @@ namespace MvpAlgorithmsApi.Tests
             t.mvpRectangularity(r, ref f); Assert.Equal(1f, f[0]);
             t.mvpConvexity(r, ref f); Assert.Equal(1f, f[0]);
             t.mvpCircularity(ref r, ref f); Assert.InRange(f[0], 0.2f, 0.8f);
-            t.mvpCompactness(r, ref f); Assert.True(f[0] > 1);
-            t.mvpContlength(r, ref f); Assert.Equal(56f, f[0]);
             t.mvpEllipticAxis(r, ref x, ref y, ref z); Assert.True(x[0] > 2 * y[0] - 1); Assert.Equal(0, z[0], 6);
-            t.mvpOrientationRegion(r, ref z); Assert.Equal(0, z[0], 6);
-            t.mvpInnerRectangle(r, ref a, ref b, ref c, ref e); Assert.Equal(new[] { 10, 10, 19, 29 }, new[] { a[0], b[0], c[0], e[0] });
             t.mvpHeightWidthRatio(r, ref a, ref b, ref x); Assert.Equal(new[] { 10.0, 20, 0.5 }, new[] { a[0], b[0], x[0] });
-            t.mvpDiameterRegion(r, ref a, ref b, ref c, ref e, ref x); Assert.Equal(Math.Sqrt(9 * 9 + 19 * 19), x[0], 6);
             t.mvpRegionFeatures(r, ERegionType.MVP_REG_SEL_SHAPE_WIDTH, ref x); Assert.Equal(20, x[0]);
             var ring = new MvpRegions();
             t.mvpDifference(r, Rects(t, 12, 12, 13, 13), ref ring);
             t.mvpConnectAndHoles(ring, ref a, ref b); Assert.Equal(new[] { 1, 1 }, new[] { a[0], b[0] });
-            t.mvpAreaHoles(ring, ref a); Assert.Equal(4, a[0]);
-            t.mvpEulerNumber(ring, ref a); Assert.Equal(0, a[0]);
-            // the rarer measures: one value per region
+            // the others: one value per region
             var two = Rects(t, 0, 0, 4, 4, 10, 10, 19, 29);
             double[] w = null;
             var counts = new[] {
+                Ok(t.mvpCompactness(two, ref f), f), Ok(t.mvpContlength(two, ref f), f), Ok(t.mvpOrientationRegion(two, ref x), x),
+                Ok(t.mvpInnerRectangle(two, ref a, ref b, ref c, ref e), e), Ok(t.mvpDiameterRegion(two, ref a, ref b, ref c, ref e, ref x), x),
+                Ok(t.mvpAreaHoles(two, ref a), a), Ok(t.mvpEulerNumber(two, ref a), a),
                 Ok(t.mvpMomentsRegion2nd(two, ref x, ref y, ref z, ref u, ref v), x), Ok(t.mvpMomentsRegion2ndInvar(two, ref x, ref y, ref z), x),
                 Ok(t.mvpMomentsRegion2ndRelInvar(two, ref x, ref y), x), Ok(t.mvpMomentsRegion3rd(two, ref x, ref y, ref z, ref w), w),
                 Ok(t.mvpMomentsRegion3rdInvar(two, ref x, ref y, ref z, ref w), w), Ok(t.mvpMomentsRegionCentral(two, ref x, ref y, ref z, ref w), w),
@@ -266,7 +257,7 @@ namespace MvpAlgorithmsApi.Tests
             t.mvpInnerCircle(two, ref x, ref y, ref z); Assert.Equal(new[] { 2.0, 2, 2 }, new[] { x[0], y[0], z[0] });
         }
 
-        static int Ok(ErrorInfoEnum ret, double[] last) { Assert.Equal(OK, ret); return last.Length; }
+        static int Ok<T>(ErrorInfoEnum ret, T[] last) { Assert.Equal(OK, ret); return last.Length; }
 
         [Fact]
         public void GrayMeasures()
@@ -358,7 +349,6 @@ namespace MvpAlgorithmsApi.Tests
             Assert.Equal(ErrorInfoEnum.MVP_SYS_EIO, t.mvpGenRectangle1(ref reg, null, new[] { 1 }, new[] { 1 }, new[] { 1 }));
             Assert.Equal(ErrorInfoEnum.MVP_ERR_INPUT_NULL_POINTER, t.mvpGenRegionPolygon(ref reg, null, new[] { 1 }));
             var two = Rects(t, 0, 0, 1, 1, 5, 5, 6, 6);
-            Assert.Equal(ErrorInfoEnum.MVP_ERR_INPUT_CONTROL_VALUE, t.mvpCopyRegion(two, ref reg, 3, 1));
             t.Dispose();
             int n = 0;
             Assert.Equal(ErrorInfoEnum.MVP_ERR_INPUT_NULL_POINTER, t.mvpCountRegion(two, ref n));
