@@ -1,7 +1,7 @@
 namespace MvpAlgorithmsApi.Region.Params
 {
     /// <summary>
-    /// 区域形状特征（与 stubs/mvp_types.h 一致）
+    /// 区域形状特征（与 stubs/MvsFilters64/region.c 一致）
     /// </summary>
     public enum ERegionType
     {
