@@ -540,7 +540,12 @@ namespace MvpAlgorithmsApi.SmartPredict
                 return;
             // 缓冲为空或不足时按图像大小重新分配，再将bit数组拷贝到Marshal中
             int size = bitImg.width * bitImg.height * bitImg.channel;
-            if (bitPtr == IntPtr.Zero || size > bitSize) { freeIntp(); bitPtr = Marshal.AllocHGlobal(size); bitSize = size; }
+            if (bitPtr == IntPtr.Zero || size > bitSize)
+            {
+                freeIntp();
+                bitPtr = Marshal.AllocHGlobal(size);
+                bitSize = size;
+            }
             Marshal.Copy(bitImg.imgDate, 0, bitPtr, size);
 
             // 初始化图像img
