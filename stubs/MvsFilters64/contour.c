@@ -9,9 +9,7 @@
 typedef struct { int h, w; } ConHandle;
 typedef struct { int n, cap; MvpContour *c; } Cons;
 
-#define CHK(x) do { if (!(x)) return MVP_ERR_INPUT_NULL_POINTER; } while (0)
 #define NCON(C) ((C)->pContours ? (C)->nContours : 0)
-#define OUT(pp, T, n) ((T *)(*(pp) = rgn_buf(sizeof(T) * (size_t)(n))))
 
 static MvpContour con_new(int n)
 {
@@ -187,14 +185,6 @@ enum { F_AREA, F_AREA_P, F_ROW, F_COL, F_ROW_P, F_COL_P, F_WIDTH, F_HEIGHT, F_RA
        /* extra values, not feature codes */
        F_SIGNED_AREA, F_R2ROW, F_R2COL, F_CROW, F_CCOL, F_D1R, F_D1C, F_D2R, F_D2C, F_N };
 
-static void ellipse(double a, double b, double c, double *ra, double *rb, double *phi)
-{
-    double s = sqrt((a - b) * (a - b) + 4 * c * c);
-    *ra = sqrt(2 * (a + b + s));
-    *rb = sqrt(fmax(0, 2 * (a + b - s)));
-    *phi = 0.5 * atan2(-2 * c, b - a);
-}
-
 static void cfeat(const MvpContour *q, double *v)
 {
     int n = q->nPoints, i, j, nh;
@@ -234,8 +224,8 @@ static void cfeat(const MvpContour *q, double *v)
     }
     v[F_WIDTH] = v[F_COL2] - v[F_COL1]; v[F_HEIGHT] = v[F_ROW2] - v[F_ROW1];
     v[F_RATIO] = v[F_WIDTH] > 0 ? v[F_HEIGHT] / v[F_WIDTH] : 0;
-    ellipse(v[F_M20], v[F_M02], v[F_M11], &v[F_RA], &v[F_RB], &v[F_PHI]);
-    ellipse(v[F_M20_P], v[F_M02_P], v[F_M11_P], &v[F_RA_P], &v[F_RB_P], &v[F_PHI_P]);
+    rgn_ellipse(v[F_M20], v[F_M02], v[F_M11], &v[F_RA], &v[F_RB], &v[F_PHI]);
+    rgn_ellipse(v[F_M20_P], v[F_M02_P], v[F_M11_P], &v[F_RA_P], &v[F_RB_P], &v[F_PHI_P]);
     v[F_ORIENT] = v[F_R2PHI] = v[F_PHI]; v[F_ORIENT_P] = v[F_PHI_P];
     v[F_ANISO] = v[F_RB] > 0 ? v[F_RA] / v[F_RB] : 0;
     v[F_ANISO_P] = v[F_RB_P] > 0 ? v[F_RA_P] / v[F_RB_P] : 0;

@@ -9,9 +9,7 @@
 
 typedef struct { int h, w; } RgnHandle;
 
-#define CHK(x) do { if (!(x)) return MVP_ERR_INPUT_NULL_POINTER; } while (0)
 #define NREG(R) ((R)->pRegions ? (R)->nRegions : 0)
-#define OUT(pp, T, n) ((T *)(*(pp) = rgn_buf(sizeof(T) * (size_t)(n))))
 
 /* ---- registry of pointers handed to C#: clears free only these (double clears are ignored) ---- */
 static void **live;
@@ -319,7 +317,7 @@ typedef struct {
     int r1, c1, r2, c2;
 } Feat;
 
-static void ellipse(double a, double b, double c, double *ra, double *rb, double *phi)
+void rgn_ellipse(double a, double b, double c, double *ra, double *rb, double *phi)
 {
     double s = sqrt((a - b) * (a - b) + 4 * c * c);
     *ra = sqrt(2 * (a + b + s));
@@ -342,7 +340,7 @@ static void feat(const MvpRegion *g, Feat *f)
             double dr = g->runs[k].row - f->row, dc = c - f->col;
             f->m20 += dr * dr; f->m02 += dc * dc; f->m11 += dr * dc;
         }
-    ellipse(f->m20 / f->area, f->m02 / f->area, f->m11 / f->area, &f->ra, &f->rb, &f->phi);
+    rgn_ellipse(f->m20 / f->area, f->m02 / f->area, f->m11 / f->area, &f->ra, &f->rb, &f->phi);
     cs = cos(f->phi); sn = sin(f->phi);
     pts = malloc(4 * g->nRuns * sizeof(RgnPt));
     h = malloc((4 * g->nRuns + 1) * sizeof(RgnPt));
@@ -1894,7 +1892,7 @@ static void g_ell(const MvpRegion *g, const MvpImage *m, const GFeat *f, double 
             v = PIX(m, r, c); dr = r - f->row; dc = c - f->col;
             a += v * dr * dr; b += v * dc * dc; d += v * dr * dc;
         }
-    if (f->sum > 0) ellipse(a / f->sum, b / f->sum, d / f->sum, &o[0], &o[1], &o[2]);
+    if (f->sum > 0) rgn_ellipse(a / f->sum, b / f->sum, d / f->sum, &o[0], &o[1], &o[2]);
     else o[0] = o[1] = o[2] = 0;
 }
 /* least-squares plane g = mean + alpha (r - r0) + beta (c - c0): mRow, mCol, alpha, beta, mean, deviation */

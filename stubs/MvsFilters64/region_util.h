@@ -12,4 +12,7 @@ int rgn_trace(const MvpRegion *g, int **rows, int **cols);   /* outer border, cl
 int rgn_holes(const MvpRegion *g, MvpRegion **holes);               /* hole regions; malloc'd */
 int rgn_hull(RgnPt *p, int n, RgnPt *out);                   /* convex hull, sorts p */
 int rgn_simplify(const RgnPt *p, int n, double tol, char *keep); /* Douglas-Peucker; marks kept */
+void rgn_ellipse(double a, double b, double c, double *ra, double *rb, double *phi); /* axes of 2nd moments */
+#define CHK(x) do { if (!(x)) return MVP_ERR_INPUT_NULL_POINTER; } while (0)
+#define OUT(pp, T, n) ((T *)(*(pp) = rgn_buf(sizeof(T) * (size_t)(n))))
 #endif
