@@ -2,28 +2,7 @@
  * run, not the real algorithm: 1-D codes are decoded by zbar (libzbar0), quality figures are plain
  * pixel statistics over each code's box. */
 #include <stdio.h>
-#include "mvp_types.h"
-
-/* The few zbar functions used (libzbar0 ships no header without libzbar-dev). */
-typedef struct zbar_image_scanner_s zbar_image_scanner_t;
-typedef struct zbar_image_s zbar_image_t;
-typedef struct zbar_symbol_s zbar_symbol_t;
-zbar_image_scanner_t *zbar_image_scanner_create(void);
-void zbar_image_scanner_destroy(zbar_image_scanner_t *s);
-zbar_image_t *zbar_image_create(void);
-void zbar_image_destroy(zbar_image_t *img);
-void zbar_image_set_format(zbar_image_t *img, unsigned long fourcc);
-void zbar_image_set_size(zbar_image_t *img, unsigned w, unsigned h);
-void zbar_image_set_data(zbar_image_t *img, const void *data, unsigned long len, void *cleanup);
-int zbar_scan_image(zbar_image_scanner_t *s, zbar_image_t *img);
-const zbar_symbol_t *zbar_image_first_symbol(const zbar_image_t *img);
-const zbar_symbol_t *zbar_symbol_next(const zbar_symbol_t *sym);
-int zbar_symbol_get_type(const zbar_symbol_t *sym);
-const char *zbar_symbol_get_data(const zbar_symbol_t *sym);
-int zbar_symbol_get_quality(const zbar_symbol_t *sym);
-unsigned zbar_symbol_get_loc_size(const zbar_symbol_t *sym);
-int zbar_symbol_get_loc_x(const zbar_symbol_t *sym, unsigned i);
-int zbar_symbol_get_loc_y(const zbar_symbol_t *sym, unsigned i);
+#include "mvp_zbar.h"
 
 #define MAX_CODE 200
 #define MAX_LEN 500
@@ -91,18 +70,12 @@ int mvpBcProcess(void *h, MvpBcProcessParam *p, MvpBcProcessResult *r)
     zbar_image_scanner_t *sc;
     zbar_image_t *zi;
     const zbar_symbol_t *s;
-    int i, n = 0, w, ht;
+    int n = 0, w, ht;
     if (!h || !p->img->imageData) return MVP_ERR_INPUT_NULL_POINTER;
     im = p->img; w = im->width; ht = im->height;
     r->nBarCode = 0;
     r->pBarCode = bc->codes;
-    gray = malloc((size_t)w * ht);
-    for (i = 0; i < w * ht; i++) {
-        const unsigned char *px = im->imageData + (size_t)i * im->channel;
-        gray[i] = im->channel >= 3 ? (px[0] + 2 * px[1] + px[2]) / 4 : px[0];
-        /* outside the mask counts as white background */
-        if (p->roi && p->roi->mask && p->roi->mask->imageData && !p->roi->mask->imageData[i]) gray[i] = 255;
-    }
+    gray = mz_gray(im, p->roi, 0);
     sc = zbar_image_scanner_create();
     zi = zbar_image_create();
     zbar_image_set_format(zi, 0x30303859UL); /* "Y800": 8-bit gray */
@@ -112,7 +85,6 @@ int mvpBcProcess(void *h, MvpBcProcessParam *p, MvpBcProcessResult *r)
     for (s = zbar_image_first_symbol(zi); s && n < bc->cfg.maxCodeNum; s = zbar_symbol_next(s)) {
         MvpBcCodeInfo *c = &bc->codes[n];
         int t = mvp_type(zbar_symbol_get_type(s)), x0 = w, y0 = ht, x1 = 0, y1 = 0, x, y, lo = 255, hi = 0;
-        int run = 0, minRun = w, prev = -1;
         unsigned k;
         if (!(t & bc->cfg.codeTypeMask)) continue;
         memset(c, 0, sizeof(*c));
@@ -134,21 +106,14 @@ int mvpBcProcess(void *h, MvpBcProcessParam *p, MvpBcProcessResult *r)
                 if (gray[y * w + x] < lo) lo = gray[y * w + x];
                 if (gray[y * w + x] > hi) hi = gray[y * w + x];
             }
-        /* narrowest bar or space along the middle row: pixels per module */
-        for (x = x0; x <= x1; x++) {
-            int b = gray[((y0 + y1) / 2) * w + x] * 2 < lo + hi;
-            if (b == prev) run++;
-            else { if (prev >= 0 && run < minRun) minRun = run; run = 1; prev = b; }
-        }
-        c->ppm = (float)minRun;
+        c->ppm = (float)mz_ppm(gray, w, x0, y0, x1, y1, lo, hi);
         c->edgeContrast = hi - lo;
         c->symbolIntegrity = zbar_symbol_get_quality(s);
         /* ISO15416 items indexed by bit position: SC 1, MINR 5; grade from SC (A >= 70 %) */
         c->iso15416QE = &bc->qe[n];
         c->iso15416QE->items[1] = 100.0f * (hi - lo) / 255;
         c->iso15416QE->items[5] = 100.0f * lo / 255;
-        c->iso15416QE->overallGrade = c->iso15416QE->items[1] >= 70 ? 4 : c->iso15416QE->items[1] >= 55 ? 3 :
-                                      c->iso15416QE->items[1] >= 40 ? 2 : c->iso15416QE->items[1] >= 20 ? 1 : 0;
+        c->iso15416QE->overallGrade = mz_grade(c->iso15416QE->items[1]);
         n++;
     }
     r->nBarCode = n;

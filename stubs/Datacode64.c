@@ -6,28 +6,7 @@
 #include <math.h>
 #include <stdio.h>
 #include <dmtx.h>
-#include "mvp_types.h"
-
-/* The few zbar functions used (libzbar0 ships no header without libzbar-dev). */
-typedef struct zbar_image_scanner_s zbar_image_scanner_t;
-typedef struct zbar_image_s zbar_image_t;
-typedef struct zbar_symbol_s zbar_symbol_t;
-zbar_image_scanner_t *zbar_image_scanner_create(void);
-void zbar_image_scanner_destroy(zbar_image_scanner_t *s);
-int zbar_image_scanner_set_config(zbar_image_scanner_t *s, int symbology, int config, int value);
-zbar_image_t *zbar_image_create(void);
-void zbar_image_destroy(zbar_image_t *img);
-void zbar_image_set_format(zbar_image_t *img, unsigned long fourcc);
-void zbar_image_set_size(zbar_image_t *img, unsigned w, unsigned h);
-void zbar_image_set_data(zbar_image_t *img, const void *data, unsigned long len, void *cleanup);
-int zbar_scan_image(zbar_image_scanner_t *s, zbar_image_t *img);
-const zbar_symbol_t *zbar_image_first_symbol(const zbar_image_t *img);
-const zbar_symbol_t *zbar_symbol_next(const zbar_symbol_t *sym);
-const char *zbar_symbol_get_data(const zbar_symbol_t *sym);
-unsigned zbar_symbol_get_data_length(const zbar_symbol_t *sym);
-unsigned zbar_symbol_get_loc_size(const zbar_symbol_t *sym);
-int zbar_symbol_get_loc_x(const zbar_symbol_t *sym, unsigned i);
-int zbar_symbol_get_loc_y(const zbar_symbol_t *sym, unsigned i);
+#include "mvp_zbar.h"
 
 #define MAX_CODE 100
 #define MAX_DATA 4000
@@ -58,7 +37,6 @@ static void add_code(DcHandle *dc, int *n, const unsigned char *gray, int w, int
 {
     MvpDcCodeInfo *c = &dc->codes[*n];
     int i, x, y, x0 = w, y0 = h, x1 = 0, y1 = 0, lo = 255, hi = 0, in = 0, nin = 0, out = 0, nout = 0;
-    int run = 0, minRun = w, prev = -1;
     float sc;
     if (*n >= dc->cfg.maxCodeNum || *n >= MAX_CODE || !(type & dc->cfg.codeTypeMask)) return;
     memset(c, 0, sizeof(*c));
@@ -90,13 +68,7 @@ static void add_code(DcHandle *dc, int *n, const unsigned char *gray, int w, int
                 if (v > hi) hi = v;
             } else if (x == x0 - 2 || x == x1 + 2 || y == y0 - 2 || y == y1 + 2) { out += v; nout++; }
         }
-    /* narrowest dark or light run along the middle row: pixels per module */
-    for (x = x0; x <= x1; x++) {
-        int b = gray[((y0 + y1) / 2) * w + x] * 2 < lo + hi;
-        if (b == prev) run++;
-        else { if (prev >= 0 && run < minRun) minRun = run; run = 1; prev = b; }
-    }
-    c->ppm = (float)minRun;
+    c->ppm = (float)mz_ppm(gray, w, x0, y0, x1, y1, lo, hi);
     c->edgeContrast = hi - lo;
     c->signPolarity = (nout && nin && out * nin < in * nout) ? 2 : 1; /* quiet zone darker: light on dark */
     c->signMirror = 1;  /* both decoders read normal (not mirrored) symbols only */
@@ -105,7 +77,7 @@ static void add_code(DcHandle *dc, int *n, const unsigned char *gray, int w, int
     sc = 100.0f * (hi - lo) / 255;
     c->iso15415QE = &dc->qe[*n];
     c->iso15415QE->items[0] = sc;
-    c->iso15415QE->overallGrade = sc >= 70 ? 4 : sc >= 55 ? 3 : sc >= 40 ? 2 : sc >= 20 ? 1 : 0;
+    c->iso15415QE->overallGrade = mz_grade(sc);
     c->quality = (int)sc;
     (*n)++;
 }
@@ -114,14 +86,7 @@ static void add_code(DcHandle *dc, int *n, const unsigned char *gray, int w, int
 static int decode(DcHandle *dc, const MvpImage *im, const MvpMaskRoi *roi)
 {
     int i, n = 0, w = im->width, h = im->height;
-    unsigned char *gray = malloc((size_t)w * h);
-    for (i = 0; i < w * h; i++) {
-        const unsigned char *px = im->imageData + (size_t)i * im->channel;
-        gray[i] = im->channel >= 3 ? (px[0] + 2 * px[1] + px[2]) / 4 : px[0];
-        if (dc->cfg.polarity == 2) gray[i] = 255 - gray[i];
-        /* outside the mask counts as background */
-        if (roi && roi->mask && roi->mask->imageData && !roi->mask->imageData[i]) gray[i] = 255;
-    }
+    unsigned char *gray = mz_gray(im, roi, dc->cfg.polarity == 2);
     if (dc->cfg.codeTypeMask & MVP_QR) {
         zbar_image_scanner_t *sc = zbar_image_scanner_create();
         zbar_image_t *zi = zbar_image_create();
