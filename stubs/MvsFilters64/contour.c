@@ -538,7 +538,7 @@ int mvpAffineTransContourXld(void *h, MvpContours *s, MvpContours *dst, const Mv
 int mvpSortContourXld(void *h, MvpContours *s, MvpContours *dst, int sortMode, int order, int rowOrCol)
 {
     Cons l = { 0 };
-    int i, j, n;
+    int i, n;
     double *k1, *k2, v[F_N];
     int *idx;
     CHK(h);
@@ -552,17 +552,7 @@ int mvpSortContourXld(void *h, MvpContours *s, MvpContours *dst, int sortMode, i
         k1[i] = rowOrCol ? cc : rr; k2[i] = rowOrCol ? rr : cc;
         idx[i] = i;
     }
-    for (i = 1; i < n; i++) {
-        int t = idx[i];
-        for (j = i; j > 0; j--) {
-            int a = idx[j - 1];
-            int gt = k1[a] > k1[t] || (k1[a] == k1[t] && k2[a] > k2[t]);
-            int lt = k1[a] < k1[t] || (k1[a] == k1[t] && k2[a] < k2[t]);
-            if (!(order ? gt : lt)) break;
-            idx[j] = a;
-        }
-        idx[j] = t;
-    }
+    rgn_sort_idx(k1, k2, n, order, idx);
     for (i = 0; i < n; i++) cons_add(&l, con_copy(&s->pContours[idx[i]]));
     free(idx); free(k1); free(k2);
     return cons_out(&l, dst, h);

@@ -1239,10 +1239,28 @@ int mvpShapeTrans(void *h, MvpRegions src, MvpRegions *dst, int type)
 
 /* sortMode: corner of the bounding box (0 and 1 upper left, 2 upper right, 3 lower left, 4 lower
  * right); rowOrCol 1 sorts by column first; order 1 ascending */
+/* Orders idx (0..n-1 on entry) by the key pair (k1, k2): ascending when order is 1, else descending;
+ * an insertion sort, so equal keys keep their order. */
+void rgn_sort_idx(const double *k1, const double *k2, int n, int order, int *idx)
+{
+    int i, j;
+    for (i = 1; i < n; i++) {
+        int t = idx[i];
+        for (j = i; j > 0; j--) {
+            int a = idx[j - 1];
+            int gt = k1[a] > k1[t] || (k1[a] == k1[t] && k2[a] > k2[t]);
+            int lt = k1[a] < k1[t] || (k1[a] == k1[t] && k2[a] < k2[t]);
+            if (!(order ? gt : lt)) break;
+            idx[j] = a;
+        }
+        idx[j] = t;
+    }
+}
+
 int mvpSortRegion(void *h, MvpRegions src, MvpRegions *dst, int sortMode, int order, int rowOrCol)
 {
     Regs l = { 0 };
-    int i, j, n = NREG(&src), *idx;
+    int i, n = NREG(&src), *idx;
     double *k1, *k2;
     CHK(h);
     idx = malloc((n ? n : 1) * sizeof(int));
@@ -1255,16 +1273,7 @@ int mvpSortRegion(void *h, MvpRegions src, MvpRegions *dst, int sortMode, int or
         k1[i] = rowOrCol ? cc : rr; k2[i] = rowOrCol ? rr : cc;
         idx[i] = i;
     }
-    for (i = 1; i < n; i++) {
-        int t = idx[i];
-        for (j = i; j > 0; j--) {
-            int a = idx[j - 1];
-            int gt = k1[a] > k1[t] || (k1[a] == k1[t] && k2[a] > k2[t]);
-            if (!(order ? gt : (k1[a] < k1[t] || (k1[a] == k1[t] && k2[a] < k2[t])))) break;
-            idx[j] = a;
-        }
-        idx[j] = t;
-    }
+    rgn_sort_idx(k1, k2, n, order, idx);
     for (i = 0; i < n; i++) regs_add(&l, region_copy(&src.pRegions[idx[i]]));
     free(idx); free(k1); free(k2);
     return regs_out(&l, dst, h);

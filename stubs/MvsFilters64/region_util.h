@@ -11,6 +11,7 @@ void *rgn_buf(size_t bytes);              /* zeroed, registered, never NULL */
 int rgn_trace(const MvpRegion *g, int **rows, int **cols);   /* outer border, closed; malloc'd */
 int rgn_holes(const MvpRegion *g, MvpRegion **holes);               /* hole regions; malloc'd */
 int rgn_hull(RgnPt *p, int n, RgnPt *out);                   /* convex hull, sorts p */
+void rgn_sort_idx(const double *k1, const double *k2, int n, int order, int *idx); /* by (k1, k2) */
 int rgn_simplify(const RgnPt *p, int n, double tol, char *keep); /* Douglas-Peucker; marks kept */
 void rgn_ellipse(double a, double b, double c, double *ra, double *rb, double *phi); /* axes of 2nd moments */
 #define CHK(x) do { if (!(x)) return MVP_ERR_INPUT_NULL_POINTER; } while (0)
