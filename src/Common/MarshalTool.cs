@@ -262,7 +262,7 @@ namespace MvpAlgorithmsApi.Common
         /// <returns></returns>
         public static IntPtr MarshalStructArrayToPtr(char[] _struct, int count)
         {
-            IntPtr p = Marshal.AllocHGlobal(Marshal.SizeOf(_struct[0]) * count);
+            IntPtr p = Marshal.AllocHGlobal(sizeof(char) * count);
             // 将数据copy到内存
             Marshal.Copy(_struct, 0, p, count);
 

@@ -250,9 +250,13 @@ namespace MvpAlgorithmsApi.Common
             Bitmap srcBitmap = null;
             if (bmp != null)
             {
-                // The clone keeps no link to the source bitmap, so the caller can dispose the
-                // original.
-                srcBitmap = bmp.Clone(new Rectangle(0, 0, bmp.Width, bmp.Height), PixelFormat.Format24bppRgb);
+                // The copy is drawn into a new 24-bit bitmap, so it keeps no link to the source
+                // bitmap and the caller can dispose the original.
+                srcBitmap = new Bitmap(bmp.Width, bmp.Height, PixelFormat.Format24bppRgb);
+                using (Graphics g = Graphics.FromImage(srcBitmap))
+                {
+                    g.DrawImage(bmp, new Rectangle(0, 0, bmp.Width, bmp.Height));
+                }
             }
 
             return srcBitmap;

@@ -489,12 +489,12 @@ int mvpDrawLine(MvpImage *img, MvpPoint *pt1, MvpPoint *pt2, MvpColor color, int
 
 int mvpDrawCircle(MvpImage *img, MvpPoint *center, int radius, MvpColor color, int thickness, int lineType, int shift)
 {
-    int x, y, cx, cy, rad = radius >> shift;
+    int x, y, cx, cy, rad = radius >> shift, reach = rad + (thickness > 0 ? thickness : 0) + 1;
     double d, half = (thickness < 1 ? 1 : thickness) / 2.0;
     NEED(img);
     cx = center->x >> shift; cy = center->y >> shift;
-    for (y = cy - rad - thickness; y <= cy + rad + thickness; y++)
-        for (x = cx - rad - thickness; x <= cx + rad + thickness; x++) {
+    for (y = cy - reach; y <= cy + reach; y++)
+        for (x = cx - reach; x <= cx + reach; x++) {
             d = hypot(x - cx, y - cy);
             if (thickness < 0 ? d <= rad : fabs(d - rad) <= half) put(img, x, y, color);
         }

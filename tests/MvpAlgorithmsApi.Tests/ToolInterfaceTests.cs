@@ -190,6 +190,11 @@ namespace MvpAlgorithmsApi.Tests
             Ok(tool.mvpDrawCircle(ref img, ref c, 3, new MvpColor { b = 100 }, 1, 8, 0));
             d = TestImages.Bytes(img);
             Assert.Equal((100, 100, 0), (d[10 * 20 + 13], d[7 * 20 + 10], d[10 * 20 + 11]));
+            var disc = TestImages.Gray(40, 40, (r, col) => 0);
+            var dc = new MvpPoint { x = 24, y = 26 };
+            Ok(tool.mvpDrawCircle(ref disc, ref dc, 10, white, -3, 8, 0));
+            d = TestImages.Bytes(disc);
+            Assert.Equal((255, 255, 255, 255, 0, 0), (d[16 * 40 + 24], d[36 * 40 + 24], d[26 * 40 + 14], d[26 * 40 + 34], d[15 * 40 + 24], d[26 * 40 + 35]));
 
             MvpPoint a1 = new MvpPoint { x = 0, y = 18 }, a2 = new MvpPoint { x = 10, y = 18 };
             Ok(tool.mvpDrawArrow(ref img, ref a1, ref a2, new MvpColor { b = 50 }, 1, 8, 0, 0.3));
@@ -246,6 +251,13 @@ namespace MvpAlgorithmsApi.Tests
                 MvpImage back = types.GetMvpImage(bmp, 3);
                 Assert.Equal(3, back.channel);
                 Assert.Equal(TestImages.Bytes(colour), TestImages.Bytes(back));
+            }
+            using (Bitmap argb = new Bitmap(10, 3))
+            {
+                for (int r = 0; r < 3; r++)
+                    for (int c = 0; c < 10; c++)
+                        argb.SetPixel(c, r, Color.FromArgb(200, 60 * r, 20 * c));
+                Assert.Equal(TestImages.Bytes(colour), TestImages.Bytes(types.GetMvpImage(argb, 3)));
             }
             types.DisPoseImage();
         }
