@@ -1138,20 +1138,13 @@ namespace MvpAlgorithmsApi.Region
         public ErrorInfoEnum mvpTestRegionPoint(MvpRegions regSrc, int[] rows, int[] columns, int npts,
             ref bool isInside)
         {
-            int temp = 0;
+            int[] temp = new int[Math.Max(npts, 1)];
             // ref rows[0] and columns[0] pass the array starts. npts, not the array length, sets
             // how many points are tested.
             int ret = RegionApi.mvpTestRegionPoint(handle, regSrc, ref rows[0], ref columns[0], 
-                npts, ref temp);
-            // The native result is an int flag. Any nonzero value counts as inside.
-            if (temp == 0)
-            {
-                isInside = false;
-            }
-            else
-            {
-                isInside = true;
-            }
+                npts, ref temp[0]);
+            // The native result is an int flag per point. isInside is true when every flag is nonzero.
+            isInside = temp.All(t => t != 0);
             return (ErrorInfoEnum)ret;
         }
 

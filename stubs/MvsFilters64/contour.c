@@ -576,12 +576,13 @@ static void draw(MvpImage *img, MvpContours *s, const MvpColor *col)
         for (k = 0; k < q->nPoints; k++) {
             int r0 = (int)lroundf(q->rows[k]), c0 = (int)lroundf(q->cols[k]);
             int r1 = (int)lroundf(q->rows[k + 1 < q->nPoints ? k + 1 : k]), c1 = (int)lroundf(q->cols[k + 1 < q->nPoints ? k + 1 : k]);
-            int dr = abs(r1 - r0), dc = abs(c1 - c0), sr = r0 < r1 ? 1 : -1, sc = c0 < c1 ? 1 : -1, err = dc - dr;
+            int dr = abs(r1 - r0), dc = abs(c1 - c0), sr = r0 < r1 ? 1 : -1, sc = c0 < c1 ? 1 : -1, err = dc - dr, e2;
             for (;;) {
                 put(img, r0, c0, col);
                 if (r0 == r1 && c0 == c1) break;
-                if (2 * err > -dr) { err -= dr; c0 += sc; }
-                if (2 * err < dc) { err += dc; r0 += sr; }
+                e2 = 2 * err;
+                if (e2 > -dr) { err -= dr; c0 += sc; }
+                if (e2 < dc) { err += dc; r0 += sr; }
             }
         }
     }

@@ -115,7 +115,7 @@ static int trans2(const MvpHomMat *h, const MvpPoint2D64f *s, int n, MvpPoint2D6
 }
 int mvpAffineTransPixel(const MvpHomMat *h, const MvpPoint2D64f *s, int n, MvpPoint2D64f *d) { return trans2(h, s, n, d, 0.5, 0); }
 int mvpAffineTransPoint2d(const MvpHomMat *h, const MvpPoint2D64f *s, int n, MvpPoint2D64f *d) { return trans2(h, s, n, d, 0, 0); }
-int mvpProjectiveTransPixel(const MvpHomMat *h, const MvpPoint2D64f *s, int n, MvpPoint2D64f *d) { return trans2(h, s, n, d, 0, 1); }
+int mvpProjectiveTransPixel(const MvpHomMat *h, const MvpPoint2D64f *s, int n, MvpPoint2D64f *d) { return trans2(h, s, n, d, 0.5, 1); }
 
 int mvpProjectiveTransPoint2d(const MvpHomMat *h, const MvpPoint3D64f *s, int n, MvpPoint3D64f *d)
 {

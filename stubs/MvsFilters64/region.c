@@ -639,14 +639,15 @@ int mvpGenRegionPoints(void *h, MvpRegions *dst, const short *rows, const short 
 
 static void line_runs(Runs *o, int r0, int c0, int r1, int c1)   /* Bresenham */
 {
-    int dr = abs(r1 - r0), dc = abs(c1 - c0), sr = r0 < r1 ? 1 : -1, sc = c0 < c1 ? 1 : -1, err = dc - dr;
+    int dr = abs(r1 - r0), dc = abs(c1 - c0), sr = r0 < r1 ? 1 : -1, sc = c0 < c1 ? 1 : -1, err = dc - dr, e2;
     for (;;) {
         MvpRun u = { r0, c0, c0 };
         if (o->n == o->cap) { o->cap = o->cap ? 2 * o->cap : 16; o->r = realloc(o->r, o->cap * sizeof(MvpRun)); }
         o->r[o->n++] = u;
         if (r0 == r1 && c0 == c1) break;
-        if (2 * err > -dr) { err -= dr; c0 += sc; }
-        if (2 * err < dc) { err += dc; r0 += sr; }
+        e2 = 2 * err;
+        if (e2 > -dr) { err -= dr; c0 += sc; }
+        if (e2 < dc) { err += dc; r0 += sr; }
     }
 }
 

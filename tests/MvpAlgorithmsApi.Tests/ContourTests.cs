@@ -171,12 +171,13 @@ namespace MvpAlgorithmsApi.Tests
         public void Render()
         {
             var t = new MvpContourTool(20, 30);
-            var c = Poly(t, 2, 2, 2, 12);
+            var c = Poly(t, 2, 2, 2, 12, 17, 32);
             var img = new MvpImage();
             Assert.Equal(OK, t.mvpContourXldToImage(c, ref img, 1, new MvpColor()));
             var px = TestImages.Bytes(img);
             Assert.Equal(600, px.Length);
-            Assert.Equal(new byte[] { 255, 255, 0 }, new[] { px[2 * 30 + 2], px[2 * 30 + 12], px[2 * 30 + 13] });
+            // the slanted segment (2,12)-(17,32) is drawn up to its end, clipped at column 29: one pixel a column
+            Assert.Equal(new byte[] { 255, 255, 0, 255, 255, 0 }, new[] { px[2 * 30 + 2], px[2 * 30 + 12], px[2 * 30 + 13], px[8 * 30 + 20], px[14 * 30 + 28], px[14 * 30 + 27] });
             var gray = TestImages.Gray(30, 20, (r, col) => 9);
             var dst = new MvpImage();
             Assert.Equal(OK, t.mvpDrawContourXld(c, ref gray, ref dst, 3, new MvpColor { b = 1, g = 2, r = 3 }));

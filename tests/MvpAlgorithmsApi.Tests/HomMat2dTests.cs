@@ -90,9 +90,12 @@ namespace MvpAlgorithmsApi.Tests
             tool.mvpAffineTransPixel(h, new[] { P(1, 1) }, ref dst);
             Assert.Equal(new[] { 2.5, 4 }, new[] { dst[0].x, dst[0].y });
 
+            // so does the projective one: it agrees with the affine form, and divides by w between the shifts
+            tool.mvpProjectiveTransPixel(h, new[] { P(1, 1) }, ref dst);
+            Assert.Equal(new[] { 2.5, 4 }, new[] { dst[0].x, dst[0].y });
             var proj = new MvpHomMat { m00 = 1, m11 = 1, m20 = 0.5, m22 = 1 };
-            tool.mvpProjectiveTransPixel(proj, new[] { P(2, 6) }, ref dst);
-            Assert.Equal(new[] { 1.0, 3 }, new[] { dst[0].x, dst[0].y });
+            tool.mvpProjectiveTransPixel(proj, new[] { P(1.5, 5.5) }, ref dst);
+            Assert.Equal(new[] { 0.5, 2.5 }, new[] { dst[0].x, dst[0].y });
             MvpPoint3D64f[] dst3 = null;
             tool.mvpProjectiveTransPoint2d(proj, new[] { new MvpPoint3D64f { x = 2, y = 6, z = 1 } }, ref dst3);
             Assert.Equal(new[] { 2.0, 6, 2 }, new[] { dst3[0].x, dst3[0].y, dst3[0].z });
@@ -119,8 +122,9 @@ namespace MvpAlgorithmsApi.Tests
             var proj = aff;
             proj.m20 = 0.01;
             proj.m21 = -0.02;
-            MvpPoint2D64f[] dst = null;
-            tool.mvpProjectiveTransPixel(proj, Src, ref dst);
+            MvpPoint3D64f[] dst3 = null;
+            tool.mvpProjectiveTransPoint2d(proj, Array.ConvertAll(Src, p => new MvpPoint3D64f { x = p.x, y = p.y, z = 1 }), ref dst3);
+            var dst = Array.ConvertAll(dst3, p => P(p.x / p.z, p.y / p.z));
             Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpVectorToProjHomMat2d(Src, dst, ref fit));
             AssertMat(proj, fit);
 

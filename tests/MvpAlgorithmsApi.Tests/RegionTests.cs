@@ -101,10 +101,24 @@ namespace MvpAlgorithmsApi.Tests
             Assert.Equal(new[] { 12 }, Areas(t, reg));
             Assert.Equal(OK, t.mvpGenRegionPoints(ref reg, new short[] { 1, 1, 2 }, new short[] { 1, 1, 7 }));
             Assert.Equal(new[] { 2 }, Areas(t, reg));
-            Assert.Equal(OK, t.mvpGenRegionLine(ref reg, new[] { 0, 0 }, new[] { 0, 0 }, new[] { 0, 9 }, new[] { 9, 9 }));
-            Assert.Equal(new[] { 10, 10 }, Areas(t, reg));
+            Assert.Equal(OK, t.mvpGenRegionLine(ref reg, new[] { 0, 0 }, new[] { 0, 0 }, new[] { 0, 30 }, new[] { 9, 40 }));
+            Assert.Equal(new[] { 10, 41 }, Areas(t, reg));
+            // the slanted line has one pixel a column, none further than half a pixel from (0,0)-(30,40)
+            short[] rs = null, cs = null;
+            int n = 0;
+            Assert.Equal(OK, t.mvpGenRegionLine(ref reg, new[] { 0 }, new[] { 0 }, new[] { 30 }, new[] { 40 }));
+            t.mvpGetRegionPoints(ref reg, ref rs, ref cs, ref n);
+            Assert.Equal(Enumerable.Range(0, 41), cs.Select(c => (int)c).OrderBy(c => c));
+            Assert.All(rs.Zip(cs, (r, c) => Math.Abs(r - 0.75 * c)), d => Assert.True(d <= 0.5));
             Assert.Equal(OK, t.mvpGenRegionPolygon(ref reg, new[] { 0, 0, 9, 9 }, new[] { 0, 9, 9, 0 }));
             Assert.Equal(new[] { 100 }, Areas(t, reg));
+            Assert.Equal(OK, t.mvpGenRegionPolygon(ref reg, new[] { 30, 30, 60 }, new[] { 30, 70, 30 }));
+            Assert.Equal(new[] { 651 }, Areas(t, reg));
+            bool inside = false;
+            t.mvpTestRegionPoint(reg, new[] { 45, 45 }, new[] { 30, 50 }, 2, ref inside);
+            Assert.True(inside);
+            t.mvpTestRegionPoint(reg, new[] { 45, 45 }, new[] { 50, 51 }, 2, ref inside);
+            Assert.False(inside);
         }
 
         [Fact]
