@@ -525,6 +525,12 @@ namespace MvpAlgorithmsApi.SmartPredict
             IntPtr ptrStr = IntPtr.Zero;
             //调用smartpredict函数获取灰度图
             int _pResult = SmartPredictApi.mvpSmartPredictGetLayerMaps(SmartPredictHandle, layerName,ref ptrStr, ref outshape);
+            // 成功时按outshape长度拷贝float数据
+            if (_pResult == (int)ErrorInfoEnum.MVP_OK)
+            {
+                outPutData = new float[outshape];
+                Marshal.Copy(ptrStr, outPutData, 0, outshape);
+            }
             return (ErrorInfoEnum)_pResult;
         }
 

@@ -109,6 +109,8 @@ namespace MvpAlgorithmsApi.Tests
                 int shape = 0;
                 Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpSmartPredictGetLayerMaps("gray", ref data, ref shape));
                 Assert.Equal(40 * 30, shape);
+                Assert.Equal(40 * 30, data.Length);
+                Assert.Equal(200 / 255f, data[22 * 40 + 30]);
             }
         }
 
