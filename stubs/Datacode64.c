@@ -31,12 +31,12 @@ typedef struct {
     char data[MAX_CODE][MAX_DATA + 1];
 } DcHandle;
 
-/* Adds one decoded code with its corners; the rest is measured on the gray image. */
+/* Adds one decoded code with its corners; the rest is measured on the gray image as it was given. */
 static void add_code(DcHandle *dc, int *n, const unsigned char *gray, int w, int h, int type,
                      const char *data, int len, const double cx[4], const double cy[4], int version)
 {
     MvpDcCodeInfo *c = &dc->codes[*n];
-    int i, x, y, x0 = w, y0 = h, x1 = 0, y1 = 0, lo = 255, hi = 0, in = 0, nin = 0, out = 0, nout = 0;
+    int i, k, x, y, x0 = w, y0 = h, x1 = 0, y1 = 0, lo = 255, hi = 0, in = 0, nin = 0, out = 0, nout = 0;
     float sc;
     if (*n >= dc->cfg.maxCodeNum || *n >= MAX_CODE || !(type & dc->cfg.codeTypeMask)) return;
     memset(c, 0, sizeof(*c));
@@ -55,7 +55,9 @@ static void add_code(DcHandle *dc, int *n, const unsigned char *gray, int w, int
     }
     x0 = x0 < 0 ? 0 : x0; y0 = y0 < 0 ? 0 : y0;
     x1 = x1 >= w ? w - 1 : x1; y1 = y1 >= h ? h - 1 : y1;
-    c->angle = (float)(atan2(cy[1] - cy[0], cx[1] - cx[0]) * 180 / 3.14159265358979);
+    /* along the top edge: zbar lists a QR's corners down its left side first, libdmtx along the bottom */
+    k = type == MVP_QR ? 3 : 1;
+    c->angle = (float)(atan2(cy[k] - cy[0], cx[k] - cx[0]) * 180 / 3.14159265358979);
     /* inside the box: contrast and mean; a ring 2 px outside it: the quiet zone */
     for (y = y0 - 2; y <= y1 + 2; y++)
         for (x = x0 - 2; x <= x1 + 2; x++) {
@@ -70,9 +72,11 @@ static void add_code(DcHandle *dc, int *n, const unsigned char *gray, int w, int
         }
     c->ppm = (float)mz_ppm(gray, w, x0, y0, x1, y1, lo, hi);
     c->edgeContrast = hi - lo;
-    c->signPolarity = (nout && nin && out * nin < in * nout) ? 2 : 1; /* quiet zone darker: light on dark */
-    c->signMirror = 1;  /* both decoders read normal (not mirrored) symbols only */
-    c->version = version;
+    c->signPolarity = (nout && nin && (double)out * nin < (double)in * nout) ? 2 : 1; /* quiet zone darker: light on dark */
+    /* corners turning the other way round than a normal symbol's: mirrored */
+    c->signMirror = (cx[1] - cx[0]) * (cy[2] - cy[1]) - (cy[1] - cy[0]) * (cx[2] - cx[1]) > 0 ? 2 : 1;
+    /* a QR's version from its module count: size / ppm = 17 + 4 * version */
+    c->version = type == MVP_QR ? ((int)lround(hypot(cx[1] - cx[0], cy[1] - cy[0]) / c->ppm) - 17) / 4 : version;
     /* only ISO15415 symbol contrast (item bit 0) is measured; grade A >= 70 % */
     sc = 100.0f * (hi - lo) / 255;
     c->iso15415QE = &dc->qe[*n];
@@ -86,7 +90,7 @@ static void add_code(DcHandle *dc, int *n, const unsigned char *gray, int w, int
 static int decode(DcHandle *dc, const MvpImage *im, const MvpMaskRoi *roi)
 {
     int i, n = 0, w = im->width, h = im->height;
-    unsigned char *gray = mz_gray(im, roi, dc->cfg.polarity == 2);
+    unsigned char *gray = mz_gray(im, roi, 0), *scan = dc->cfg.polarity == 2 ? mz_gray(im, roi, 1) : gray;
     if (dc->cfg.codeTypeMask & MVP_QR) {
         zbar_image_scanner_t *sc = zbar_image_scanner_create();
         zbar_image_t *zi = zbar_image_create();
@@ -95,7 +99,7 @@ static int decode(DcHandle *dc, const MvpImage *im, const MvpMaskRoi *roi)
         zbar_image_scanner_set_config(sc, 64, 0, 1);  /* ... but ZBAR_QRCODE */
         zbar_image_set_format(zi, 0x30303859UL);      /* "Y800": 8-bit gray */
         zbar_image_set_size(zi, w, h);
-        zbar_image_set_data(zi, gray, (unsigned long)w * h, NULL);
+        zbar_image_set_data(zi, scan, (unsigned long)w * h, NULL);
         zbar_scan_image(sc, zi);
         for (s = zbar_image_first_symbol(zi); s; s = zbar_symbol_next(s)) {
             double cx[4], cy[4];
@@ -110,7 +114,7 @@ static int decode(DcHandle *dc, const MvpImage *im, const MvpMaskRoi *roi)
         zbar_image_scanner_destroy(sc);
     }
     if (dc->cfg.codeTypeMask & MVP_DM) {
-        DmtxImage *di = dmtxImageCreate(gray, w, h, DmtxPack8bppK);
+        DmtxImage *di = dmtxImageCreate(scan, w, h, DmtxPack8bppK);
         DmtxDecode *dd = dmtxDecodeCreate(di, 1);
         DmtxRegion *reg;
         while (n < dc->cfg.maxCodeNum && (reg = dmtxRegionFindNext(dd, NULL))) {
@@ -131,6 +135,7 @@ static int decode(DcHandle *dc, const MvpImage *im, const MvpMaskRoi *roi)
         dmtxDecodeDestroy(&dd);
         dmtxImageDestroy(&di);
     }
+    if (scan != gray) free(scan);
     free(gray);
     return n;
 }

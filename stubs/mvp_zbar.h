@@ -41,14 +41,15 @@ static unsigned char *mz_gray(const MvpImage *im, const MvpMaskRoi *roi, int inv
     return gray;
 }
 
-/* Pixels per module: the narrowest dark or light run along the middle row of the box. */
+/* Pixels per module: the narrowest dark or light run along the middle row of the box; the runs
+ * at both ends may lie partly outside the code and are skipped. */
 static int mz_ppm(const unsigned char *gray, int w, int x0, int y0, int x1, int y1, int lo, int hi)
 {
-    int x, run = 0, minRun = w, prev = -1;
+    int x, run = 0, minRun = w, prev = -1, runs = 0;
     for (x = x0; x <= x1; x++) {
         int b = gray[((y0 + y1) / 2) * w + x] * 2 < lo + hi;
         if (b == prev) run++;
-        else { if (prev >= 0 && run < minRun) minRun = run; run = 1; prev = b; }
+        else { if (runs++ > 1 && run < minRun) minRun = run; run = 1; prev = b; }
     }
     return minRun;
 }

@@ -47,6 +47,13 @@ namespace MvpAlgorithmsApi.Tests
             });
         }
 
+        /// <summary>img twice as large and inverted: light codes on a dark ground.</summary>
+        static MvpImage LightOnDark2x(MvpImage img)
+        {
+            byte[] px = TestImages.Bytes(img);
+            return TestImages.Gray(2 * img.width, 2 * img.height, (r, c) => (byte)(255 - px[r / 2 * img.width + c / 2]));
+        }
+
         /// <summary>Shipped code images (data/) side by side, each followed by 20 white columns, as one gray MvpImage.</summary>
         static MvpImage Codes(params string[] files)
         {
@@ -99,7 +106,9 @@ namespace MvpAlgorithmsApi.Tests
                 Assert.Equal(0, result.nBarCode);
                 Assert.Empty(result.pBarCode);
 
-                Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpBcGetVersion());
+                string version = null;
+                Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpBcGetVersion(ref version));
+                Assert.False(string.IsNullOrEmpty(version));
             }
         }
 
@@ -146,9 +155,19 @@ namespace MvpAlgorithmsApi.Tests
                 Assert.InRange(dm.pPointPos.Min(p => p.x), 87 + 20, 87 + 20 + 72);
                 Assert.InRange(qr.pPointPos.Max(p => p.x), 0, 87);
                 Assert.Equal(1, dm.signPolarity);
+                Assert.Equal(0, qr.angle, 3);   // upright, like the DataMatrix
+                Assert.Equal(0, dm.angle, 3);
+                Assert.Equal(1, qr.version);    // 63 px at 3 px a module: 21 modules
+                Assert.Equal(1, qr.signMirror);
                 // The ISO15415 grade comes from its own pointer, not from the (absent) DPM one.
                 Assert.Equal(4, dm.iso15415QE.overallGrade);
                 Assert.Null(dm.dpmQE.items);
+
+                // The QR mirrored left to right is read, and reported mirrored.
+                byte[] q = TestImages.Bytes(Codes("qr.png"));
+                param.image = TestImages.Gray(107, 87, (r, c) => q[r * 107 + 106 - c]);
+                tool.mvpDcProcess(ref param, ref result);
+                Assert.Equal(2, Assert.Single(result.pDataCode).signMirror);
 
                 // No code in the next image: the previous image's codes must not remain.
                 param.image = TestImages.Gray(100, 100, (r, c) => 255);
@@ -156,7 +175,9 @@ namespace MvpAlgorithmsApi.Tests
                 Assert.Equal(0, result.nDataCode);
                 Assert.Empty(result.pDataCode);
 
-                Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpDcGetVersion());
+                string version = null;
+                Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpDcGetVersion(ref version));
+                Assert.False(string.IsNullOrEmpty(version));
             }
         }
 
@@ -168,16 +189,18 @@ namespace MvpAlgorithmsApi.Tests
             {
                 using (var trainer = new DataCodeToolEx())
                 {
-                    var sample = Codes("dm.png");
+                    var sample = LightOnDark2x(Codes("dm.png"));   // a 144 px code
                     var cfg = new MvpDcConfigParam();
                     trainer.mvpDcGetConfig(ref cfg);
+                    cfg.polarity = 2;
                     var trained = new MvpDcProcessResultEx();
                     Assert.Equal(ErrorInfoEnum.MVP_OK, trainer.mvpDcTrainning(ref sample, ref cfg, ref trained));
                     var code = Assert.Single(trained.pDataCode);
                     Assert.Equal("SN:ABCD", code.pData);
                     Assert.Equal(7, code.dataLen);
+                    Assert.Equal(8, code.ppm);      // libdmtx's box starts a pixel before the code
                     Assert.Equal(0x01, cfg.codeTypeMask);
-                    Assert.Equal(1, cfg.polarity);
+                    Assert.Equal(2, cfg.polarity);
                     Assert.Equal(ErrorInfoEnum.MVP_OK, trainer.mvpDcWriteTrained(file));
                 }
                 using (var tool = new DataCodeToolEx())
@@ -187,7 +210,7 @@ namespace MvpAlgorithmsApi.Tests
                     tool.mvpDcGetConfig(ref cfg);
                     Assert.Equal(0x01, cfg.codeTypeMask);
                     // Trained for DataMatrix only: the QR code beside it is not read.
-                    var param = new MvpDcProcessParamEx { image = Codes("qr.png", "dm.png") };
+                    var param = new MvpDcProcessParamEx { image = LightOnDark2x(Codes("qr.png", "dm.png")) };
                     var result = new MvpDcProcessResultEx();
                     tool.mvpDcProcess(ref param, ref result);
                     Assert.Equal("SN:ABCD", Assert.Single(result.pDataCode).pData);

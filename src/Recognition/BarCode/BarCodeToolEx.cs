@@ -15,7 +15,6 @@ namespace MvpAlgorithmsApi.Recognition.BarCode
     {
 
         private IntPtr handle = IntPtr.Zero;
-        private IntPtr version = IntPtr.Zero;
         private bool _IsDisposed = false;
 
         private int _width = 0;
@@ -243,12 +242,16 @@ namespace MvpAlgorithmsApi.Recognition.BarCode
         /// get version
         /// </summary>
         /// <returns></returns>
-        public ErrorInfoEnum mvpBcGetVersion()
+        public ErrorInfoEnum mvpBcGetVersion(ref string version)
         {
-            
-            int status = BarCodeApi.mvpBcGetVersion(handle, ref version);
+            IntPtr ptr = IntPtr.Zero;
+            int status = BarCodeApi.mvpBcGetVersion(handle, ref ptr);
 
             ErrorInfoEnum StatusEnum = (ErrorInfoEnum)status;
+            if (StatusEnum == ErrorInfoEnum.MVP_SYS_OK)
+            {
+                version = Marshal.PtrToStringAnsi(ptr);
+            }
             return StatusEnum;
         }
         /// <summary>

@@ -16,7 +16,6 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
     public class DataCodeToolEx : IDisposable
     {
         private IntPtr handle = IntPtr.Zero;
-        private IntPtr version = IntPtr.Zero;
 
         private bool _IsDisposed = false;
         private int _height = 0;
@@ -236,12 +235,16 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
         /// get version
         /// </summary>
         /// <returns></returns>
-        public ErrorInfoEnum mvpDcGetVersion()
+        public ErrorInfoEnum mvpDcGetVersion(ref string version)
         {
-
-            int status = DataCodeApi.mvpDcGetVersion(handle, ref version);
+            IntPtr ptr = IntPtr.Zero;
+            int status = DataCodeApi.mvpDcGetVersion(handle, ref ptr);
 
             ErrorInfoEnum StatusEnum = (ErrorInfoEnum)status;
+            if (StatusEnum == ErrorInfoEnum.MVP_SYS_OK)
+            {
+                version = Marshal.PtrToStringAnsi(ptr);
+            }
             return StatusEnum;
         }
         /// <summary>
