@@ -637,6 +637,8 @@ namespace MvpAlgorithmsApi.Region
             Marshal.Copy(columnBegin, 0, p1, columnBegin.Length);
             IntPtr p2 = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(short)) * columnEnd.Length);
             Marshal.Copy(columnEnd, 0, p2, columnEnd.Length);
+            // The HGlobal buffers are kept here, because the native call replaces p, p1 and p2.
+            IntPtr h = p, h1 = p1, h2 = p2;
             int nRun = 0;
             // The pointers are passed by ref, so on success p, p1 and p2 refer to buffers written
             // by the native call, and nRun holds the run count.
@@ -656,6 +658,9 @@ namespace MvpAlgorithmsApi.Region
                 RegionApi.mvpClearBuffer(handle, p1);
                 RegionApi.mvpClearBuffer(handle, p2);
             }
+            Marshal.FreeHGlobal(h);
+            Marshal.FreeHGlobal(h1);
+            Marshal.FreeHGlobal(h2);
             return (ErrorInfoEnum)ret;
         }
 
@@ -1253,8 +1258,8 @@ namespace MvpAlgorithmsApi.Region
             if (ret != 0) return (ErrorInfoEnum)ret;
             compact = new float[nRegions];
             if (nRegions == 0) return (ErrorInfoEnum)ret;
-            // This method returns straight after the copy, without an mvpClearBuffer call on p.
             compact = MarshalTool.MarshalPtrToStructArray<float>(p, nRegions).ToArray();
+            ret = RegionApi.mvpClearBuffer(handle, p);
             return (ErrorInfoEnum)ret;
         }
 
@@ -1507,7 +1512,6 @@ namespace MvpAlgorithmsApi.Region
             var nRegions = 0;
             var ret = RegionApi.mvpMomentsRegionCentralInvar(handle, regSrc, ref pm21, ref pm12, ref pm03, ref pm30,
                 ref nRegions);
-            // This method returns right after copying, without releasing the four native buffers.
             if (ret != 0) return (ErrorInfoEnum)ret;
             m21 = new double[nRegions];
             m12 = new double[nRegions];
@@ -1517,6 +1521,10 @@ namespace MvpAlgorithmsApi.Region
             m12 = MarshalTool.MarshalPtrToStructArray<double>(pm12, nRegions).ToArray();
             m03 = MarshalTool.MarshalPtrToStructArray<double>(pm03, nRegions).ToArray();
             m30 = MarshalTool.MarshalPtrToStructArray<double>(pm30, nRegions).ToArray();
+            RegionApi.mvpClearBuffer(handle, pm21);
+            RegionApi.mvpClearBuffer(handle, pm12);
+            RegionApi.mvpClearBuffer(handle, pm03);
+            RegionApi.mvpClearBuffer(handle, pm30);
             return (ErrorInfoEnum)ret;
         }
 
@@ -1940,6 +1948,7 @@ namespace MvpAlgorithmsApi.Region
             {
                 ret = RegionApi.mvpThresholdDomain(handle, image, p_regSrc, ref regDst, minGray, maxGray);
             }
+            Marshal.FreeCoTaskMem(p_regSrc);
             return (ErrorInfoEnum)ret;
         }
 
@@ -2048,6 +2057,7 @@ namespace MvpAlgorithmsApi.Region
                     stdDevScale, absThreshold,
                     (int)lightOrDark);
             }
+            Marshal.FreeCoTaskMem(p_regSrc);
             return (ErrorInfoEnum)ret;
         }
 
@@ -2089,11 +2099,13 @@ namespace MvpAlgorithmsApi.Region
                         (int)lightOrDark);
                     regDst = tmp;
                     RegionApi.mvpClearRegion(new IntPtr(regSrc.reserved[5]), regSrc);
+                    Marshal.FreeCoTaskMem(p_regSrc);
                     return (ErrorInfoEnum)ret1;
                 }
                 var ret = RegionApi.mvpLocalThresholdDomain(handle, image, p_regSrc, ref regDst, maskWidth,
                         maskHeight, stdDevScale,
                         (int)lightOrDark);
+                Marshal.FreeCoTaskMem(p_regSrc);
                 return (ErrorInfoEnum)ret;
             }
         }
@@ -2141,6 +2153,7 @@ namespace MvpAlgorithmsApi.Region
                     ret = RegionApi.mvpDynThresholdDomain(handle, imgOrig, imgThreshold, p_regSrc, ref regDst, offset,
                         (int)lightOrDark);
                 }
+                Marshal.FreeCoTaskMem(p_regSrc);
                 return (ErrorInfoEnum)ret;
             }
             
@@ -2180,6 +2193,7 @@ namespace MvpAlgorithmsApi.Region
             {
                 ret = RegionApi.mvpBinThresholdDomain(handle, image, p_regSrc, ref regDst);
             }
+            Marshal.FreeCoTaskMem(p_regSrc);
             return (ErrorInfoEnum)ret;
         }
 
@@ -2228,6 +2242,7 @@ namespace MvpAlgorithmsApi.Region
                 ret = RegionApi.mvpBinaryThresholdDomain(handle, image, p_regSrc, ref regDst, (int)method,
                     (int)lightOrDark, ref usedThreshold);
             }
+            Marshal.FreeCoTaskMem(p_regSrc);
             return (ErrorInfoEnum)ret;
         }
 
