@@ -1561,9 +1561,10 @@ namespace MvpAlgorithmsApi.Region
             var pW = IntPtr.Zero;
             var pR = IntPtr.Zero;
             var nRegions = 0;
-            // This method does not check the native result before marshalling. The returned code
-            // comes from the last buffer release.
+            // A native failure is returned before marshalling. On success the returned code comes
+            // from the last buffer release.
             var ret = RegionApi.mvpHeightWidthRatio(handle, regSrc, ref pH, ref pW, ref pR, ref nRegions);
+            if (ret != 0) return (ErrorInfoEnum)ret;
             height = new int[nRegions];
             width = new int[nRegions];
             ratio = new double[nRegions];

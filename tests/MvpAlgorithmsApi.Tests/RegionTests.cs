@@ -366,6 +366,8 @@ namespace MvpAlgorithmsApi.Tests
             t.Dispose();
             int n = 0;
             Assert.Equal(ErrorInfoEnum.MVP_ERR_INPUT_NULL_POINTER, t.mvpCountRegion(two, ref n));
+            int[] hh = null, ww = null; double[] ratio = null;
+            Assert.Equal(ErrorInfoEnum.MVP_ERR_INPUT_NULL_POINTER, t.mvpHeightWidthRatio(two, ref hh, ref ww, ref ratio));
         }
     }
 }
