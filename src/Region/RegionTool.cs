@@ -99,9 +99,9 @@ namespace MvpAlgorithmsApi.Region
             int ret = -1;
             // When source and destination share the same pRegions buffer, the native call would
             // write into the data it is still reading. So the result goes into a fresh region, and
-            // the source is cleared afterwards. This overload does not exclude a zero pointer, so
-            // two empty regions also take this path.
-            if (regSrc.pRegions == regDst.pRegions)
+            // the source is cleared afterwards. Two empty regions share no buffer and go straight to
+            // the native call.
+            if (regSrc.pRegions == regDst.pRegions && regSrc.pRegions != IntPtr.Zero)
             {
                 var tmp = new MvpRegions();
                 // The temporary region comes straight from the native API, so reserved[5] is not
