@@ -151,12 +151,10 @@ namespace MvpAlgorithmsApi.Recognition.BarCode
             // A handle is sized for one image size, so an image larger in either dimension
             // recreates it. Example: a handle made for 1280x960 given a 1280x1024 image is rebuilt
             // at 1280x1024.
+            int status = 0;
             if(paramEx.img.height > _height || paramEx.img.width > _width)
             {
                 MvpBcChannelParam bcParam = new MvpBcChannelParam();
-
-                _height = paramEx.img.height;
-                _width = paramEx.img.width;
 
                 bcParam.imgHeight = paramEx.img.height;
                 bcParam.imgWidth = paramEx.img.width;
@@ -167,13 +165,22 @@ namespace MvpAlgorithmsApi.Recognition.BarCode
                 mvpBcGetConfig(ref bcConfig);
 
                 // The old pointer is kept because create overwrites the handle field; it is
-                // released only after the new handle has its settings.
+                // released only after the new handle has its settings. A failed create keeps the
+                // old handle and sizes, and its status is returned without processing.
                 IntPtr old_handle = handle;
-                mvpBcCreate(ref bcParam);
-                mvpBcSetConfig(ref bcConfig);
-                BarCodeApi.mvpBcRelease(ref old_handle);
+                status = (int)mvpBcCreate(ref bcParam);
+                if (status == 0)
+                {
+                    _height = paramEx.img.height;
+                    _width = paramEx.img.width;
+                    mvpBcSetConfig(ref bcConfig);
+                    BarCodeApi.mvpBcRelease(ref old_handle);
+                }
             }
-            int status = BarCodeApi.mvpBcProcess(handle, ref param, ref resultt);
+            if (status == 0)
+            {
+                status = BarCodeApi.mvpBcProcess(handle, ref param, ref resultt);
+            }
 
             // The count is copied even when it is zero, in which case the list below is empty.
             result.nBarCode  = resultt.nBarCode;

@@ -111,6 +111,7 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
 
             // A larger image in either dimension needs a handle sized for it. Example: a handle
             // made for 640x480 given a 640x512 image is rebuilt at 640x512.
+            int status = 0;
             if (paramEx.image.height > _height || paramEx.image.width > _width)
             {
                 MvpDcChannelParam channelParam = new MvpDcChannelParam();
@@ -123,14 +124,18 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
                 mvpDcGetConfig(ref dcConfig);
 
                 // The old pointer is saved because create overwrites the handle field; it is
-                // released only after the settings are copied.
+                // released only after the settings are copied. A failed create keeps the old
+                // handle and sizes, and its status is returned without processing.
                 IntPtr old_handle = handle;
-                mvpDcCreate(ref channelParam);
-                mvpDcSetConfig(ref dcConfig);
-                DataCodeApi.mvpDcRelease(ref old_handle);
+                status = (int)mvpDcCreate(ref channelParam);
+                if (status == 0)
+                {
+                    mvpDcSetConfig(ref dcConfig);
+                    DataCodeApi.mvpDcRelease(ref old_handle);
 
-                _height = paramEx.image.height;
-                _width = paramEx.image.width;
+                    _height = paramEx.image.height;
+                    _width = paramEx.image.width;
+                }
             }
 
 
@@ -175,7 +180,10 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
             // result
             MvpDcProcessResult result = new MvpDcProcessResult();
 
-           int status = DataCodeApi.mvpDcProcess(handle, ref param, ref result);
+            if (status == 0)
+            {
+                status = DataCodeApi.mvpDcProcess(handle, ref param, ref result);
+            }
 
             ErrorInfoEnum StatusEnum = (ErrorInfoEnum)status;
 
