@@ -27,7 +27,7 @@ typedef struct {
     MvpDcChannelParam ch;
     MvpDcConfigParam cfg;
     MvpDcCodeInfo codes[MAX_CODE];
-    MvpQeItems qe[MAX_CODE];
+    MvpQeItems qe[MAX_CODE], semi[MAX_CODE];
     char data[MAX_CODE][MAX_DATA + 1];
 } DcHandle;
 
@@ -77,11 +77,16 @@ static void add_code(DcHandle *dc, int *n, const unsigned char *gray, int w, int
     c->signMirror = (cx[1] - cx[0]) * (cy[2] - cy[1]) - (cy[1] - cy[0]) * (cx[2] - cx[1]) > 0 ? 2 : 1;
     /* a QR's version from its module count: size / ppm = 17 + 4 * version */
     c->version = type == MVP_QR ? ((int)lround(hypot(cx[1] - cx[0], cy[1] - cy[0]) / c->ppm) - 17) / 4 : version;
-    /* only ISO15415 symbol contrast (item bit 0) is measured; grade A >= 70 % */
+    /* only symbol contrast (item bit 0) is measured, for ISO15415 and, on DataMatrix, SEMI T10;
+     * grade A >= 70 % */
     sc = 100.0f * (hi - lo) / 255;
     c->iso15415QE = &dc->qe[*n];
     c->iso15415QE->items[0] = sc;
     c->iso15415QE->overallGrade = mz_grade(sc);
+    if (type == MVP_DM) {
+        c->semiQE = &dc->semi[*n];
+        *c->semiQE = *c->iso15415QE;
+    }
     c->quality = (int)sc;
     (*n)++;
 }

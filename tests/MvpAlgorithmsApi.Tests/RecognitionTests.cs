@@ -159,8 +159,9 @@ namespace MvpAlgorithmsApi.Tests
                 Assert.Equal(0, dm.angle, 3);
                 Assert.Equal(1, qr.version);    // 63 px at 3 px a module: 21 modules
                 Assert.Equal(1, qr.signMirror);
-                // The ISO15415 grade comes from its own pointer, not from the (absent) DPM one.
+                // The ISO15415 and SEMI grades come from their own pointers, not from the (absent) DPM one.
                 Assert.Equal(4, dm.iso15415QE.overallGrade);
+                Assert.Equal(4, dm.semiQE.overallGrade);
                 Assert.Null(dm.dpmQE.items);
 
                 // The QR mirrored left to right is read, and reported mirrored.
@@ -199,9 +200,16 @@ namespace MvpAlgorithmsApi.Tests
                     Assert.Equal("SN:ABCD", code.pData);
                     Assert.Equal(7, code.dataLen);
                     Assert.Equal(8, code.ppm);      // libdmtx's box starts a pixel before the code
+                    Assert.Equal(4, code.iso15415QE.overallGrade);
+                    Assert.Equal(4, code.semiQE.overallGrade);
                     Assert.Equal(0x01, cfg.codeTypeMask);
                     Assert.Equal(2, cfg.polarity);
                     Assert.Equal(ErrorInfoEnum.MVP_OK, trainer.mvpDcWriteTrained(file));
+                    // Training again on an image with no code: the earlier code must not remain.
+                    var blank = TestImages.Gray(100, 100, (r, c) => 255);
+                    trainer.mvpDcTrainning(ref blank, ref cfg, ref trained);
+                    Assert.Equal(0, trained.nDataCode);
+                    Assert.Empty(trained.pDataCode);
                 }
                 using (var tool = new DataCodeToolEx())
                 {
