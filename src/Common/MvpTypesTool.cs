@@ -117,6 +117,8 @@ namespace MvpAlgorithmsApi.Common
             curStream.Position = bmpDataStartIndex;
             curStream.Write(newImgData, 0, newDataLength);
             curStream.Flush();
+            // The template bitmap is only needed for the BMP header and palette written above.
+            bitmap.Dispose();
             // The stream stays open because GDI+ keeps reading from the stream that backs this
             // bitmap.
             bitmap = new Bitmap(curStream);
@@ -170,13 +172,15 @@ namespace MvpAlgorithmsApi.Common
                     isGray = false;
                 }
 
-                if (channel == 3)
+                Bitmap bmp24 = null;
+                if (channel == 3 || (isGray && bmp.PixelFormat != PixelFormat.Format8bppIndexed))
                 {
                     // Any input pixel format is normalized to 24-bit so the BMP rows hold 3 bytes
-                    // per pixel.
-                    bmp = CloneToBmp24(bmp);
+                    // per pixel; a colour bitmap asked for as one channel is turned to gray below.
+                    bmp = bmp24 = CloneToBmp24(bmp);
                 }
 
+                using (bmp24)
                 using (MemoryStream stream = new MemoryStream())
                 {
                     bmp.Save(stream, ImageFormat.Bmp);
@@ -189,7 +193,7 @@ namespace MvpAlgorithmsApi.Common
                     int width = isGray == true ? w : w * 3;//当前通道的宽
                     for (int i = 1; i <= h; i++)
                     {
-                        if (isGray)
+                        if (isGray && bmp24 == null)
                         {
                             // Rows are read from the end of the stream, turning BMP's bottom-up
                             // order into top-down.
@@ -205,9 +209,17 @@ namespace MvpAlgorithmsApi.Common
                             for (int hor = 0; hor < w; hor++)
                             {
                                 stream.Read(by, 0, 3);
-                                imgData[(i - 1) * w * 3 + hor * 3] = by[0];
-                                imgData[(i - 1) * w * 3 + hor * 3 + 1] = by[1];
-                                imgData[(i - 1) * w * 3 + hor * 3 + 2] = by[2];
+                                if (isGray)
+                                {
+                                    // Gray = 0.114 B + 0.587 G + 0.299 R, rounded.
+                                    imgData[(i - 1) * w + hor] = (byte)((by[0] * 114 + by[1] * 587 + by[2] * 299 + 500) / 1000);
+                                }
+                                else
+                                {
+                                    imgData[(i - 1) * w * 3 + hor * 3] = by[0];
+                                    imgData[(i - 1) * w * 3 + hor * 3 + 1] = by[1];
+                                    imgData[(i - 1) * w * 3 + hor * 3 + 2] = by[2];
+                                }
                             }
                         }
                     }

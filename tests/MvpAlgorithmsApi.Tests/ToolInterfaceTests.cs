@@ -251,6 +251,8 @@ namespace MvpAlgorithmsApi.Tests
                 MvpImage back = types.GetMvpImage(bmp, 3);
                 Assert.Equal(3, back.channel);
                 Assert.Equal(TestImages.Bytes(colour), TestImages.Bytes(back));
+                var gray3 = TestImages.Gray(10, 3, (r, c) => (byte)((20 * c * 114 + 60 * r * 587 + 200 * 299 + 500) / 1000));
+                Assert.Equal(TestImages.Bytes(gray3), TestImages.Bytes(types.GetMvpImage(bmp, 1)));
             }
             using (Bitmap argb = new Bitmap(10, 3))
             {
