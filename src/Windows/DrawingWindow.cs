@@ -335,6 +335,8 @@ namespace MvpAlgorithmsApi.Windows
                 graphics.DrawEllipse(new Pen(Color.FromArgb(255, 255, 255), 2), new RectangleF(new PointF(rectangleWidth / 2 - 1.5F, -1.5F), new SizeF(3, 3)));
                 graphics.TranslateTransform(0, 0);
             }
+            graphics.Dispose();
+            graphics = null;
         }
 
         #endregion
@@ -715,22 +717,24 @@ namespace MvpAlgorithmsApi.Windows
         /// </summary>
         private void UpdateCircle()
         {
-            // A Graphics object is made for each frame and disposed by using. The field is left
-            // holding the disposed instance afterwards.
+            // A Graphics object and its pens are made for each frame and disposed by using. The
+            // field is left holding the disposed instance afterwards.
             using (graphics = CreateGraphics())
+            using (Pen pen = new Pen(Color.FromArgb(255, 255, 255)), pen2 = new Pen(Color.FromArgb(255, 255, 255), 2))
             { 
                 // The centre and radius are truncated to whole pixels for drawing only. The stored
                 // float values stay unchanged.
                 rectangleLeftUP.X = (float)((int)Row - (int)Radius);
                 rectangleLeftUP.Y = (float)((int)Column - (int)Radius);
-                graphics.DrawEllipse(new Pen(Color.FromArgb(255, 255, 255), 1), new RectangleF(rectangleLeftUP, new Size((int)Radius * 2, (int)Radius * 2)));
-                graphics.DrawEllipse(new Pen(Color.FromArgb(255, 255, 255), 2), new RectangleF(new PointF((float)(((int)Row) - 1), (float)(((int)Column) - 1)), new Size(2, 2)));
+                graphics.DrawEllipse(pen, new RectangleF(rectangleLeftUP, new Size((int)Radius * 2, (int)Radius * 2)));
+                graphics.DrawEllipse(pen2, new RectangleF(new PointF((float)(((int)Row) - 1), (float)(((int)Column) - 1)), new Size(2, 2)));
             }
         }
 
         private void UpdateRect1()
         {
             using (graphics = CreateGraphics())
+            using (Pen pen = new Pen(Color.FromArgb(255, 255, 255)), pen2 = new Pen(Color.FromArgb(255, 255, 255), 2))
             { 
                 // The last drawn corners are copied into the values that GetFinalRectangle1Mod
                 // returns.
@@ -738,22 +742,23 @@ namespace MvpAlgorithmsApi.Windows
                 Column1 = rectangleLeftUP.Y;
                 Row2 = rectangleRightDP.X;
                 Column2 = rectangleRightDP.Y;
-                graphics.DrawRectangle(new Pen(Color.FromArgb(255, 255, 255)), rectangleLeftUP.X, rectangleLeftUP.Y, rectangleWidth, rectangleHeight);
-                graphics.DrawRectangle(new Pen(Color.FromArgb(255, 255, 255), 2), rectangleRightDP.X - rectangleWidth / 2 - 0.5F, rectangleRightDP.Y - rectangleHeight / 2 - 0.5F, 1, 1);
+                graphics.DrawRectangle(pen, rectangleLeftUP.X, rectangleLeftUP.Y, rectangleWidth, rectangleHeight);
+                graphics.DrawRectangle(pen2, rectangleRightDP.X - rectangleWidth / 2 - 0.5F, rectangleRightDP.Y - rectangleHeight / 2 - 0.5F, 1, 1);
             }
         }
 
         private void UpdateRect2()
         {
             using (graphics = CreateGraphics())
+            using (Pen pen = new Pen(Color.FromArgb(255, 255, 255)), pen2 = new Pen(Color.FromArgb(255, 255, 255), 2))
             {
                 // Uses the same centre and rotation steps as the first drawing in Shown, so the
                 // edited shape keeps the same look as the starting one.
                 graphics.TranslateTransform(rectangleCenterP.X, rectangleCenterP.Y);
                 graphics.RotateTransform(Phi);
-                graphics.DrawRectangle(new Pen(Color.FromArgb(255, 255, 255)), 0 - rectangleWidth / 2, 0 - rectangleHeight / 2, rectangleWidth, rectangleHeight);
-                graphics.DrawEllipse(new Pen(Color.FromArgb(255, 255, 255), 2), new RectangleF(new PointF(-1, -1), new SizeF(2, 2)));
-                graphics.DrawEllipse(new Pen(Color.FromArgb(255, 255, 255), 2), new RectangleF(new PointF(rectangleWidth / 2-1.5F, -1.5F), new SizeF(3, 3)));
+                graphics.DrawRectangle(pen, 0 - rectangleWidth / 2, 0 - rectangleHeight / 2, rectangleWidth, rectangleHeight);
+                graphics.DrawEllipse(pen2, new RectangleF(new PointF(-1, -1), new SizeF(2, 2)));
+                graphics.DrawEllipse(pen2, new RectangleF(new PointF(rectangleWidth / 2-1.5F, -1.5F), new SizeF(3, 3)));
             }
         }
         #endregion
@@ -995,7 +1000,7 @@ namespace MvpAlgorithmsApi.Windows
             this.Name = "DrawingWindow";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "DrawingWindow";
-            this.TransparencyKey = System.Drawing.SystemColors.WindowText;
+            this.TransparencyKey = System.Drawing.Color.Empty;
             this.Shown += new System.EventHandler(this.DrawingWindow_Shown);
             // 窗口事件
             this.MouseDown += this.DrawimgWindow_MouseDown;

@@ -52,6 +52,15 @@ namespace MvpAlgorithmsApi.Tests
         }
 
         [Fact]
+        public void BlackImagePixelsAreNotTransparent()
+        {
+            var window = new DrawingWindow();
+            window.SetCircleMod(Image, 50, 40, 10, 0);
+            WhileShown(window.ShowWindow);
+            Assert.NotEqual(((System.Drawing.Bitmap)window.BackgroundImage).GetPixel(0, 0).ToArgb(), window.TransparencyKey.ToArgb());
+        }
+
+        [Fact]
         public void Rectangle1CornerDragResizes()
         {
             var window = new DrawingWindow();
