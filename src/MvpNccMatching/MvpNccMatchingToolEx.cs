@@ -130,9 +130,6 @@ namespace MvpAlgorithmsApi.MvpNccMatching
                 param.height = paramEx.imgSrc.height;
                 param.width = paramEx.imgSrc.width;
 
-                _Width = paramEx.imgSrc.width;
-                _Height = paramEx.imgSrc.height;
-
                 // The old handle is kept so the current config can be read from it and copied
                 // over. It is released only after the new handle is set up.
                 IntPtr oldHandle = handle;
@@ -141,6 +138,14 @@ namespace MvpAlgorithmsApi.MvpNccMatching
                 MvpNccMatchingApi.mvpNccGetConfig(handle, ref config);
 
                 int createResult = MvpNccMatchingApi.mvpNccCreate(ref handle, ref param);
+                // A failed create keeps the old handle and sizes, so the next call tries again.
+                if (createResult != 0)
+                {
+                    handle = oldHandle;
+                    return (ErrorInfoEnum)createResult;
+                }
+                _Width = paramEx.imgSrc.width;
+                _Height = paramEx.imgSrc.height;
 
                 // The pattern and config have to be reapplied in this order after creation.
                 // Without them the new handle would match with defaults and no template.

@@ -148,8 +148,6 @@ namespace MvpAlgorithmsApi.ShapeMatching
                 MvpAlignChannelParam param = new MvpAlignChannelParam();
                 param.width = paramEx.image.width;
                 param.height = paramEx.image.height;
-                _Width = paramEx.image.width;
-                _Height = paramEx.image.height;
 
                 // The old handle is kept so its configuration can be copied into the new channel
                 // before the old one is released. Releasing first would lose the settings.
@@ -157,6 +155,14 @@ namespace MvpAlgorithmsApi.ShapeMatching
                 MvpAlignConfigParam configParam = new MvpAlignConfigParam();
                 ShapeMatchingApi.mvpAlignGetConfig(handle, ref configParam);
                 int value = ShapeMatchingApi.mvpAlignCreate(ref handle, ref param);
+                // A failed create keeps the old handle and sizes, so the next call tries again.
+                if (value != 0)
+                {
+                    handle = temp;
+                    return CheckResult(ErrorInfoEnum.MVP_SYS_OK, value);
+                }
+                _Width = paramEx.image.width;
+                _Height = paramEx.image.height;
                 ShapeMatchingApi.mvpAlignSetConfig(handle, ref configParam);
                 ShapeMatchingApi.mvpAlignRelease(ref temp);
                 _LastfilePath = null;

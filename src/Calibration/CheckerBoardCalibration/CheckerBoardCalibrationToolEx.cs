@@ -126,7 +126,13 @@ namespace MvpAlgorithmsApi.Calibration.CheckerBoardCalibration
                 MvpCalibChannelParam temp = new MvpCalibChannelParam();
                 temp.width = paramEx.img.width;
                 temp.height = paramEx.img.height;
-                CalibrationApi.mvpCalibCreate(ref handle, ref temp);
+                int ret = CalibrationApi.mvpCalibCreate(ref handle, ref temp);
+                // A failed create keeps the old handle and sizes, so the next call tries again.
+                if (ret != 0)
+                {
+                    handle = tempHandle;
+                    return (ErrorInfoEnum)ret;
+                }
 
                 // 更新配置参数
                 CalibrationApi.mvpCalibSetConfig(handle, ref mvpParam);

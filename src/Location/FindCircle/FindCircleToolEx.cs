@@ -82,8 +82,6 @@ namespace MvpAlgorithmsApi.Location.FindCircle
                 param.width = paramEx.image.width;
                 param.height = paramEx.image.height;
 
-                this._Width = paramEx.image.width;
-                this._Height = paramEx.image.height;
                 // Keep the old handle and read its settings before creating the new one, because
                 // mvpFcCreate overwrites the handle field.
                 IntPtr tmphand = this.handle;
@@ -92,6 +90,14 @@ namespace MvpAlgorithmsApi.Location.FindCircle
 
                 //重置并保留当前参数
                 int ret = FindCircleApi.mvpFcCreate(ref handle, ref param);
+                // A failed create keeps the old handle and sizes, so the next call tries again.
+                if (ret != 0)
+                {
+                    this.handle = tmphand;
+                    return (ErrorInfoEnum)ret;
+                }
+                this._Width = paramEx.image.width;
+                this._Height = paramEx.image.height;
                 // Copying the saved settings onto the new handle keeps the rebuild invisible to
                 // the caller. The old handle is released only after that.
                 FindCircleApi.mvpFcSetConfig(handle, ref conparam);

@@ -96,8 +96,6 @@ namespace MvpAlgorithmsApi.Location.FindLine
                 var param = new MvpFlChannelParam();
                 param.width = paramEx.image.width;
                 param.height = paramEx.image.height;
-                this._Width = paramEx.image.width;
-                this._Height = paramEx.image.height;
 
 
                 // The old handle and its settings are saved before the field is cleared and
@@ -110,6 +108,14 @@ namespace MvpAlgorithmsApi.Location.FindLine
                 this.handle = (IntPtr.Zero);
                 //重置并保留当前参数
                 int ret = FindLineApi.mvpFlCreate(ref handle, ref param);
+                // A failed create keeps the old handle and sizes, so the next call tries again.
+                if (ret != 0)
+                {
+                    this.handle = tmphand;
+                    return (ErrorInfoEnum)ret;
+                }
+                this._Width = paramEx.image.width;
+                this._Height = paramEx.image.height;
                 FindLineApi.mvpFlSetConfig(handle, ref conparam);
                 FindLineApi.mvpFlRelease(ref tmphand);
                 if (ret == 0)

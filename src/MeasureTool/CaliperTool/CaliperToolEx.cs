@@ -125,13 +125,19 @@ namespace MvpAlgorithmsApi.MeasureTool.CaliperTool
                 MvpCpChannelParam param = new MvpCpChannelParam();
                 param.caliperWidth = paramEx.image.width;
                 param.caliperHeight = paramEx.image.height;
-                _Width = paramEx.image.width;
-                _Height = paramEx.image.height;
 
                 IntPtr temp = handle;
                 MvpCpConfigParam configParam = new MvpCpConfigParam();
                 CaliperToolApi.mvpCpGetConfig(handle, ref configParam);
                 var value = CaliperToolApi.mvpCpCreate(ref handle, ref param);
+                // A failed create keeps the old handle and sizes, so the next call tries again.
+                if (value != 0)
+                {
+                    handle = temp;
+                    return (ErrorInfoEnum)value;
+                }
+                _Width = paramEx.image.width;
+                _Height = paramEx.image.height;
                 CaliperToolApi.mvpCpSetConfig(handle, ref configParam);
                 CaliperToolApi.mvpCpRelease(ref temp);
                 if (value == 0)

@@ -126,7 +126,13 @@ namespace MvpAlgorithmsApi.Location.Blob.Params
                 MvpBlobChannelParam param = new MvpBlobChannelParam();
                 param.width = paramEx.img.width;
                 param.height = paramEx.img.height;
-                BlobApi.mvpBlobCreate(ref handle, ref param);
+                int ret = BlobApi.mvpBlobCreate(ref handle, ref param);
+                // A failed create keeps the old handle and sizes, so the next call tries again.
+                if (ret != 0)
+                {
+                    handle = tmpHandle;
+                    return (ErrorInfoEnum)ret;
+                }
 
                 BlobApi.mvpBlobSetConfig(handle, ref paramDefault);      // 重新设置配置参数
                 BlobApi.mvpBlobRelease(ref tmpHandle);                   // 释放旧句柄
