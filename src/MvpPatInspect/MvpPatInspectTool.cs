@@ -79,6 +79,7 @@ namespace MvpAlgorithmsApi.MvpPatInspect
             // name, not on the numeric value.
             IntPtr unmanagedPointer = Marshal.StringToHGlobalAnsi(mode.ToString());
             int nRes = MvpPatInspectaApi.mvpCompareExtVariationModel(handle, ref image, ref resMask, unmanagedPointer);
+            Marshal.FreeHGlobal(unmanagedPointer);
             ErrorInfoEnum enum_res = (ErrorInfoEnum)nRes;
             return enum_res;
         }
@@ -228,6 +229,7 @@ namespace MvpAlgorithmsApi.MvpPatInspect
             // takes a pointer plus a count.
             IntPtr Ptr = MarshalTool.MarshalStructArrayToPtr<MvpImage>(idealImgs, idealImgs.Count());
             int nRes = MvpPatInspectaApi.mvpTrainVariationModel(handle, Ptr, idealImgs.Count());
+            Marshal.FreeHGlobal(Ptr);
             ErrorInfoEnum enum_res = (ErrorInfoEnum)nRes;
             return enum_res;
         }

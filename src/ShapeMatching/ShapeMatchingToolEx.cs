@@ -189,12 +189,13 @@ namespace MvpAlgorithmsApi.ShapeMatching
             param1.image = MarshalTool.MarshalStructureToPtr(paramEx.image);
 
             MvpXldTotalContour param2 = new MvpXldTotalContour();
+            MvpXldContour[] contours = new MvpXldContour[0];
             // With no contours the native side receives a null contour pointer instead of an empty
             // array.
             if (paramEx.xldContour.nContour != 0)
             {
                 // The native array holds a count and a vertex pointer per contour.
-                MvpXldContour[] contours = paramEx.xldContour.contour.ConvertAll(c => new MvpXldContour { nVertex = c.nVertex, pts = MarshalTool.MarshalStructArrayToPtr(c.pts, c.nVertex) }).ToArray();
+                contours = paramEx.xldContour.contour.ConvertAll(c => new MvpXldContour { nVertex = c.nVertex, pts = MarshalTool.MarshalStructArrayToPtr(c.pts, c.nVertex) }).ToArray();
                 param2.contour = MarshalTool.MarshalStructArrayToPtr(contours, paramEx.xldContour.nContour);
             }
             else
@@ -244,6 +245,11 @@ namespace MvpAlgorithmsApi.ShapeMatching
                 resultEx.pMatching = MarshalTool.MarshalPtrToStructArray<MvpEdgeMatchingInfo>(result.pMatching, result.nMatching).ToArray();
             }
             System.Runtime.InteropServices.Marshal.FreeHGlobal(param1.image);
+            foreach (MvpXldContour c in contours)
+            {
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(c.pts);
+            }
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(param2.contour);
             System.Runtime.InteropServices.Marshal.FreeHGlobal(r);
             if (param1.maskRoi != IntPtr.Zero)
             {

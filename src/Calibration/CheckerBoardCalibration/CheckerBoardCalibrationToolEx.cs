@@ -343,12 +343,14 @@ namespace MvpAlgorithmsApi.Calibration.CheckerBoardCalibration
             }
             IntPtr imgDstPtr = IntPtr.Zero;
             imgDstPtr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(MvpImage)));
-            imgDstPtr = MarshalTool.MarshalStructureToPtr(imgDst);
+            Marshal.StructureToPtr(imgDst, imgDstPtr, false);
+            IntPtr imgDstBlock = imgDstPtr;
 
             // The native side may return a different pointer in imgDstPtr; the result is read back
-            // from whatever it points to after the call.
+            // from whatever it points to after the call, and the block allocated here is freed.
             Int32 error = CalibrationApi.mvpCalibRemap(this.handle, ref imgSrc, ref  imgDstPtr);
             imgDst = MarshalTool.MarshalPtrToStruct<MvpImage>(imgDstPtr);
+            Marshal.FreeHGlobal(imgDstBlock);
             ErrorInfoEnum err = (ErrorInfoEnum)error;
             return err;
         }

@@ -65,10 +65,9 @@ namespace MvpAlgorithmsApi.MeasureTool.CaliperTool
         }
 
         /// <summary>
-        /// The parameter shadows the field, so this releases whatever handle the caller passes, not
-        /// this instance's handle.
+        /// Releases this instance's handle.
         /// </summary>
-        public ErrorInfoEnum mvpCpRelease(ref IntPtr handle)
+        public ErrorInfoEnum mvpCpRelease()
         {
             if (handle == new IntPtr(0))
             {
