@@ -213,11 +213,15 @@ namespace MvpAlgorithmsApi.MvpNccMatching
 
             resultEx.nMatching = result2.nMatching;
 
-            // Results are copied out of native memory right away. pMatching is only assigned when
-            // there is at least one match, so otherwise it keeps its previous value.
+            // Results are copied out of native memory right away. With no match pMatching is
+            // emptied, so no earlier call's matches are left in it.
             if (result2.nMatching != 0)
             {
                 resultEx.pMatching = MarshalTool.MarshalPtrToStructArray<MvpNccMatchingInfo>(result2.pMatching, result2.nMatching).ToArray();
+            }
+            else
+            {
+                resultEx.pMatching = new MvpNccMatchingInfo[0];
             }
 
             // Every buffer allocated for the call is freed after the results have been copied. The

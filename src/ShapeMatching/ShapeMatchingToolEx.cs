@@ -237,12 +237,16 @@ namespace MvpAlgorithmsApi.ShapeMatching
             MvpAlignProcessResult result = new MvpAlignProcessResult();
             ErrorInfoEnum result2 = ErrorInfoEnum.MVP_SYS_OK;
             int ret = ShapeMatchingApi.mvpAlignProcess(handle, ref param1, ref result);
-            // Matches are copied out before the inputs are freed. pMatching is set only when at
-            // least one match exists, so with zero matches the caller keeps its previous array.
+            // Matches are copied out before the inputs are freed. With zero matches pMatching is
+            // emptied, so no earlier call's matches are left in it.
             resultEx.nMatching = result.nMatching;
             if (result.nMatching != 0)
             {
                 resultEx.pMatching = MarshalTool.MarshalPtrToStructArray<MvpEdgeMatchingInfo>(result.pMatching, result.nMatching).ToArray();
+            }
+            else
+            {
+                resultEx.pMatching = new MvpEdgeMatchingInfo[0];
             }
             System.Runtime.InteropServices.Marshal.FreeHGlobal(param1.image);
             foreach (MvpXldContour c in contours)
