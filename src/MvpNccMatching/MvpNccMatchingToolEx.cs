@@ -130,9 +130,6 @@ namespace MvpAlgorithmsApi.MvpNccMatching
                 param.height = paramEx.imgSrc.height;
                 param.width = paramEx.imgSrc.width;
 
-                _Width = paramEx.imgSrc.width;
-                _Height = paramEx.imgSrc.height;
-
                 // The old handle is kept so the current config can be read from it and copied
                 // over. It is released only after the new handle is set up.
                 IntPtr oldHandle = handle;
@@ -141,6 +138,14 @@ namespace MvpAlgorithmsApi.MvpNccMatching
                 MvpNccMatchingApi.mvpNccGetConfig(handle, ref config);
 
                 int createResult = MvpNccMatchingApi.mvpNccCreate(ref handle, ref param);
+                // A failed create keeps the old handle and sizes, so the next call tries again.
+                if (createResult != 0)
+                {
+                    handle = oldHandle;
+                    return (ErrorInfoEnum)createResult;
+                }
+                _Width = paramEx.imgSrc.width;
+                _Height = paramEx.imgSrc.height;
 
                 // The pattern and config have to be reapplied in this order after creation.
                 // Without them the new handle would match with defaults and no template.
@@ -208,11 +213,15 @@ namespace MvpAlgorithmsApi.MvpNccMatching
 
             resultEx.nMatching = result2.nMatching;
 
-            // Results are copied out of native memory right away. pMatching is only assigned when
-            // there is at least one match, so otherwise it keeps its previous value.
+            // Results are copied out of native memory right away. With no match pMatching is
+            // emptied, so no earlier call's matches are left in it.
             if (result2.nMatching != 0)
             {
                 resultEx.pMatching = MarshalTool.MarshalPtrToStructArray<MvpNccMatchingInfo>(result2.pMatching, result2.nMatching).ToArray();
+            }
+            else
+            {
+                resultEx.pMatching = new MvpNccMatchingInfo[0];
             }
 
             // Every buffer allocated for the call is freed after the results have been copied. The

@@ -148,8 +148,6 @@ namespace MvpAlgorithmsApi.ShapeMatching
                 MvpAlignChannelParam param = new MvpAlignChannelParam();
                 param.width = paramEx.image.width;
                 param.height = paramEx.image.height;
-                _Width = paramEx.image.width;
-                _Height = paramEx.image.height;
 
                 // The old handle is kept so its configuration can be copied into the new channel
                 // before the old one is released. Releasing first would lose the settings.
@@ -157,6 +155,14 @@ namespace MvpAlgorithmsApi.ShapeMatching
                 MvpAlignConfigParam configParam = new MvpAlignConfigParam();
                 ShapeMatchingApi.mvpAlignGetConfig(handle, ref configParam);
                 int value = ShapeMatchingApi.mvpAlignCreate(ref handle, ref param);
+                // A failed create keeps the old handle and sizes, so the next call tries again.
+                if (value != 0)
+                {
+                    handle = temp;
+                    return CheckResult(ErrorInfoEnum.MVP_SYS_OK, value);
+                }
+                _Width = paramEx.image.width;
+                _Height = paramEx.image.height;
                 ShapeMatchingApi.mvpAlignSetConfig(handle, ref configParam);
                 ShapeMatchingApi.mvpAlignRelease(ref temp);
                 _LastfilePath = null;
@@ -183,12 +189,13 @@ namespace MvpAlgorithmsApi.ShapeMatching
             param1.image = MarshalTool.MarshalStructureToPtr(paramEx.image);
 
             MvpXldTotalContour param2 = new MvpXldTotalContour();
+            MvpXldContour[] contours = new MvpXldContour[0];
             // With no contours the native side receives a null contour pointer instead of an empty
             // array.
             if (paramEx.xldContour.nContour != 0)
             {
                 // The native array holds a count and a vertex pointer per contour.
-                MvpXldContour[] contours = paramEx.xldContour.contour.ConvertAll(c => new MvpXldContour { nVertex = c.nVertex, pts = MarshalTool.MarshalStructArrayToPtr(c.pts, c.nVertex) }).ToArray();
+                contours = paramEx.xldContour.contour.ConvertAll(c => new MvpXldContour { nVertex = c.nVertex, pts = MarshalTool.MarshalStructArrayToPtr(c.pts, c.nVertex) }).ToArray();
                 param2.contour = MarshalTool.MarshalStructArrayToPtr(contours, paramEx.xldContour.nContour);
             }
             else
@@ -230,14 +237,23 @@ namespace MvpAlgorithmsApi.ShapeMatching
             MvpAlignProcessResult result = new MvpAlignProcessResult();
             ErrorInfoEnum result2 = ErrorInfoEnum.MVP_SYS_OK;
             int ret = ShapeMatchingApi.mvpAlignProcess(handle, ref param1, ref result);
-            // Matches are copied out before the inputs are freed. pMatching is set only when at
-            // least one match exists, so with zero matches the caller keeps its previous array.
+            // Matches are copied out before the inputs are freed. With zero matches pMatching is
+            // emptied, so no earlier call's matches are left in it.
             resultEx.nMatching = result.nMatching;
             if (result.nMatching != 0)
             {
                 resultEx.pMatching = MarshalTool.MarshalPtrToStructArray<MvpEdgeMatchingInfo>(result.pMatching, result.nMatching).ToArray();
             }
+            else
+            {
+                resultEx.pMatching = new MvpEdgeMatchingInfo[0];
+            }
             System.Runtime.InteropServices.Marshal.FreeHGlobal(param1.image);
+            foreach (MvpXldContour c in contours)
+            {
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(c.pts);
+            }
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(param2.contour);
             System.Runtime.InteropServices.Marshal.FreeHGlobal(r);
             if (param1.maskRoi != IntPtr.Zero)
             {
