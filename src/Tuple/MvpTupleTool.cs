@@ -758,19 +758,25 @@ namespace MvpAlgorithmsApi.Tuple
                 return ErrorInfoEnum.MVP_TUPLE_ERR_LENGTH;
             }
 
-            IntPtr[] array = new IntPtr[length];
+            // At least one slot, so that array[0] exists when length is 0; as in the other array
+            // constructors, a length of 0 is passed on to the native call.
+            IntPtr[] array = new IntPtr[Math.Max(length, 1)];
 
             for (int i = 0; i < length; i++)
             {
-                // Each string is copied to unmanaged memory as ANSI, using the system code page.
-                // Characters outside that code page do not survive, whereas mvpTupleSelectString
-                // reads strings back as UTF-8.
+                // Each string is copied to unmanaged memory as ANSI, using the system code page,
+                // the same encoding in which mvpTupleSelectString reads strings back.
                 IntPtr p = Marshal.StringToHGlobalAnsi(pstr[i]);
                 array[i] = p;
             }        
             // ref array[0] hands the native side the address of the first pointer. It then reads
             // length consecutive IntPtr entries from that address.
             int nRet = MvpTupleApi.mvpTupleGenFromArrayString(length, ref array[0], ref tuple);
+            // The tuple holds its own copies of the strings, so the unmanaged ones are freed.
+            for (int i = 0; i < length; i++)
+            {
+                Marshal.FreeHGlobal(array[i]);
+            }
             return (ErrorInfoEnum)nRet;
         }
 
@@ -853,9 +859,8 @@ namespace MvpAlgorithmsApi.Tuple
             // left as it was.
             if (nRet == 0)
             {
-                // The buffer is decoded as UTF-8, so the text the native side writes is read as
-                // UTF-8.
-                str = MarshalTool.PtrToStringUtf8(ptrStr);    
+                // The buffer is decoded as ANSI, the encoding in which the strings were stored.
+                str = Marshal.PtrToStringAnsi(ptrStr);    
             }
             // The buffer is freed on every path, and only after decoding, because the decoded
             // string must not read freed memory.

@@ -66,6 +66,7 @@ namespace MvpAlgorithmsApi.Tests
             tool.mvpTupleLength(t, ref length);
             Assert.Equal(2, length);
             Assert.Equal(new[] { "a", "bc" }, t.GetMvpTupleStringValue());
+            Assert.Empty(Strings().GetMvpTupleStringValue());
             Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpReleaseTuple(t));
         }
 
