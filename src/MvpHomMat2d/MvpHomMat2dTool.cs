@@ -1,6 +1,7 @@
 using MvpAlgorithmsApi.Common;
 using MvpAlgorithmsApi.Common.Params;
 using System;
+using System.Runtime.InteropServices;
 
 namespace MvpAlgorithmsApi.MvpHomMat2d
 {
@@ -34,10 +35,12 @@ namespace MvpAlgorithmsApi.MvpHomMat2d
         public ErrorInfoEnum mvpVectorAngleToRigid(MvpPoint2D64f pt1, double angle1, MvpPoint2D64f pt2, double angle2, ref MvpHomMat homMat)
         {
             // These buffers come from MarshalTool and are handed to native code as addresses;
-            // nothing in this method releases them.
+            // they are released with FreeCoTaskMem, matching their allocator, after the call.
             IntPtr pPt1 = MarshalTool.MarshalStructureToPtr(pt1);
             IntPtr pPt2 = MarshalTool.MarshalStructureToPtr(pt2);
             int ret = MvpHomMat2dApi.mvpVectorAngleToRigid(pPt1, angle1, pPt2, angle2, ref homMat);
+            Marshal.FreeCoTaskMem(pPt1);
+            Marshal.FreeCoTaskMem(pPt2);
             ErrorInfoEnum err = (ErrorInfoEnum)ret;
             return err;
         }
