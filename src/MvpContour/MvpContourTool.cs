@@ -1003,12 +1003,13 @@ namespace MvpAlgorithmsApi.MvpContour
             IntPtr intptr = IntPtr.Zero;
             if (!color.Equals(new MvpColor()))
             {
-                // The pointer from MarshalStructureToPtr is not freed in this method.
+                // The pointer from MarshalStructureToPtr is freed with FreeCoTaskMem after the call.
                 intptr = MarshalTool.MarshalStructureToPtr(color);
             }
             // imgDst is passed by ref, so the native side writes the filled contours straight into
             // the caller's image.
             int code = MvpContourApi.mvpContourXldToImage(this.handle, contourSrc, ref imgDst, channel, intptr);
+            Marshal.FreeCoTaskMem(intptr);
             return (ErrorInfoEnum)code;
         }
 
@@ -1034,6 +1035,7 @@ namespace MvpAlgorithmsApi.MvpContour
 
             // imgSrc is passed by value here even though the parameter is declared ref.
             var code = MvpContourApi.mvpDrawContourXld(this.handle, contourSrc, imgSrc, ref imgDst, channel, intptr);
+            Marshal.FreeCoTaskMem(intptr);
 
             return (ErrorInfoEnum)code;
         }
