@@ -217,7 +217,11 @@ namespace MvpAlgorithmsApi.MvpArithmetic
             // The buffer address is passed by ref, so the native side may replace it. The line and
             // point counts come back through nLineNum and nPointNum.
             IntPtr lpPolyLine = Marshal.AllocHGlobal (Marshal.SizeOf( typeof( MvpPolyLine))*image.width*image.height);
+            // The allocated address is kept, so the buffer is freed even if the native side
+            // replaces lpPolyLine.
+            IntPtr lpAllocated = lpPolyLine;
             int ret = (MvpArithmeticApi.mvpTraceSkeleton( ref image, samplingStep, ref nLineNum, ref nPointNum, ref lpPolyLine));
+            Marshal.FreeHGlobal(lpAllocated);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
