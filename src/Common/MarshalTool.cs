@@ -174,7 +174,7 @@ namespace MvpAlgorithmsApi.Common
         {
             // Block size is sizeof(double) * count, e.g. 8 * 10 = 80 bytes; count must not exceed
             // the array length or Marshal.Copy throws after the allocation.
-            IntPtr p = Marshal.AllocHGlobal(Marshal.SizeOf(_struct[0]) * count);
+            IntPtr p = Marshal.AllocHGlobal(sizeof(double) * count);
             // 将数据copy到内存
             Marshal.Copy(_struct, 0, p, count);
 
@@ -196,7 +196,7 @@ namespace MvpAlgorithmsApi.Common
         /// <returns></returns>
         public static IntPtr MarshalStructArrayToPtr(int[] _struct, int count)
         {
-            IntPtr p = Marshal.AllocHGlobal(Marshal.SizeOf(_struct[0]) * count);
+            IntPtr p = Marshal.AllocHGlobal(sizeof(int) * count);
             // 将数据copy到内存
             Marshal.Copy(_struct, 0, p, count);
 
@@ -218,7 +218,7 @@ namespace MvpAlgorithmsApi.Common
         /// <returns></returns>
         public static IntPtr MarshalStructArrayToPtr(float[] _struct, int count)
         {
-            IntPtr p = Marshal.AllocHGlobal(Marshal.SizeOf(_struct[0]) * count);
+            IntPtr p = Marshal.AllocHGlobal(sizeof(float) * count);
             // 将数据copy到内存
             Marshal.Copy(_struct, 0, p, count);
 
@@ -240,7 +240,7 @@ namespace MvpAlgorithmsApi.Common
         /// <returns></returns>
         public static IntPtr MarshalStructArrayToPtr(byte[] _struct, int count)
         {
-            IntPtr p = Marshal.AllocHGlobal(Marshal.SizeOf(_struct[0]) * count);
+            IntPtr p = Marshal.AllocHGlobal(sizeof(byte) * count);
             // 将数据copy到内存
             Marshal.Copy(_struct, 0, p, count);
 

@@ -67,6 +67,8 @@ namespace MvpAlgorithmsApi.Tests
             Assert.Equal(2, length);
             Assert.Equal(new[] { "a", "bc" }, t.GetMvpTupleStringValue());
             Assert.Empty(Strings().GetMvpTupleStringValue());
+            Assert.Empty(Ints().GetMvpTupleIntValue());
+            Assert.Empty(Doubles().GetMvpTupleDoubleValue());
             Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpReleaseTuple(t));
         }
 
