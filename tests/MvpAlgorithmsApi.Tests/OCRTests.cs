@@ -149,6 +149,8 @@ namespace MvpAlgorithmsApi.Tests
                 MvpOCRGraphBaseEx[] rest = null;
                 Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpOCRResetGraphROI(new[] { inside }, 100, 80, ref rest));
                 Assert.Equal(20, Assert.Single(rest).graph.lx);
+                Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpOCRResetGraphROI(new[] { new MvpOCRGraphBaseEx() }, 100, 80, ref rest));
+                Assert.Empty(rest);
 
                 // The empty first ROI is skipped; the second is clipped at the image's right edge.
                 Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpOCRResetGraphROI(new[] { new MvpOCRGraphBaseEx(), across, inside }, 100, 80, ref rest));
