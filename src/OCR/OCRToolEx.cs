@@ -352,6 +352,7 @@ namespace MvpAlgorithmsApi.OCR
             graph.graph = MarshalTool.MarshalStructureToPtr(graphEx.graph);
             graph.type = (int)graphEx.type;
             int ret = OCRApi.mvpOCRGraph2Vertex(ref graph, ref pts[0], isAngle);
+            Marshal.FreeCoTaskMem(graph.graph);
             var info = (ErrorInfoEnum)ret;
             return info;
         }
@@ -383,12 +384,12 @@ namespace MvpAlgorithmsApi.OCR
                 MvpOCRGraphBase mvpOCRGraphBase = new MvpOCRGraphBase();
                 mvpOCRGraphBase.type = (int)mvpGraphROI[i].type;
                 mvpOCRGraphBase.graph = MarshalTool.MarshalStructureToPtr(mvpGraphROI[i].graph);
-                // Only regions with a non-zero lx and ly are counted and sent; their pointers are
-                // freed after the loop.
+                listPtr.Add(mvpOCRGraphBase.graph);
+                // Only regions with a non-zero lx and ly are counted and sent; every region's
+                // pointer is freed after the loop.
                 if (mvpGraphROI[i].graph.lx != 0 && mvpGraphROI[i].graph.ly != 0)
                 {
                     mvpGraphROIBase[length] = mvpOCRGraphBase;
-                    listPtr.Add(mvpOCRGraphBase.graph);
                     length++;
                 }
             }
@@ -413,13 +414,14 @@ namespace MvpAlgorithmsApi.OCR
                 mvpRestRect[i].type = (EMvpGraphType)mvpRestRectResult.type;
                 mvpRestRect[i].graph = MarshalTool.MarshalPtrToStruct<MvpRectangle>(mvpRestRectResult.graph);
 
-                Marshal.FreeHGlobal(mvpGraphROISP);
+                Marshal.FreeCoTaskMem(mvpGraphROISP);
                 Marshal.FreeHGlobal(mvpRestRectBase.graph);
+                Marshal.FreeCoTaskMem(mvpRestRectP);
             }
             foreach (var item in listPtr)
             {
                 if (item != IntPtr.Zero)
-                    Marshal.FreeHGlobal(item);
+                    Marshal.FreeCoTaskMem(item);
             }
             var info = (ErrorInfoEnum)ret;
             return info;
