@@ -122,6 +122,9 @@ namespace MvpStitch
         /// <returns></returns>
         public ErrorInfoEnum mvpMTStitchAlgActionEx(MvpImage[] images, MvpStitch.Params.MvpStitchRoiEx roi, ref MvpImage Outimage, ref List<MvpStitch.Params.MvpStitchResBox> boxs)
         {
+            // The widened copies go into a copy of the array, so the caller's images stay as given.
+            images = (MvpImage[])images.Clone();
+            List<IntPtr> widenedPtrs = new List<IntPtr>();
             for (int i = 0; i < images.Length; i++)
             {
                 // Non-3-channel images are widened to 3 channels, with the same gray value
@@ -145,9 +148,9 @@ namespace MvpStitch
                         }
                     }
 
-                    // The replaced image data is allocated here and never freed by this method,
-                    // and the caller's array now points to it.
+                    // The replaced image data is allocated here and freed after the native call.
                     IntPtr data = Marshal.AllocCoTaskMem(data_ras_456.Length);
+                    widenedPtrs.Add(data);
                     Marshal.Copy(data_ras_456, 0, data, data_ras_456.Length);
                     images[i].channel = 3;
                     images[i].imageData = data;
@@ -160,7 +163,7 @@ namespace MvpStitch
             img_out.width = param.img_width;
             img_out.height = param.img_height;
             // The output buffer is sized for 3 bytes per pixel at the configured output size; on
-            // failure this method does not free it.
+            // failure this method frees it.
             IntPtr imgOutPtr = Marshal.AllocHGlobal(img_out.width * img_out.height * 3);
             img_out.imageData = imgOutPtr;
             MvpStitch.Params.MvpStitchRoi roi_in = new MvpStitch.Params.MvpStitchRoi();
@@ -191,8 +194,16 @@ namespace MvpStitch
                 // and block calls.
                 boxs = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<MvpStitch.Params.MvpStitchResBox>(resBoxesPtr, resBoxesIndex);
             }
+            else
+            {
+                Marshal.FreeHGlobal(imgOutPtr);
+            }
 
             Marshal.FreeHGlobal(ptr);
+            foreach (IntPtr item in widenedPtrs)
+            {
+                Marshal.FreeCoTaskMem(item);
+            }
             return (ErrorInfoEnum)nRes;
         }
         /// <summary>
@@ -286,6 +297,9 @@ namespace MvpStitch
                     _isPosed = true;
                 }
             }
+            Marshal.FreeHGlobal(resBoxesPtr);
+            Marshal.FreeHGlobal(_inspectPtr);
+            resBoxesPtr = _inspectPtr = IntPtr.Zero;
         }
 
         public void Dispose()
@@ -299,8 +313,11 @@ namespace MvpStitch
                     _isPosed = true;
                 }
             }
+            Marshal.FreeHGlobal(resBoxesPtr);
+            Marshal.FreeHGlobal(_inspectPtr);
+            resBoxesPtr = _inspectPtr = IntPtr.Zero;
             // The finalizer is suppressed even if the release failed, so a failed release is not
-            // retried. The two HGlobal result buffers are freed neither here nor in the finalizer.
+            // retried.
             GC.SuppressFinalize(this);//请求系统不要调用指定对象的终结器。 
         }
     }
