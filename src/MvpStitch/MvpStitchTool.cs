@@ -11,7 +11,7 @@ namespace MvpStitch
     public class MvpStitchTool : IDisposable
     {
         /// <summary>
-        /// True once the native stitch handle has been released.
+        /// True once the native stitch handle has been released, or when none was created.
         /// </summary>
         private bool _isPosed = false;
         private IntPtr _handPtr = IntPtr.Zero;
@@ -48,9 +48,8 @@ namespace MvpStitch
             param.y1 = new int[100];
             param.x2 = new int[100];
             param.y2 = new int[100];
-            // If any one array is non-null, all four are copied, so a null one among them throws
-            // here.
-            if (!(stitchparam.x1 == null) || !(stitchparam.y1 == null) || !(stitchparam.x2 == null) || !(stitchparam.y2 == null))
+            // The corner arrays are copied only when all four are non-null.
+            if (!(stitchparam.x1 == null) && !(stitchparam.y1 == null) && !(stitchparam.x2 == null) && !(stitchparam.y2 == null))
             {
                 for (int i = 0; i < stitchparam.x1.Length; ++i)
                 {
@@ -105,10 +104,17 @@ namespace MvpStitch
             param.save_label = stitchparam.save_label;
 
             int nRes = MvpStitchApi.mvpMTStitchCreate(ref _handPtr, param);
-            // A successful create leaves _isPosed false, so Dispose will release the handle.
+            // A successful create leaves _isPosed false, so Dispose will release the handle. After a
+            // failed one the handle stays zero, so later calls return the native error for it, and
+            // nothing is released.
             if (nRes == 0)
             {
                 _isPosed = false;
+            }
+            else
+            {
+                _handPtr = IntPtr.Zero;
+                _isPosed = true;
             }
         }
         #endregion
