@@ -122,11 +122,25 @@ namespace MvpAlgorithmsApi.SmartPredict
         /// <returns>初始化参数结果</returns>
         public ErrorInfoEnum mvpSmartPredictCreate(MvpSmartPredictChannelParam param)
         {
-            // Any handle held before is overwritten here, not released.
+            // The handle held before, and its sizes, are replaced once the new one is made, and
+            // kept if the create fails.
+            IntPtr oldHandle = SmartPredictHandle;
             SmartPredictHandle = new IntPtr(0);
             int _pResult = SmartPredictApi.mvpSmartPredictCreate(ref SmartPredictHandle, param);
+            if (_pResult == (int)ErrorInfoEnum.MVP_OK)
+            {
+                SmartPredictApi.mvpSmartPredictRelease(ref oldHandle);
+                _Width = param.width;
+                _Height = param.height;
+                _Channel = param.channel;
+            }
+            else
+            {
+                SmartPredictHandle = oldHandle;
+            }
 
             //初始化用于返回分割图像
+            freeIntp();
             bitSize = param.width * param.height * param.channel;
             bitPtr = Marshal.AllocHGlobal(bitSize);
 
@@ -280,8 +294,13 @@ namespace MvpAlgorithmsApi.SmartPredict
                 _pResult = SmartPredictApi.mvpSmartPredictRelease(ref SmartPredictHandle);
                 _IsDisposed = true;
                 SmartPredictHandle = IntPtr.Zero;
+                // The loaded model and bitPtr go with the handle.
+                if (modelHandle != IntPtr.Zero)
+                {
+                    SmartPredictApi.mvpSmartPredictFreeModel(ref modelHandle);
+                }
+                freeIntp();
             }
-            // modelHandle and bitPtr are not freed here.
             return (ErrorInfoEnum)_pResult;
         }
 
@@ -326,6 +345,8 @@ namespace MvpAlgorithmsApi.SmartPredict
 
             //step 2. 调用dll获取顶点坐标
          int _pResult = SmartPredictApi.mvpSmartPredictGetRectangleVertex(ptrRect, ref pts[0]);
+            Marshal.FreeCoTaskMem(ptrRect);
+            Marshal.FreeHGlobal(ptrpts);
             return (ErrorInfoEnum)_pResult;
         }
 
