@@ -249,6 +249,13 @@ namespace MvpAlgorithmsApi.SmartPredict
                 result.ObjPropertyS = pObjPropertyS;
                 result.resultType = _result.resultType;
             }
+            // The image, mask and graph copies are freed once the result is read.
+            Marshal.FreeCoTaskMem(ptrImgInstance);
+            Marshal.FreeCoTaskMem(ptrROIMask);
+            foreach (IntPtr graph in param.pGraph)
+            {
+                Marshal.FreeCoTaskMem(graph);
+            }
 
             return (ErrorInfoEnum)_pResult;
         }
