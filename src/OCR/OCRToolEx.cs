@@ -111,9 +111,6 @@ namespace MvpAlgorithmsApi.OCR
                 channelParam.imgHeight = paramEx.pImg.height;
                 channelParam.imgWidth = paramEx.pImg.width;
                 channelParam.imgChannel = paramEx.pImg.channel;
-                _Width = channelParam.imgWidth;
-                _Height = channelParam.imgHeight;
-                _Channel = channelParam.imgChannel;
                 //先获取配置，在进行重置，防止丢失之前的参数配置
                 IntPtr oldHandle = handle;
                 MvpOCRConfigParam param = new MvpOCRConfigParam();
@@ -141,13 +138,24 @@ namespace MvpAlgorithmsApi.OCR
                         param.modelTextDetData = textDetP;
                     }
                 }
-                mvpOCRCreate(ref channelParam);
+                int createRet = (int)mvpOCRCreate(ref channelParam);
+                // A failed create keeps the old handle and sizes, so the next call tries again.
+                if (createRet != 0)
+                {
+                    handle = oldHandle;
+                    OCRApi.mvpOCRFreeModel(ref textRecP);
+                    OCRApi.mvpOCRFreeModel(ref textDetP);
+                    return (ErrorInfoEnum)createRet;
+                }
                 mvpOCRSetConfig(ref param);
                 // The temporary model handles are freed once the new engine has taken its
                 // configuration; freeing a zero pointer is left to the native side.
                 OCRApi.mvpOCRFreeModel(ref textRecP);
                 OCRApi.mvpOCRFreeModel(ref textDetP);
                 OCRApi.mvpOCRRelease(ref oldHandle);
+                _Width = channelParam.imgWidth;
+                _Height = channelParam.imgHeight;
+                _Channel = channelParam.imgChannel;
             } 
             MvpOCRProcessParam param1 = new MvpOCRProcessParam();
             IntPtr pDetectionRoiP = IntPtr.Zero;

@@ -206,7 +206,13 @@ namespace MvpAlgorithmsApi.SmartPredict
                 chParam.width = paramEx.img.width;
                 chParam.height = paramEx.img.height;
                 chParam.channel = paramEx.img.channel;
-                SmartPredictApi.mvpSmartPredictCreate(ref SmartPredictHandle, chParam);
+                int createRet = SmartPredictApi.mvpSmartPredictCreate(ref SmartPredictHandle, chParam);
+                // A failed create keeps the old handle and sizes, so the next call tries again.
+                if (createRet != (int)ErrorInfoEnum.MVP_OK)
+                {
+                    SmartPredictHandle = tempOldHandle;
+                    return (ErrorInfoEnum)createRet;
+                }
                 // The old handle is released only after the new one holds its config, which keeps
                 // the model owned during the move.
                 SmartPredictApi.mvpSmartPredictSetConfig(SmartPredictHandle, ref OldModeConfig);
