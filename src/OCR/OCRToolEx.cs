@@ -377,13 +377,13 @@ namespace MvpAlgorithmsApi.OCR
             return info;
         }
         /// <summary>
-        /// Works with at most two regions, because the native array below has two entries.
+        /// Resets each region with a non-zero size in its own native call.
         /// </summary>
         public ErrorInfoEnum mvpOCRResetGraphROI(MvpOCRGraphBaseEx[] mvpGraphROI, int width, int height, ref MvpOCRGraphBaseEx[] mvpRestRect)
         {
             List<IntPtr> listPtr = new List<IntPtr>();
 
-            MvpOCRGraphBase[] mvpGraphROIBase = new MvpOCRGraphBase[2];
+            MvpOCRGraphBase[] mvpGraphROIBase = new MvpOCRGraphBase[mvpGraphROI.Length];
 
             int length = 0;
             for (int i = 0; i < mvpGraphROI.Length; i++)

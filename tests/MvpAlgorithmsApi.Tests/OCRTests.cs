@@ -140,7 +140,7 @@ namespace MvpAlgorithmsApi.Tests
         }
 
         [Fact]
-        public void GraphRois_ResetOneAndTwo_VerticesOfRotatedRectangle()
+        public void GraphRois_ResetNoneOneAndThree_VerticesOfRotatedRectangle()
         {
             using (var tool = new OCRToolEx())
             {
@@ -152,9 +152,9 @@ namespace MvpAlgorithmsApi.Tests
                 Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpOCRResetGraphROI(new[] { new MvpOCRGraphBaseEx() }, 100, 80, ref rest));
                 Assert.Empty(rest);
 
-                // The empty first ROI is skipped; the second is clipped at the image's right edge.
-                Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpOCRResetGraphROI(new[] { new MvpOCRGraphBaseEx(), across, inside }, 100, 80, ref rest));
-                Assert.Equal(2, rest.Length);
+                // The empty first ROI is skipped; the second is clipped at the image's right edge; all three others come back.
+                Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpOCRResetGraphROI(new[] { new MvpOCRGraphBaseEx(), across, inside, across }, 100, 80, ref rest));
+                Assert.Equal(3, rest.Length);
                 Assert.Equal(85, rest[0].graph.cx);
                 Assert.Equal(15, rest[0].graph.lx);
                 Assert.Equal(50, rest[1].graph.cx);
