@@ -111,9 +111,6 @@ namespace MvpAlgorithmsApi.OCR
                 channelParam.imgHeight = paramEx.pImg.height;
                 channelParam.imgWidth = paramEx.pImg.width;
                 channelParam.imgChannel = paramEx.pImg.channel;
-                _Width = channelParam.imgWidth;
-                _Height = channelParam.imgHeight;
-                _Channel = channelParam.imgChannel;
                 //先获取配置，在进行重置，防止丢失之前的参数配置
                 IntPtr oldHandle = handle;
                 MvpOCRConfigParam param = new MvpOCRConfigParam();
@@ -141,13 +138,24 @@ namespace MvpAlgorithmsApi.OCR
                         param.modelTextDetData = textDetP;
                     }
                 }
-                mvpOCRCreate(ref channelParam);
+                int createRet = (int)mvpOCRCreate(ref channelParam);
+                // A failed create keeps the old handle and sizes, so the next call tries again.
+                if (createRet != 0)
+                {
+                    handle = oldHandle;
+                    OCRApi.mvpOCRFreeModel(ref textRecP);
+                    OCRApi.mvpOCRFreeModel(ref textDetP);
+                    return (ErrorInfoEnum)createRet;
+                }
                 mvpOCRSetConfig(ref param);
                 // The temporary model handles are freed once the new engine has taken its
                 // configuration; freeing a zero pointer is left to the native side.
                 OCRApi.mvpOCRFreeModel(ref textRecP);
                 OCRApi.mvpOCRFreeModel(ref textDetP);
                 OCRApi.mvpOCRRelease(ref oldHandle);
+                _Width = channelParam.imgWidth;
+                _Height = channelParam.imgHeight;
+                _Channel = channelParam.imgChannel;
             } 
             MvpOCRProcessParam param1 = new MvpOCRProcessParam();
             IntPtr pDetectionRoiP = IntPtr.Zero;
@@ -352,6 +360,7 @@ namespace MvpAlgorithmsApi.OCR
             graph.graph = MarshalTool.MarshalStructureToPtr(graphEx.graph);
             graph.type = (int)graphEx.type;
             int ret = OCRApi.mvpOCRGraph2Vertex(ref graph, ref pts[0], isAngle);
+            Marshal.FreeCoTaskMem(graph.graph);
             var info = (ErrorInfoEnum)ret;
             return info;
         }
@@ -368,13 +377,13 @@ namespace MvpAlgorithmsApi.OCR
             return info;
         }
         /// <summary>
-        /// Works with at most two regions, because the native array below has two entries.
+        /// Resets each region with a non-zero size in its own native call.
         /// </summary>
         public ErrorInfoEnum mvpOCRResetGraphROI(MvpOCRGraphBaseEx[] mvpGraphROI, int width, int height, ref MvpOCRGraphBaseEx[] mvpRestRect)
         {
             List<IntPtr> listPtr = new List<IntPtr>();
 
-            MvpOCRGraphBase[] mvpGraphROIBase = new MvpOCRGraphBase[2];
+            MvpOCRGraphBase[] mvpGraphROIBase = new MvpOCRGraphBase[mvpGraphROI.Length];
 
             int length = 0;
             for (int i = 0; i < mvpGraphROI.Length; i++)
@@ -383,12 +392,12 @@ namespace MvpAlgorithmsApi.OCR
                 MvpOCRGraphBase mvpOCRGraphBase = new MvpOCRGraphBase();
                 mvpOCRGraphBase.type = (int)mvpGraphROI[i].type;
                 mvpOCRGraphBase.graph = MarshalTool.MarshalStructureToPtr(mvpGraphROI[i].graph);
-                // Only regions with a non-zero lx and ly are counted and sent; their pointers are
-                // freed after the loop.
+                listPtr.Add(mvpOCRGraphBase.graph);
+                // Only regions with a non-zero lx and ly are counted and sent; every region's
+                // pointer is freed after the loop.
                 if (mvpGraphROI[i].graph.lx != 0 && mvpGraphROI[i].graph.ly != 0)
                 {
                     mvpGraphROIBase[length] = mvpOCRGraphBase;
-                    listPtr.Add(mvpOCRGraphBase.graph);
                     length++;
                 }
             }
@@ -413,13 +422,14 @@ namespace MvpAlgorithmsApi.OCR
                 mvpRestRect[i].type = (EMvpGraphType)mvpRestRectResult.type;
                 mvpRestRect[i].graph = MarshalTool.MarshalPtrToStruct<MvpRectangle>(mvpRestRectResult.graph);
 
-                Marshal.FreeHGlobal(mvpGraphROISP);
+                Marshal.FreeCoTaskMem(mvpGraphROISP);
                 Marshal.FreeHGlobal(mvpRestRectBase.graph);
+                Marshal.FreeCoTaskMem(mvpRestRectP);
             }
             foreach (var item in listPtr)
             {
                 if (item != IntPtr.Zero)
-                    Marshal.FreeHGlobal(item);
+                    Marshal.FreeCoTaskMem(item);
             }
             var info = (ErrorInfoEnum)ret;
             return info;

@@ -122,11 +122,25 @@ namespace MvpAlgorithmsApi.SmartPredict
         /// <returns>初始化参数结果</returns>
         public ErrorInfoEnum mvpSmartPredictCreate(MvpSmartPredictChannelParam param)
         {
-            // Any handle held before is overwritten here, not released.
+            // The handle held before, and its sizes, are replaced once the new one is made, and
+            // kept if the create fails.
+            IntPtr oldHandle = SmartPredictHandle;
             SmartPredictHandle = new IntPtr(0);
             int _pResult = SmartPredictApi.mvpSmartPredictCreate(ref SmartPredictHandle, param);
+            if (_pResult == (int)ErrorInfoEnum.MVP_OK)
+            {
+                SmartPredictApi.mvpSmartPredictRelease(ref oldHandle);
+                _Width = param.width;
+                _Height = param.height;
+                _Channel = param.channel;
+            }
+            else
+            {
+                SmartPredictHandle = oldHandle;
+            }
 
             //初始化用于返回分割图像
+            freeIntp();
             bitSize = param.width * param.height * param.channel;
             bitPtr = Marshal.AllocHGlobal(bitSize);
 
@@ -192,7 +206,13 @@ namespace MvpAlgorithmsApi.SmartPredict
                 chParam.width = paramEx.img.width;
                 chParam.height = paramEx.img.height;
                 chParam.channel = paramEx.img.channel;
-                SmartPredictApi.mvpSmartPredictCreate(ref SmartPredictHandle, chParam);
+                int createRet = SmartPredictApi.mvpSmartPredictCreate(ref SmartPredictHandle, chParam);
+                // A failed create keeps the old handle and sizes, so the next call tries again.
+                if (createRet != (int)ErrorInfoEnum.MVP_OK)
+                {
+                    SmartPredictHandle = tempOldHandle;
+                    return (ErrorInfoEnum)createRet;
+                }
                 // The old handle is released only after the new one holds its config, which keeps
                 // the model owned during the move.
                 SmartPredictApi.mvpSmartPredictSetConfig(SmartPredictHandle, ref OldModeConfig);
@@ -234,6 +254,13 @@ namespace MvpAlgorithmsApi.SmartPredict
                pObjPropertyS = MarshalTool.MarshalPtrToStructArray<MvpSmartPredictObjProperty>(_result.pObjProp, _result.numObject);
                 result.ObjPropertyS = pObjPropertyS;
                 result.resultType = _result.resultType;
+            }
+            // The image, mask and graph copies are freed once the result is read.
+            Marshal.FreeCoTaskMem(ptrImgInstance);
+            Marshal.FreeCoTaskMem(ptrROIMask);
+            foreach (IntPtr graph in param.pGraph)
+            {
+                Marshal.FreeCoTaskMem(graph);
             }
 
             return (ErrorInfoEnum)_pResult;
@@ -280,8 +307,13 @@ namespace MvpAlgorithmsApi.SmartPredict
                 _pResult = SmartPredictApi.mvpSmartPredictRelease(ref SmartPredictHandle);
                 _IsDisposed = true;
                 SmartPredictHandle = IntPtr.Zero;
+                // The loaded model and bitPtr go with the handle.
+                if (modelHandle != IntPtr.Zero)
+                {
+                    SmartPredictApi.mvpSmartPredictFreeModel(ref modelHandle);
+                }
+                freeIntp();
             }
-            // modelHandle and bitPtr are not freed here.
             return (ErrorInfoEnum)_pResult;
         }
 
@@ -326,6 +358,8 @@ namespace MvpAlgorithmsApi.SmartPredict
 
             //step 2. 调用dll获取顶点坐标
          int _pResult = SmartPredictApi.mvpSmartPredictGetRectangleVertex(ptrRect, ref pts[0]);
+            Marshal.FreeCoTaskMem(ptrRect);
+            Marshal.FreeHGlobal(ptrpts);
             return (ErrorInfoEnum)_pResult;
         }
 
