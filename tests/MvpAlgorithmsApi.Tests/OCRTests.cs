@@ -152,7 +152,7 @@ namespace MvpAlgorithmsApi.Tests
                 Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpOCRResetGraphROI(new[] { new MvpOCRGraphBaseEx() }, 100, 80, ref rest));
                 Assert.Empty(rest);
 
-                // The empty first ROI is skipped; the second is clipped at the image's right edge; all three others come back.
+                // The empty first ROI is skipped and the other three come back; the second is clipped at the image's right edge.
                 Assert.Equal(ErrorInfoEnum.MVP_OK, tool.mvpOCRResetGraphROI(new[] { new MvpOCRGraphBaseEx(), across, inside, across }, 100, 80, ref rest));
                 Assert.Equal(3, rest.Length);
                 Assert.Equal(85, rest[0].graph.cx);
