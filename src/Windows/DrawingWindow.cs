@@ -174,7 +174,7 @@ namespace MvpAlgorithmsApi.Windows
         /// <summary>
         /// Mouse事件
         /// </summary>
-        private void DrawimgWindow_MouseDown(object sender, MouseEventArgs e)
+        private void DrawingWindow_MouseDown(object sender, MouseEventArgs e)
         {
             // These paint styles are set again on every press. Each set is idempotent, so
             // repeating them has no side effect on the shape state.
@@ -247,7 +247,7 @@ namespace MvpAlgorithmsApi.Windows
         /// Dragging with the left button repeats the same hit test and redraw as a press. Each move
         /// event edits the shape again from the current mouse position.
         /// </summary>
-        private void DrawimgWindow_MouseMove(object sender, MouseEventArgs e)
+        private void DrawingWindow_MouseMove(object sender, MouseEventArgs e)
         {
             this.SetStyle(ControlStyles.UserPaint, true);
             this.SetStyle(ControlStyles.AllPaintingInWmPaint, true);
@@ -989,7 +989,7 @@ namespace MvpAlgorithmsApi.Windows
         {
             this.SuspendLayout();
             //
-            // DrawimgWindow
+            // DrawingWindow
             //
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -1003,8 +1003,8 @@ namespace MvpAlgorithmsApi.Windows
             this.TransparencyKey = System.Drawing.Color.Empty;
             this.Shown += new System.EventHandler(this.DrawingWindow_Shown);
             // 窗口事件
-            this.MouseDown += this.DrawimgWindow_MouseDown;
-            this.MouseMove += this.DrawimgWindow_MouseMove;
+            this.MouseDown += this.DrawingWindow_MouseDown;
+            this.MouseMove += this.DrawingWindow_MouseMove;
 
             this.ResumeLayout(false);
         }
