@@ -31,17 +31,17 @@ namespace MvpAlgorithmsApi.Common
                 toolInterfaceTool.mvpCreateEmptyImage(ref finalImg);
                 ErrorInfoEnum tt = toolInterfaceTool.mvpReadImage(path, ref finalImg);
                 // The caller owns this block and frees it with FreeHGlobal.
-                IntPtr chartoGray = Marshal.AllocHGlobal(finalImg.height * finalImg.width * 3);
+                IntPtr bgrData = Marshal.AllocHGlobal(finalImg.height * finalImg.width * 3);
                 for (int i = 0; i < finalImg.height * finalImg.width; i++)
                 {
-                    byte tempB = Marshal.ReadByte(finalImg.imageData, i);
-                    Marshal.WriteByte(chartoGray, 3 * i, tempB);
-                    Marshal.WriteByte(chartoGray, 3 * i + 1, tempB);
-                    Marshal.WriteByte(chartoGray, 3 * i + 2, tempB);
+                    byte gray = Marshal.ReadByte(finalImg.imageData, i);
+                    Marshal.WriteByte(bgrData, 3 * i, gray);
+                    Marshal.WriteByte(bgrData, 3 * i + 1, gray);
+                    Marshal.WriteByte(bgrData, 3 * i + 2, gray);
                 }
                 MvpImage tempIMG = new MvpImage();
                 ErrorInfoEnum tt1 = toolInterfaceTool.mvpCreateImage(ref tempIMG, finalImg.height, finalImg.width, 0, 3);
-                tempIMG.imageData = chartoGray;
+                tempIMG.imageData = bgrData;
                 finalImg = tempIMG;
             }
 
@@ -85,12 +85,12 @@ namespace MvpAlgorithmsApi.Common
             int newDataLength = (((originalWidth * 8) + 31) / 32) * 4 * originalHeight;
             // The pixel data offset is stored at byte 10 of the BMP file header.
             int bmpDataStartIndex = ReadData(curStream, 10, 4);
-            const int infoHeaderStartPosition = 54; 
+            const int paletteStartPosition = 54; 
             int availableByteLength = bmpDataStartIndex;
             int j = 0;
             // Overwrites the palette between the 54-byte headers and the pixel data with a gray
             // ramp, one entry of (j, j, j, 0) per index.
-            for (int position = infoHeaderStartPosition; position < availableByteLength; position += 4)
+            for (int position = paletteStartPosition; position < availableByteLength; position += 4)
             {
 
                 var idx = new byte[] { (byte)j, (byte)j, (byte)j, 0 };
@@ -184,8 +184,8 @@ namespace MvpAlgorithmsApi.Common
                 using (MemoryStream stream = new MemoryStream())
                 {
                     bmp.Save(stream, ImageFormat.Bmp);
-                    int curIndex0 = ReadData(stream, 10, 4);
-                    int byteLength = (int)(stream.Length - curIndex0);
+                    int bmpDataStartIndex = ReadData(stream, 10, 4);
+                    int byteLength = (int)(stream.Length - bmpDataStartIndex);
                     byte[] imgData = new byte[byteLength * channel];//存储图数据
                     // Row stride is derived from the total pixel-data length divided by the
                     // height, which includes BMP row padding.
