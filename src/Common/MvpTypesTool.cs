@@ -23,13 +23,13 @@ namespace MvpAlgorithmsApi.Common
             if (channel == 1)
             {
                 toolInterfaceTool.mvpCreateEmptyImage(ref finalImg);
-                ErrorInfoEnum tt = toolInterfaceTool.mvpReadImage(path, ref finalImg);
+                toolInterfaceTool.mvpReadImage(path, ref finalImg);
 
             }
             else if (channel == 3)
             {
                 toolInterfaceTool.mvpCreateEmptyImage(ref finalImg);
-                ErrorInfoEnum tt = toolInterfaceTool.mvpReadImage(path, ref finalImg);
+                toolInterfaceTool.mvpReadImage(path, ref finalImg);
                 // The caller owns this block and frees it with FreeHGlobal.
                 IntPtr bgrData = Marshal.AllocHGlobal(finalImg.height * finalImg.width * 3);
                 for (int i = 0; i < finalImg.height * finalImg.width; i++)
@@ -40,7 +40,7 @@ namespace MvpAlgorithmsApi.Common
                     Marshal.WriteByte(bgrData, 3 * i + 2, gray);
                 }
                 MvpImage tempIMG = new MvpImage();
-                ErrorInfoEnum tt1 = toolInterfaceTool.mvpCreateImage(ref tempIMG, finalImg.height, finalImg.width, 0, 3);
+                toolInterfaceTool.mvpCreateImage(ref tempIMG, finalImg.height, finalImg.width, 0, 3);
                 tempIMG.imageData = bgrData;
                 finalImg = tempIMG;
             }
@@ -86,11 +86,10 @@ namespace MvpAlgorithmsApi.Common
             // The pixel data offset is stored at byte 10 of the BMP file header.
             int bmpDataStartIndex = ReadData(curStream, 10, 4);
             const int paletteStartPosition = 54; 
-            int availableByteLength = bmpDataStartIndex;
             int j = 0;
             // Overwrites the palette between the 54-byte headers and the pixel data with a gray
             // ramp, one entry of (j, j, j, 0) per index.
-            for (int position = paletteStartPosition; position < availableByteLength; position += 4)
+            for (int position = paletteStartPosition; position < bmpDataStartIndex; position += 4)
             {
 
                 var idx = new byte[] { (byte)j, (byte)j, (byte)j, 0 };
