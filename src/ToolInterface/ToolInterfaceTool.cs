@@ -354,11 +354,11 @@ namespace MvpAlgorithmsApi.ToolInterface
         /// </summary>
         public ErrorInfoEnum mvpGetErrorInfo(int errCode, ref string errInfo)
         {
-            IntPtr intPtr = IntPtr.Zero;
-            int result = ToolInterfaceApi.mvpGetErrorInfo(errCode, ref intPtr);
+            IntPtr errInfoPtr = IntPtr.Zero;
+            int result = ToolInterfaceApi.mvpGetErrorInfo(errCode, ref errInfoPtr);
             // The message is read as UTF-8 even when the returned code is not success; the string
             // is produced before the result is checked.
-            errInfo = MarshalTool.PtrToStringUtf8(intPtr);
+            errInfo = MarshalTool.PtrToStringUtf8(errInfoPtr);
             ErrorInfoEnum infoEnum = (ErrorInfoEnum)result;
             return infoEnum;
         }
