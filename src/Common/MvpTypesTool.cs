@@ -92,10 +92,10 @@ namespace MvpAlgorithmsApi.Common
             for (int position = paletteStartPosition; position < bmpDataStartIndex; position += 4)
             {
 
-                var idx = new byte[] { (byte)j, (byte)j, (byte)j, 0 };
+                var entry = new byte[] { (byte)j, (byte)j, (byte)j, 0 };
                 j++;
                 curStream.Position = position;
-                curStream.Write(idx, 0, 4);
+                curStream.Write(entry, 0, 4);
             }
 
             #region  复制旋转翻转图片数据
