@@ -148,7 +148,7 @@ namespace MvpAlgorithmsApi.ToolInterface
         /// <returns>执行完的状态码</returns>
         [DllImport(dllName, EntryPoint = "mvpGenImage1")]
         public static extern int mvpGenImage1(ref MvpImage imgSrc, int imgDataType, int height, int width,
-            nint pixelPointer);
+            IntPtr pixelPointer);
 
         /// <summary>
         /// 使用输入像素数据创建三通道图像
@@ -163,7 +163,7 @@ namespace MvpAlgorithmsApi.ToolInterface
         /// <returns>执行完的状态码</returns>
         [DllImport(dllName, EntryPoint = "mvpGenImage3")]
         public static extern int mvpGenImage3(ref MvpImage imgDst, int imgDataType, int height, int width,
-            nint pixelPointerRed, nint pixelPointerGreen, nint pixelPointerBlue);
+            IntPtr pixelPointerRed, IntPtr pixelPointerGreen, IntPtr pixelPointerBlue);
 
         /// <summary>
         /// 添加带宽度对齐的图像数据到源图像
@@ -184,7 +184,7 @@ namespace MvpAlgorithmsApi.ToolInterface
         /// <param name="bitShift">是否截取输入图像的高位，暂时不支持</param>
         /// <returns>执行完的状态码</returns>
         [DllImport(dllName, EntryPoint = "mvpGenImageInterleaved")]
-        public static extern int mvpGenImageInterleaved(ref MvpImage imgDst, nint pixelPointer, int srcType,
+        public static extern int mvpGenImageInterleaved(ref MvpImage imgDst, IntPtr pixelPointer, int srcType,
             int srcDataType, int srcWidth, int srcHeight, int alignment, int dstDataType, int dstWidth, int dstHeight,
             int startRow, int startColumn, int bitsPerChannel, int bitShift);
 
