@@ -209,7 +209,7 @@ namespace MvpAlgorithmsApi.ToolInterface
         /// <param name="lineType">线条类型，默认值为8</param>
         /// <param name="shift">输入坐标点的小数点位数，默认为0</param>
         /// <returns>执行完的状态码</returns>
-        [DllImport("MvsFilters64", EntryPoint = "mvpDrawLine")]
+        [DllImport(dllName, EntryPoint = "mvpDrawLine")]
         public static extern int mvpDrawLine(ref MvpImage imgSrc, ref MvpPoint pt1, ref MvpPoint pt2,
             MvpColor color, int thickness, int lineType, int shift);
 
@@ -226,7 +226,7 @@ namespace MvpAlgorithmsApi.ToolInterface
         /// <param name="lineType">线条类型，默认值为8</param>
         /// <param name="bottomLeftOrigin">当为true时，图像数据原点是左下方，否则是左上</param>
         /// <returns>执行完的状态码</returns>
-        [DllImport("MvsFilters64", EntryPoint = "mvpDrawText")]
+        [DllImport(dllName, EntryPoint = "mvpDrawText")]
         public static extern int mvpDrawText(ref MvpImage imgSrc, string text, ref MvpPoint origin,
             int fontFace, double fontScale, MvpColor color, int thickness, int lineType, int bottomLeftOrigin);
 
