@@ -47,7 +47,7 @@ namespace MvpAlgorithmsApi.Calibration.CheckerBoardCalibration
         /// </summary>
         ~CheckerBoardCalibrationToolEx()
         {
-            if (!(_IsDisposed))
+            if (!_IsDisposed)
             {
                 var errCode = CalibrationApi.mvpCalibRelease(ref this.handle);
                 if (errCode == 0)

@@ -23,7 +23,7 @@ namespace MvpAlgorithmsApi.Location.FindCircle
         /// </summary>
         public FindCircleToolEx(int width=0, int height=0)
         {
-            this.handle = (IntPtr.Zero);
+            this.handle = IntPtr.Zero;
 
             MvpFcChannelParam param = new MvpFcChannelParam();
             
@@ -56,7 +56,7 @@ namespace MvpAlgorithmsApi.Location.FindCircle
                 Console.WriteLine("handle = 0");
             }
             int nRet = FindCircleApi.mvpFcSetConfig(handle, ref param);
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             return ev;
         }
 
@@ -67,7 +67,7 @@ namespace MvpAlgorithmsApi.Location.FindCircle
                 Console.WriteLine("handle = 0");
             }
             int nRet = FindCircleApi.mvpFcGetConfig(handle, ref param);
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             return ev;
         }
 
@@ -129,7 +129,7 @@ namespace MvpAlgorithmsApi.Location.FindCircle
 
             int nRet = FindCircleApi.mvpFcProcess(handle, ref param2, ref result);
 
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             // resultEx is filled only on success. On any other code it keeps whatever the caller
             // passed in.
             if (ev == ErrorInfoEnum.MVP_SYS_OK)
@@ -163,7 +163,7 @@ namespace MvpAlgorithmsApi.Location.FindCircle
             }
             IntPtr ptr2 = IntPtr.Zero;
             int nRet = FindCircleApi.mvpFcGetVersion(handle, ref ptr2);
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             if (ev == ErrorInfoEnum.MVP_SYS_OK)
             {
                 // version is set only on success. Otherwise the caller's string is left as it was.
@@ -194,7 +194,7 @@ namespace MvpAlgorithmsApi.Location.FindCircle
                 this._IsDisposed = true;
                 handle = IntPtr.Zero;
             }
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             return ev;
         }
 

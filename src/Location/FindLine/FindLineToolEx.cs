@@ -19,11 +19,11 @@ namespace MvpAlgorithmsApi.Location.FindLine
         private bool _IsDisposed = false;
         public FindLineToolEx(int width =0, int height = 0)
         {
-            this.handle = (IntPtr.Zero);
+            this.handle = IntPtr.Zero;
 
             MvpFlChannelParam param = new MvpFlChannelParam();
-            param.height = (height);
-            param.width = (width);
+            param.height = height;
+            param.width = width;
             // The stored size keeps the size the caller passed in. When it is zero, the first
             // mvpFlProcess call rebuilds the handle at the image size.
             _Width = width;
@@ -73,7 +73,7 @@ namespace MvpAlgorithmsApi.Location.FindLine
                 Console.WriteLine("handle = 0");
             }
             int nRet = FindLineApi.mvpFlSetConfig(handle, ref param);
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             return ev;
         }
 
@@ -84,7 +84,7 @@ namespace MvpAlgorithmsApi.Location.FindLine
                 Console.WriteLine("handle = 0");
             }
             int nRet = FindLineApi.mvpFlGetConfig(handle, ref param);
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             return ev;
         }
 
@@ -105,7 +105,7 @@ namespace MvpAlgorithmsApi.Location.FindLine
                 MvpFlConfigParam conparam = new MvpFlConfigParam();
                 FindLineApi.mvpFlGetConfig(handle, ref conparam);
 
-                this.handle = (IntPtr.Zero);
+                this.handle = IntPtr.Zero;
                 //重置并保留当前参数
                 int ret = FindLineApi.mvpFlCreate(ref handle, ref param);
                 // A failed create keeps the old handle and sizes, so the next call tries again.
@@ -158,7 +158,7 @@ namespace MvpAlgorithmsApi.Location.FindLine
             Marshal.FreeHGlobal(ptr);
 			#endregion
 
-			ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+			ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             return ev;
         }
 
@@ -170,7 +170,7 @@ namespace MvpAlgorithmsApi.Location.FindLine
             }
             IntPtr ptr = IntPtr.Zero;
             int nRet = FindLineApi.mvpFlGetVersion(handle, ref ptr);
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             if (ev == ErrorInfoEnum.MVP_SYS_OK)
             {
                 version = Marshal.PtrToStringAnsi(ptr);
@@ -190,7 +190,7 @@ namespace MvpAlgorithmsApi.Location.FindLine
                 this._IsDisposed = true;
                 handle = IntPtr.Zero;
             }
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             return ev;
         }
 
