@@ -48,7 +48,7 @@ namespace MvpAlgorithmsApi.MvpPatInspect
         {
             // This clears all native data tied to the model, including its configuration and the
             // standard model, but not the caller's input images.
-            int nRes = MvpPatInspectaApi.mvpClearVariationModel(handle);
+            int nRes = MvpPatInspectApi.mvpClearVariationModel(handle);
             ErrorInfoEnum enum_res = (ErrorInfoEnum)nRes;
             return enum_res;
         }
@@ -62,7 +62,7 @@ namespace MvpAlgorithmsApi.MvpPatInspect
         {
             // The image is passed by ref, so the native call receives a pointer to this local copy
             // of the struct, not to the caller's variable.
-            int nRes = MvpPatInspectaApi.mvpCompareVariationModel(handle, ref image, ref resMask);
+            int nRes = MvpPatInspectApi.mvpCompareVariationModel(handle, ref image, ref resMask);
             ErrorInfoEnum enum_res = (ErrorInfoEnum)nRes;
             return enum_res;
         }
@@ -78,7 +78,7 @@ namespace MvpAlgorithmsApi.MvpPatInspect
             // The mode travels as its enum name in ANSI text, so the native side matches on the
             // name, not on the numeric value.
             IntPtr unmanagedPointer = Marshal.StringToHGlobalAnsi(mode.ToString());
-            int nRes = MvpPatInspectaApi.mvpCompareExtVariationModel(handle, ref image, ref resMask, unmanagedPointer);
+            int nRes = MvpPatInspectApi.mvpCompareExtVariationModel(handle, ref image, ref resMask, unmanagedPointer);
             Marshal.FreeHGlobal(unmanagedPointer);
             ErrorInfoEnum enum_res = (ErrorInfoEnum)nRes;
             return enum_res;
@@ -116,7 +116,7 @@ namespace MvpAlgorithmsApi.MvpPatInspect
                 }
             }
             param_c.mode = ch_mode;
-            int nRes = MvpPatInspectaApi.mvpCreateVariationModel(ref handle, ref param_c);
+            int nRes = MvpPatInspectApi.mvpCreateVariationModel(ref handle, ref param_c);
             // The disposed flag is only reset on success, so after a failed creation Dispose still
             // sets the flag but finds no handle to clear.
             if (nRes == 0)
@@ -135,7 +135,7 @@ namespace MvpAlgorithmsApi.MvpPatInspect
         /// <returns></returns>
         public ErrorInfoEnum mvpGetThreshImagesVariationModel(ref MvpImage minImage, ref MvpImage maxImage)
         {
-            int nRes = MvpPatInspectaApi.mvpGetThreshImagesVariationModel(handle, ref minImage, ref maxImage);
+            int nRes = MvpPatInspectApi.mvpGetThreshImagesVariationModel(handle, ref minImage, ref maxImage);
             ErrorInfoEnum enum_res = (ErrorInfoEnum)nRes;
             return enum_res;
         }
@@ -149,7 +149,7 @@ namespace MvpAlgorithmsApi.MvpPatInspect
         {
             IntPtr imgRef = IntPtr.Zero;
             IntPtr imgVar = IntPtr.Zero;
-            int nRes = MvpPatInspectaApi.mvpGetVariationModel(handle, ref imgRef, ref imgVar);
+            int nRes = MvpPatInspectApi.mvpGetVariationModel(handle, ref imgRef, ref imgVar);
             // The out images are only filled on success; on failure the caller's values are left
             // as they were.
             if (nRes == (int)ErrorInfoEnum.MVP_OK)
@@ -178,7 +178,7 @@ namespace MvpAlgorithmsApi.MvpPatInspect
         {
             // Passing element 0 by ref hands the native side a pointer to the start of the array,
             // so both arrays must hold at least one element and at least the stated count.
-            int nRes = MvpPatInspectaApi.mvpPrepareDirectVariationModel(ref refImage, ref varImage, handle, ref AbsThreshold[0], AbsThresNum, ref VarThreshold[0], VarThresNum);
+            int nRes = MvpPatInspectApi.mvpPrepareDirectVariationModel(ref refImage, ref varImage, handle, ref AbsThreshold[0], AbsThresNum, ref VarThreshold[0], VarThresNum);
             ErrorInfoEnum enum_res = (ErrorInfoEnum)nRes;
             return enum_res;
         }
@@ -198,7 +198,7 @@ namespace MvpAlgorithmsApi.MvpPatInspect
             }
             // The counts come from the array lengths, so the whole of each array is used as the
             // threshold list.
-            int nRes = MvpPatInspectaApi.mvpPrepareVariationModel(handle, ref AbsThreshold[0], AbsThreshold.Count(), ref VarThreshold[0], VarThreshold.Count());
+            int nRes = MvpPatInspectApi.mvpPrepareVariationModel(handle, ref AbsThreshold[0], AbsThreshold.Count(), ref VarThreshold[0], VarThreshold.Count());
             ErrorInfoEnum enum_res = (ErrorInfoEnum)nRes;
             return enum_res;
         }
@@ -209,7 +209,7 @@ namespace MvpAlgorithmsApi.MvpPatInspect
         /// <returns></returns>
         public ErrorInfoEnum mvpReadVariationModel(string filePath)
         {
-            int nRes = MvpPatInspectaApi.mvpReadVariationModel(handle, filePath);
+            int nRes = MvpPatInspectApi.mvpReadVariationModel(handle, filePath);
             ErrorInfoEnum enum_res = (ErrorInfoEnum)nRes;
             return enum_res;
         }
@@ -228,7 +228,7 @@ namespace MvpAlgorithmsApi.MvpPatInspect
             // Copies the image structs into one contiguous unmanaged block, since the native side
             // takes a pointer plus a count.
             IntPtr Ptr = MarshalTool.MarshalStructArrayToPtr<MvpImage>(idealImgs, idealImgs.Count());
-            int nRes = MvpPatInspectaApi.mvpTrainVariationModel(handle, Ptr, idealImgs.Count());
+            int nRes = MvpPatInspectApi.mvpTrainVariationModel(handle, Ptr, idealImgs.Count());
             Marshal.FreeHGlobal(Ptr);
             ErrorInfoEnum enum_res = (ErrorInfoEnum)nRes;
             return enum_res;
@@ -243,7 +243,7 @@ namespace MvpAlgorithmsApi.MvpPatInspect
         {
             // Writing is only meaningful after a standard model has been set or training has been
             // done.
-            int nRes = MvpPatInspectaApi.mvpWriteVariationModel(handle, filePath);
+            int nRes = MvpPatInspectApi.mvpWriteVariationModel(handle, filePath);
             ErrorInfoEnum enum_res = (ErrorInfoEnum)nRes;
             return enum_res;
         }

@@ -5,7 +5,7 @@ using MvpAlgorithmsApi.MvpPatInspect.Params;
 
 namespace MvpAlgorithmsApi.MvpPatInspect
 {
-    internal class MvpPatInspectaApi
+    internal class MvpPatInspectApi
     {
         /// <summary>
         /// The name has no extension, so the loader resolves it by the platform's default library
