@@ -110,24 +110,24 @@ namespace MvpAlgorithmsApi.Location.FindCircle
                 }
             }
 
-            MvpFcProcessParam param2 = new MvpFcProcessParam();
+            MvpFcProcessParam processParam = new MvpFcProcessParam();
             
-            param2.reserved = paramEx.reserved;
+            processParam.reserved = paramEx.reserved;
 
 
             #region Mashall 和 free 
             // These unmanaged copies must be freed after the native call on every path, whether it
             // succeeded or failed, which the FreeHGlobal calls below do.
-            IntPtr ptr = MarshalTool.MarshalStructureToPtr(paramEx.rois);
-            IntPtr ptr2 = MarshalTool.MarshalStructureToPtr(paramEx.image);
+            IntPtr roisPtr = MarshalTool.MarshalStructureToPtr(paramEx.rois);
+            IntPtr imagePtr = MarshalTool.MarshalStructureToPtr(paramEx.image);
            
-            param2.reserved = paramEx.reserved;
-            param2.rois = ptr;
-            param2.image = ptr2;
+            processParam.reserved = paramEx.reserved;
+            processParam.rois = roisPtr;
+            processParam.image = imagePtr;
 
             MvpFcProcessResult result = new MvpFcProcessResult();
 
-            int nRet = FindCircleApi.mvpFcProcess(handle, ref param2, ref result);
+            int nRet = FindCircleApi.mvpFcProcess(handle, ref processParam, ref result);
 
             ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             // resultEx is filled only on success. On any other code it keeps whatever the caller
@@ -141,15 +141,15 @@ namespace MvpAlgorithmsApi.Location.FindCircle
                 MvpFcFitPoints fit = result.cp;
                 // The edge points are copied out of native memory into a managed list of fit.nSize
                 // entries.
-                List<MvpFcEdgeInfo> list1 =
+                List<MvpFcEdgeInfo> edgeInfos =
                     MarshalTool.MarshalPtrToStructArray<MvpFcEdgeInfo>(fit.mvpFcEdgeInfo, fit.nSize);
                 MvpFcFitPointsEx mvpFcFitPoints = new MvpFcFitPointsEx();
                 mvpFcFitPoints.nSize = fit.nSize;
-                mvpFcFitPoints.mvpFcEdgeInfo = list1;
+                mvpFcFitPoints.mvpFcEdgeInfo = edgeInfos;
                 resultEx.cp = mvpFcFitPoints;
             }
-            Marshal.FreeHGlobal(ptr);
-            Marshal.FreeHGlobal(ptr2);
+            Marshal.FreeHGlobal(roisPtr);
+            Marshal.FreeHGlobal(imagePtr);
             #endregion
 
             return ev;
@@ -161,13 +161,13 @@ namespace MvpAlgorithmsApi.Location.FindCircle
             {
                 Console.WriteLine("handle = 0");
             }
-            IntPtr ptr2 = IntPtr.Zero;
-            int nRet = FindCircleApi.mvpFcGetVersion(handle, ref ptr2);
+            IntPtr versionPtr = IntPtr.Zero;
+            int nRet = FindCircleApi.mvpFcGetVersion(handle, ref versionPtr);
             ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             if (ev == ErrorInfoEnum.MVP_SYS_OK)
             {
                 // version is set only on success. Otherwise the caller's string is left as it was.
-                version = Marshal.PtrToStringAnsi(ptr2);
+                version = Marshal.PtrToStringAnsi(versionPtr);
             }
             return ev;
         }

@@ -126,26 +126,26 @@ namespace MvpAlgorithmsApi.Location.FindLine
 
 
 			#region Mashall 和 free 
-			MvpFlProcessParam param2 = new MvpFlProcessParam();
+			MvpFlProcessParam processParam = new MvpFlProcessParam();
             MvpFlProcessResult result = new MvpFlProcessResult();
 
             // If either roi dimension is zero, no roi is sent and a zero pointer is passed, which
             // means no roi is used.
-            IntPtr ptr = ((paramEx.rois.lx == 0 || paramEx.rois.ly == 0)) ? IntPtr.Zero : MarshalTool.MarshalStructureToPtr(paramEx.rois);
-            param2.rois = ptr;
-            param2.reserved = paramEx.reserved;
-            IntPtr ptr2 = MarshalTool.MarshalStructureToPtr(paramEx.image);
-            param2.image = ptr2;
+            IntPtr roisPtr = ((paramEx.rois.lx == 0 || paramEx.rois.ly == 0)) ? IntPtr.Zero : MarshalTool.MarshalStructureToPtr(paramEx.rois);
+            processParam.rois = roisPtr;
+            processParam.reserved = paramEx.reserved;
+            IntPtr imagePtr = MarshalTool.MarshalStructureToPtr(paramEx.image);
+            processParam.image = imagePtr;
 
-            int nRet = FindLineApi.mvpFlProcess(handle, ref param2, ref result);
+            int nRet = FindLineApi.mvpFlProcess(handle, ref processParam, ref result);
             // The output is copied only when the return code is 0. Otherwise resultEx keeps what
             // the caller passed in.
             if (nRet == 0)
             {
                 resultEx.line = result.line;
-                List<MvpFlEdgeInfo> list1 = MarshalTool.MarshalPtrToStructArray<MvpFlEdgeInfo>(result.cp.info, result.cp.nSize);
+                List<MvpFlEdgeInfo> edgeInfos = MarshalTool.MarshalPtrToStructArray<MvpFlEdgeInfo>(result.cp.info, result.cp.nSize);
                 MvpFlFitPointsEx mvpFlFitPoints = new MvpFlFitPointsEx();
-                mvpFlFitPoints.info = list1;
+                mvpFlFitPoints.info = edgeInfos;
                 mvpFlFitPoints.nSize = result.cp.nSize;
                 resultEx.cp = mvpFlFitPoints;
                 resultEx.lineSeg = result.lineSeg;
@@ -153,9 +153,9 @@ namespace MvpAlgorithmsApi.Location.FindLine
                 resultEx.reserved = result.reserved;
             }
 
-            // ptr can be zero when no roi was sent, and is passed to FreeHGlobal as it is.
-            Marshal.FreeHGlobal(ptr2);
-            Marshal.FreeHGlobal(ptr);
+            // roisPtr can be zero when no roi was sent, and is passed to FreeHGlobal as it is.
+            Marshal.FreeHGlobal(imagePtr);
+            Marshal.FreeHGlobal(roisPtr);
 			#endregion
 
 			ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
@@ -168,12 +168,12 @@ namespace MvpAlgorithmsApi.Location.FindLine
             {
                 Console.WriteLine("handle = 0");
             }
-            IntPtr ptr = IntPtr.Zero;
-            int nRet = FindLineApi.mvpFlGetVersion(handle, ref ptr);
+            IntPtr versionPtr = IntPtr.Zero;
+            int nRet = FindLineApi.mvpFlGetVersion(handle, ref versionPtr);
             ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             if (ev == ErrorInfoEnum.MVP_SYS_OK)
             {
-                version = Marshal.PtrToStringAnsi(ptr);
+                version = Marshal.PtrToStringAnsi(versionPtr);
             }
             return ev;
         }
