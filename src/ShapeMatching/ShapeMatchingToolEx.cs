@@ -89,15 +89,15 @@ namespace MvpAlgorithmsApi.ShapeMatching
         /// 将原C++接口返回的值强制转换为枚举类型
         /// </summary>
         /// <param name="result"></param>
-        /// <param name="a"></param>
+        /// <param name="code"></param>
         /// <returns></returns>
-        private ErrorInfoEnum CheckResult(ErrorInfoEnum result, int a)
+        private ErrorInfoEnum CheckResult(ErrorInfoEnum result, int code)
         {
             // Casting an int to an enum never throws in C#, so the catch is never reached and any
             // native code, including values not defined in ErrorInfoEnum, comes through unchanged.
             try
             {
-                result = (ErrorInfoEnum)a;
+                result = (ErrorInfoEnum)code;
             }
             catch (Exception)
             {
@@ -180,15 +180,15 @@ namespace MvpAlgorithmsApi.ShapeMatching
                 ShapeMatchingApi.mvpReadPatternParam(handle, _FilePath);
                 _LastfilePath = _FilePath;
             }
-            MvpAlignProcessParam param1 = new MvpAlignProcessParam();
+            MvpAlignProcessParam processParam = new MvpAlignProcessParam();
 
-            param1.mode = paramEx.mode;
+            processParam.mode = paramEx.mode;
 
             // Unmanaged copies made here are freed after the native call: the image and contour
             // blocks always, and the mask blocks only when they were allocated.
-            param1.image = MarshalTool.MarshalStructureToPtr(paramEx.image);
+            processParam.image = MarshalTool.MarshalStructureToPtr(paramEx.image);
 
-            MvpXldTotalContour param2 = new MvpXldTotalContour();
+            MvpXldTotalContour totalContour = new MvpXldTotalContour();
             MvpXldContour[] contours = new MvpXldContour[0];
             // With no contours the native side receives a null contour pointer instead of an empty
             // array.
@@ -196,47 +196,47 @@ namespace MvpAlgorithmsApi.ShapeMatching
             {
                 // The native array holds a count and a vertex pointer per contour.
                 contours = paramEx.xldContour.contour.ConvertAll(c => new MvpXldContour { nVertex = c.nVertex, pts = MarshalTool.MarshalStructArrayToPtr(c.pts, c.nVertex) }).ToArray();
-                param2.contour = MarshalTool.MarshalStructArrayToPtr(contours, paramEx.xldContour.nContour);
+                totalContour.contour = MarshalTool.MarshalStructArrayToPtr(contours, paramEx.xldContour.nContour);
             }
             else
             {
-                param2.contour = IntPtr.Zero;
+                totalContour.contour = IntPtr.Zero;
             }
-            param2.nContour = paramEx.xldContour.nContour;
-            param2.xldAttrib = paramEx.xldContour.xldAttrib;
+            totalContour.nContour = paramEx.xldContour.nContour;
+            totalContour.xldAttrib = paramEx.xldContour.xldAttrib;
 
-            IntPtr r = MarshalTool.MarshalStructureToPtr(param2);
-            param1.xldContour = r;
+            IntPtr contourPtr = MarshalTool.MarshalStructureToPtr(totalContour);
+            processParam.xldContour = contourPtr;
             // Supplies a fresh zeroed 32-int reserved block on every call, overwriting whatever
             // the caller set.
             paramEx.reserved = new int[32];
-            param1.reserved = paramEx.reserved;
+            processParam.reserved = paramEx.reserved;
 
-            MvpMaskRoi param3 = new MvpMaskRoi();
+            MvpMaskRoi maskRoi = new MvpMaskRoi();
             if (paramEx.maskRoi.mask.imageData != IntPtr.Zero)
             {
-                param3.mask = MarshalTool.MarshalStructureToPtr(paramEx.maskRoi.mask);
+                maskRoi.mask = MarshalTool.MarshalStructureToPtr(paramEx.maskRoi.mask);
             }
             else
             {
-                param3.mask = IntPtr.Zero;
+                maskRoi.mask = IntPtr.Zero;
             }
-            param3.maskRoi = paramEx.maskRoi.roi;
+            maskRoi.maskRoi = paramEx.maskRoi.roi;
             // The whole mask/ROI block is passed as null only when there are no ROI entries and no
             // mask image data. Otherwise it is marshalled, even if only one of the two is present.
-            if (param3.maskRoi.num == 0 && paramEx.maskRoi.mask.imageData == IntPtr.Zero)
+            if (maskRoi.maskRoi.num == 0 && paramEx.maskRoi.mask.imageData == IntPtr.Zero)
             {
-                param1.maskRoi = IntPtr.Zero;
+                processParam.maskRoi = IntPtr.Zero;
             }
             else
             {
-                param1.maskRoi = MarshalTool.MarshalStructureToPtr(param3);
+                processParam.maskRoi = MarshalTool.MarshalStructureToPtr(maskRoi);
             }
 
 
             MvpAlignProcessResult result = new MvpAlignProcessResult();
-            ErrorInfoEnum result2 = ErrorInfoEnum.MVP_SYS_OK;
-            int ret = ShapeMatchingApi.mvpAlignProcess(handle, ref param1, ref result);
+            ErrorInfoEnum status = ErrorInfoEnum.MVP_SYS_OK;
+            int ret = ShapeMatchingApi.mvpAlignProcess(handle, ref processParam, ref result);
             // Matches are copied out before the inputs are freed. With zero matches pMatching is
             // emptied, so no earlier call's matches are left in it.
             resultEx.nMatching = result.nMatching;
@@ -248,23 +248,23 @@ namespace MvpAlgorithmsApi.ShapeMatching
             {
                 resultEx.pMatching = new MvpEdgeMatchingInfo[0];
             }
-            System.Runtime.InteropServices.Marshal.FreeHGlobal(param1.image);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(processParam.image);
             foreach (MvpXldContour c in contours)
             {
                 System.Runtime.InteropServices.Marshal.FreeHGlobal(c.pts);
             }
-            System.Runtime.InteropServices.Marshal.FreeHGlobal(param2.contour);
-            System.Runtime.InteropServices.Marshal.FreeHGlobal(r);
-            if (param1.maskRoi != IntPtr.Zero)
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(totalContour.contour);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(contourPtr);
+            if (processParam.maskRoi != IntPtr.Zero)
             {
-                if (param3.mask != IntPtr.Zero)
+                if (maskRoi.mask != IntPtr.Zero)
                 {
-                    System.Runtime.InteropServices.Marshal.FreeHGlobal(param3.mask);
+                    System.Runtime.InteropServices.Marshal.FreeHGlobal(maskRoi.mask);
                 }
-                System.Runtime.InteropServices.Marshal.FreeHGlobal(param1.maskRoi);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(processParam.maskRoi);
             }
-            result2 = CheckResult(result2, ret);
-            return result2;
+            status = CheckResult(status, ret);
+            return status;
         }
 
         /// <summary>
