@@ -354,7 +354,6 @@ namespace MvpAlgorithmsApi.ShapeMatching
         {
             ErrorInfoEnum result = ErrorInfoEnum.MVP_SYS_OK;
             MvpAlignPatternEdge edgeCsharp = new MvpAlignPatternEdge();
-            edgeCsharp = default(MvpAlignPatternEdge);
             int ret = ShapeMatchingApi.mvpGetPatternTrainingEdge(handle, ref image, ref mask, roi, ref edgeCsharp, subpixel);
             // edge is replaced only when the call succeeds and returns at least one pixel.
             // Otherwise the caller's value is left as it was.
@@ -382,7 +381,6 @@ namespace MvpAlgorithmsApi.ShapeMatching
         {
             ErrorInfoEnum result = ErrorInfoEnum.MVP_SYS_OK;
             MvpAlignPatternEdge edgeCsharp = new MvpAlignPatternEdge();
-            edgeCsharp = default(MvpAlignPatternEdge);
             int ret = ShapeMatchingApi.mvpGetPatternModelEdge(handle, ref edgeCsharp);
             if (ret == 0)
             {
@@ -438,7 +436,6 @@ namespace MvpAlgorithmsApi.ShapeMatching
         {
             ErrorInfoEnum result = ErrorInfoEnum.MVP_SYS_OK;
             MvpAlignPatternEdge edgeCsharp = new MvpAlignPatternEdge();
-            edgeCsharp = default(MvpAlignPatternEdge);
             int ret = ShapeMatchingApi.mvpGetPatternMatchingEdge(handle, ref edgeCsharp);
             if (ret == 0)
             {
