@@ -165,20 +165,20 @@ namespace MvpAlgorithmsApi.MvpNccMatching
                 }
             }
 
-            MvpNccProcessParam param2 = new MvpNccProcessParam();
+            MvpNccProcessParam processParam = new MvpNccProcessParam();
 
-            param2.mode = paramEx.mode;
+            processParam.mode = paramEx.mode;
 
 
             imgSrc = MarshalTool.MarshalStructureToPtr(paramEx.imgSrc);
 
-            param2.imgSrc = imgSrc;
+            processParam.imgSrc = imgSrc;
 
           
 
             // The reserved block is always reset to 32 zeroed ints before each call.
             paramEx.reserved = new int[32];
-            param2.reserved = paramEx.reserved;
+            processParam.reserved = paramEx.reserved;
 
             MvpMaskRoi maskRoi = new MvpMaskRoi();
 
@@ -198,26 +198,26 @@ namespace MvpAlgorithmsApi.MvpNccMatching
             // allocated for it.
             if (maskRoi.maskRoi.num == 0 && paramEx.maskRoi.mask.imageData == IntPtr.Zero)
             {
-                param2.roi = IntPtr.Zero;
+                processParam.roi = IntPtr.Zero;
             }
             else
             {
-                param2.roi = MarshalTool.MarshalStructureToPtr(maskRoi);
+                processParam.roi = MarshalTool.MarshalStructureToPtr(maskRoi);
             }
 
 
 
-            MvpNccProcessResult result2 = new MvpNccProcessResult();
+            MvpNccProcessResult processResult = new MvpNccProcessResult();
 
-            int result = MvpNccMatchingApi.mvpNccProcess(this.handle, ref param2, ref result2);
+            int result = MvpNccMatchingApi.mvpNccProcess(this.handle, ref processParam, ref processResult);
 
-            resultEx.nMatching = result2.nMatching;
+            resultEx.nMatching = processResult.nMatching;
 
             // Results are copied out of native memory right away. With no match pMatching is
             // emptied, so no earlier call's matches are left in it.
-            if (result2.nMatching != 0)
+            if (processResult.nMatching != 0)
             {
-                resultEx.pMatching = MarshalTool.MarshalPtrToStructArray<MvpNccMatchingInfo>(result2.pMatching, result2.nMatching).ToArray();
+                resultEx.pMatching = MarshalTool.MarshalPtrToStructArray<MvpNccMatchingInfo>(processResult.pMatching, processResult.nMatching).ToArray();
             }
             else
             {
@@ -228,19 +228,19 @@ namespace MvpAlgorithmsApi.MvpNccMatching
             // mask is freed only when a ROI block was also allocated.
             Marshal.FreeHGlobal(imgSrc);
 
-            if (param2.roi != IntPtr.Zero)
+            if (processParam.roi != IntPtr.Zero)
             {
                 if (maskRoi.mask != IntPtr.Zero)
                 {
                     Marshal.FreeHGlobal(maskRoi.mask);
                 }
-                Marshal.FreeHGlobal(param2.roi);
+                Marshal.FreeHGlobal(processParam.roi);
             }
 
 
-            ErrorInfoEnum errorInfo2 = (ErrorInfoEnum)result;
+            ErrorInfoEnum errorInfo = (ErrorInfoEnum)result;
 
-            return errorInfo2;
+            return errorInfo;
         }
 
         /// <summary>
