@@ -9,7 +9,7 @@ namespace MvpAlgorithmsApi.MeasureTool.CaliperTool
 {
     /// <summary>
     /// Wraps one native caliper channel. It grows the channel for larger images and tracks the
-    /// unmanaged image copies still in use in cashIntptrs.
+    /// unmanaged image copies still in use in cachedIntPtrs.
     /// </summary>
     public class CaliperToolEx : IDisposable
     {
@@ -34,7 +34,7 @@ namespace MvpAlgorithmsApi.MeasureTool.CaliperTool
         /// Unmanaged image copies are listed here while a native process call uses them, so
         /// mvpCpRelease can free any that were not removed.
         /// </summary>
-        List<IntPtr> cashIntptrs = new List<IntPtr>();
+        List<IntPtr> cachedIntPtrs = new List<IntPtr>();
         /// <summary>
         /// 构造函数
         /// </summary> 
@@ -145,18 +145,18 @@ namespace MvpAlgorithmsApi.MeasureTool.CaliperTool
                     this._IsDisposed = false;
                 }
             }
-            MvpCpProcessParam param1 = new MvpCpProcessParam();
+            MvpCpProcessParam processParam = new MvpCpProcessParam();
             IntPtr image = MarshalTool.MarshalStructureToPtr(paramEx.image);
             // The copy is registered before the native call. If that call throws, mvpCpRelease
             // still frees it.
-            cashIntptrs.Add(image);
-            param1.image = image;
+            cachedIntPtrs.Add(image);
+            processParam.image = image;
             paramEx.reserved = new int[32];
-            param1.reserved = paramEx.reserved;
-            param1.roiRect = paramEx.roiRect;
+            processParam.reserved = paramEx.reserved;
+            processParam.roiRect = paramEx.roiRect;
 
             MvpCpProcessResult result = new MvpCpProcessResult();
-            int ret = CaliperToolApi.mvpCpProcess(handle, ref param1, ref result);
+            int ret = CaliperToolApi.mvpCpProcess(handle, ref processParam, ref result);
             resultEx.nEdge = result.nEdge;
             // Each array is marshalled twice, once for the null test and again for the copy. The
             // edge and pair arrays are both read using nEdge as their length.
@@ -177,7 +177,7 @@ namespace MvpAlgorithmsApi.MeasureTool.CaliperTool
             // The pointer is removed from the list after it is freed, so mvpCpRelease does not
             // free it a second time.
             Marshal.FreeHGlobal(image);
-            cashIntptrs.Remove(image);
+            cachedIntPtrs.Remove(image);
             ErrorInfoEnum ret1 = (ErrorInfoEnum)ret;
             return ret1;
         }
@@ -210,14 +210,14 @@ namespace MvpAlgorithmsApi.MeasureTool.CaliperTool
 
             // Frees image copies left behind by process calls that did not finish. This runs even
             // when the native release fails.
-            foreach (IntPtr t in cashIntptrs)
+            foreach (IntPtr t in cachedIntPtrs)
             {
                 if (t != IntPtr.Zero)
                 {
                     Marshal.FreeHGlobal(t);
                 }
             }
-            cashIntptrs.Clear();
+            cachedIntPtrs.Clear();
 
             ErrorInfoEnum ret = (ErrorInfoEnum)result;
             // The instance is marked disposed only on a successful native release, so Dispose or
