@@ -123,10 +123,10 @@ namespace MvpAlgorithmsApi.Calibration.CheckerBoardCalibration
                 var tempHandle = handle;
                 // 创建句柄
                 handle = (IntPtr)0;
-                MvpCalibChannelParam temp = new MvpCalibChannelParam();
-                temp.width = paramEx.img.width;
-                temp.height = paramEx.img.height;
-                int ret = CalibrationApi.mvpCalibCreate(ref handle, ref temp);
+                MvpCalibChannelParam channelParam = new MvpCalibChannelParam();
+                channelParam.width = paramEx.img.width;
+                channelParam.height = paramEx.img.height;
+                int ret = CalibrationApi.mvpCalibCreate(ref handle, ref channelParam);
                 // A failed create keeps the old handle and sizes, so the next call tries again.
                 if (ret != 0)
                 {
@@ -242,15 +242,15 @@ namespace MvpAlgorithmsApi.Calibration.CheckerBoardCalibration
             // The output buffer holds npt points, the same count as the input, so each input point
             // maps to one output point.
             IntPtr result = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(MvpPoint2D64f)) * npt);
-            IntPtr temp = MarshalTool.MarshalStructArrayToPtr(ptIn, npt);
-            Int32 error = CalibrationApi.mvpCalibTransPoint(this.handle, npt, temp, result, flag);
+            IntPtr ptInPtr = MarshalTool.MarshalStructArrayToPtr(ptIn, npt);
+            Int32 error = CalibrationApi.mvpCalibTransPoint(this.handle, npt, ptInPtr, result, flag);
             // ptOut is replaced only on success; on failure the caller's array is left as it was.
             if (!(error != 0 || npt <= 0))
             {
                 ptOut = MarshalTool.MarshalPtrToStructArray1<MvpPoint2D64f>(result, npt);
             }
             Marshal.FreeHGlobal(result);
-            Marshal.FreeHGlobal(temp);
+            Marshal.FreeHGlobal(ptInPtr);
 
             ErrorInfoEnum err = (ErrorInfoEnum)error;
             return err;
