@@ -98,12 +98,12 @@ namespace MvpAlgorithmsApi.MvpPatInspect
             // The name goes into a fixed 256-character buffer; shorter names leave the unused tail
             // as '\0' characters.
             char[] ch_mode = new char[256];
-            char[] temp = param.mode.ToString().ToArray();
-            if (temp.Count() < 256)
+            char[] modeName = param.mode.ToString().ToArray();
+            if (modeName.Count() < 256)
             {
-                for (int i = 0; i < temp.Count(); i++)
+                for (int i = 0; i < modeName.Count(); i++)
                 {
-                    ch_mode[i] = temp[i];
+                    ch_mode[i] = modeName[i];
                 }
             }
             else
@@ -112,7 +112,7 @@ namespace MvpAlgorithmsApi.MvpPatInspect
                 // Names of 256 or more characters are cut to the first 256.
                 for (int i = 0; i < 256; i++)
                 {
-                    ch_mode[i] = temp[i];
+                    ch_mode[i] = modeName[i];
                 }
             }
             param_c.mode = ch_mode;
@@ -227,9 +227,9 @@ namespace MvpAlgorithmsApi.MvpPatInspect
             }
             // Copies the image structs into one contiguous unmanaged block, since the native side
             // takes a pointer plus a count.
-            IntPtr Ptr = MarshalTool.MarshalStructArrayToPtr<MvpImage>(idealImgs, idealImgs.Count());
-            int nRes = MvpPatInspectApi.mvpTrainVariationModel(handle, Ptr, idealImgs.Count());
-            Marshal.FreeHGlobal(Ptr);
+            IntPtr imagesPtr = MarshalTool.MarshalStructArrayToPtr<MvpImage>(idealImgs, idealImgs.Count());
+            int nRes = MvpPatInspectApi.mvpTrainVariationModel(handle, imagesPtr, idealImgs.Count());
+            Marshal.FreeHGlobal(imagesPtr);
             ErrorInfoEnum enum_res = (ErrorInfoEnum)nRes;
             return enum_res;
         }
