@@ -190,16 +190,16 @@ namespace MvpAlgorithmsApi.Location.Blob.Params
             resultEx.nBlob = result.nBlob;
             // Blob and contour data are copied out of native memory; result.pBlob is not freed
             // here.
-            var _pBlob =
+            var blobs =
                     MarshalTool.MarshalPtrToStructArray<MvpBlobInfo>(
                         result.pBlob,
                         result.nBlob);
 
-            List<MvpBlobInfoEx> _pBlobEx = new List<MvpBlobInfoEx>();
+            List<MvpBlobInfoEx> blobsEx = new List<MvpBlobInfoEx>();
 
-            if (_pBlob != null)
+            if (blobs != null)
             {
-                foreach (MvpBlobInfo info in _pBlob)
+                foreach (MvpBlobInfo info in blobs)
                 {
                     var infoEx = new MvpBlobInfoEx();
                     infoEx.area = info.area;
@@ -214,10 +214,10 @@ namespace MvpAlgorithmsApi.Location.Blob.Params
                     var contourPointArray = MarshalTool.MarshalPtrToStructArray<MvpPoint2D16s>(info.contour, info.contourSize);
                     infoEx.contour = contourPointArray;
                     infoEx.contourSize = info.contourSize;
-                    _pBlobEx.Add(infoEx);
+                    blobsEx.Add(infoEx);
                 }
             }
-            resultEx.pBlob = _pBlobEx;
+            resultEx.pBlob = blobsEx;
             resultEx.reserved = result.reserved;
             return (ErrorInfoEnum)rslt; ;
         }
