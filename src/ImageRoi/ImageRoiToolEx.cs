@@ -61,7 +61,6 @@ namespace MvpAlgorithmsApi.ImageRoi
             resultEx.reserved = result.reserved;
             var  maskRoiEx=new MvpMaskRoiEx();
             // A zero mask pointer yields a default MvpMask.
-            MvpMask mask = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStruct<MvpMask>(result.roi.mask);
             maskRoiEx.mask = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStruct<MvpMask>(result.roi.mask);
             maskRoiEx.roi = result.roi.maskRoi;
             resultEx.roi = maskRoiEx;
