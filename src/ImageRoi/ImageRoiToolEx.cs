@@ -23,7 +23,7 @@ namespace MvpAlgorithmsApi.ImageRoi
             // called.
             int result = ImageRoiApi.mvpRoiCreate(ref handle, ref param);
 
-            return (ErrorInfoEnum)result; ;
+            return (ErrorInfoEnum)result;
         }
 
 

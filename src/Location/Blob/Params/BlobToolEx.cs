@@ -219,7 +219,7 @@ namespace MvpAlgorithmsApi.Location.Blob.Params
             }
             resultEx.pBlob = blobsEx;
             resultEx.reserved = result.reserved;
-            return (ErrorInfoEnum)rslt; ;
+            return (ErrorInfoEnum)rslt;
         }
 
         /// <summary>
