@@ -116,8 +116,8 @@ namespace MvpAlgorithmsApi.Location.Blob.Params
             // smaller images reuse it.
             if (_Width < paramEx.img.width || _Height < paramEx.img.height) // 输入图像尺寸大于当前创建的尺寸，需要重新创建算法句柄
             {
-                MvpBlobConfigParam paramDefault = new MvpBlobConfigParam();
-                BlobApi.mvpBlobGetConfig(handle, ref paramDefault);          // 获取配置参数，释放句柄之前必须做，否则参数丢失
+                MvpBlobConfigParam configParam = new MvpBlobConfigParam();
+                BlobApi.mvpBlobGetConfig(handle, ref configParam);          // 获取配置参数，释放句柄之前必须做，否则参数丢失
 
                 // The old handle is released only after the new one has been created and
                 // configured.
@@ -134,7 +134,7 @@ namespace MvpAlgorithmsApi.Location.Blob.Params
                     return (ErrorInfoEnum)ret;
                 }
 
-                BlobApi.mvpBlobSetConfig(handle, ref paramDefault);      // 重新设置配置参数
+                BlobApi.mvpBlobSetConfig(handle, ref configParam);      // 重新设置配置参数
                 BlobApi.mvpBlobRelease(ref tmpHandle);                   // 释放旧句柄
                 this._Width = paramEx.img.width;  // 更新当前尺寸
                 this._Height = paramEx.img.height;
