@@ -112,7 +112,6 @@ namespace MvpAlgorithmsApi.Location.FindCircle
 
             MvpFcProcessParam processParam = new MvpFcProcessParam();
             
-            processParam.reserved = paramEx.reserved;
 
 
             #region Mashall 和 free 
