@@ -23,7 +23,7 @@ namespace MvpAlgorithmsApi.Location.FindCircle
         /// </summary>
         public FindCircleToolEx(int width=0, int height=0)
         {
-            this.handle = (IntPtr.Zero);
+            this.handle = IntPtr.Zero;
 
             MvpFcChannelParam param = new MvpFcChannelParam();
             
@@ -56,7 +56,7 @@ namespace MvpAlgorithmsApi.Location.FindCircle
                 Console.WriteLine("handle = 0");
             }
             int nRet = FindCircleApi.mvpFcSetConfig(handle, ref param);
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             return ev;
         }
 
@@ -67,7 +67,7 @@ namespace MvpAlgorithmsApi.Location.FindCircle
                 Console.WriteLine("handle = 0");
             }
             int nRet = FindCircleApi.mvpFcGetConfig(handle, ref param);
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             return ev;
         }
 
@@ -110,26 +110,25 @@ namespace MvpAlgorithmsApi.Location.FindCircle
                 }
             }
 
-            MvpFcProcessParam param2 = new MvpFcProcessParam();
+            MvpFcProcessParam processParam = new MvpFcProcessParam();
             
-            param2.reserved = paramEx.reserved;
 
 
             #region Mashall 和 free 
             // These unmanaged copies must be freed after the native call on every path, whether it
             // succeeded or failed, which the FreeHGlobal calls below do.
-            IntPtr ptr = MarshalTool.MarshalStructureToPtr(paramEx.rois);
-            IntPtr ptr2 = MarshalTool.MarshalStructureToPtr(paramEx.image);
+            IntPtr roisPtr = MarshalTool.MarshalStructureToPtr(paramEx.rois);
+            IntPtr imagePtr = MarshalTool.MarshalStructureToPtr(paramEx.image);
            
-            param2.reserved = paramEx.reserved;
-            param2.rois = ptr;
-            param2.image = ptr2;
+            processParam.reserved = paramEx.reserved;
+            processParam.rois = roisPtr;
+            processParam.image = imagePtr;
 
             MvpFcProcessResult result = new MvpFcProcessResult();
 
-            int nRet = FindCircleApi.mvpFcProcess(handle, ref param2, ref result);
+            int nRet = FindCircleApi.mvpFcProcess(handle, ref processParam, ref result);
 
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             // resultEx is filled only on success. On any other code it keeps whatever the caller
             // passed in.
             if (ev == ErrorInfoEnum.MVP_SYS_OK)
@@ -141,15 +140,15 @@ namespace MvpAlgorithmsApi.Location.FindCircle
                 MvpFcFitPoints fit = result.cp;
                 // The edge points are copied out of native memory into a managed list of fit.nSize
                 // entries.
-                List<MvpFcEdgeInfo> list1 =
+                List<MvpFcEdgeInfo> edgeInfos =
                     MarshalTool.MarshalPtrToStructArray<MvpFcEdgeInfo>(fit.mvpFcEdgeInfo, fit.nSize);
                 MvpFcFitPointsEx mvpFcFitPoints = new MvpFcFitPointsEx();
                 mvpFcFitPoints.nSize = fit.nSize;
-                mvpFcFitPoints.mvpFcEdgeInfo = list1;
+                mvpFcFitPoints.mvpFcEdgeInfo = edgeInfos;
                 resultEx.cp = mvpFcFitPoints;
             }
-            Marshal.FreeHGlobal(ptr);
-            Marshal.FreeHGlobal(ptr2);
+            Marshal.FreeHGlobal(roisPtr);
+            Marshal.FreeHGlobal(imagePtr);
             #endregion
 
             return ev;
@@ -161,13 +160,13 @@ namespace MvpAlgorithmsApi.Location.FindCircle
             {
                 Console.WriteLine("handle = 0");
             }
-            IntPtr ptr2 = IntPtr.Zero;
-            int nRet = FindCircleApi.mvpFcGetVersion(handle, ref ptr2);
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            IntPtr versionPtr = IntPtr.Zero;
+            int nRet = FindCircleApi.mvpFcGetVersion(handle, ref versionPtr);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             if (ev == ErrorInfoEnum.MVP_SYS_OK)
             {
                 // version is set only on success. Otherwise the caller's string is left as it was.
-                version = Marshal.PtrToStringAnsi(ptr2);
+                version = Marshal.PtrToStringAnsi(versionPtr);
             }
             return ev;
         }
@@ -194,7 +193,7 @@ namespace MvpAlgorithmsApi.Location.FindCircle
                 this._IsDisposed = true;
                 handle = IntPtr.Zero;
             }
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             return ev;
         }
 

@@ -19,11 +19,11 @@ namespace MvpAlgorithmsApi.Location.FindLine
         private bool _IsDisposed = false;
         public FindLineToolEx(int width =0, int height = 0)
         {
-            this.handle = (IntPtr.Zero);
+            this.handle = IntPtr.Zero;
 
             MvpFlChannelParam param = new MvpFlChannelParam();
-            param.height = (height);
-            param.width = (width);
+            param.height = height;
+            param.width = width;
             // The stored size keeps the size the caller passed in. When it is zero, the first
             // mvpFlProcess call rebuilds the handle at the image size.
             _Width = width;
@@ -73,7 +73,7 @@ namespace MvpAlgorithmsApi.Location.FindLine
                 Console.WriteLine("handle = 0");
             }
             int nRet = FindLineApi.mvpFlSetConfig(handle, ref param);
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             return ev;
         }
 
@@ -84,7 +84,7 @@ namespace MvpAlgorithmsApi.Location.FindLine
                 Console.WriteLine("handle = 0");
             }
             int nRet = FindLineApi.mvpFlGetConfig(handle, ref param);
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             return ev;
         }
 
@@ -105,7 +105,7 @@ namespace MvpAlgorithmsApi.Location.FindLine
                 MvpFlConfigParam conparam = new MvpFlConfigParam();
                 FindLineApi.mvpFlGetConfig(handle, ref conparam);
 
-                this.handle = (IntPtr.Zero);
+                this.handle = IntPtr.Zero;
                 //重置并保留当前参数
                 int ret = FindLineApi.mvpFlCreate(ref handle, ref param);
                 // A failed create keeps the old handle and sizes, so the next call tries again.
@@ -126,26 +126,26 @@ namespace MvpAlgorithmsApi.Location.FindLine
 
 
 			#region Mashall 和 free 
-			MvpFlProcessParam param2 = new MvpFlProcessParam();
+			MvpFlProcessParam processParam = new MvpFlProcessParam();
             MvpFlProcessResult result = new MvpFlProcessResult();
 
             // If either roi dimension is zero, no roi is sent and a zero pointer is passed, which
             // means no roi is used.
-            IntPtr ptr = ((paramEx.rois.lx == 0 || paramEx.rois.ly == 0)) ? IntPtr.Zero : MarshalTool.MarshalStructureToPtr(paramEx.rois);
-            param2.rois = ptr;
-            param2.reserved = paramEx.reserved;
-            IntPtr ptr2 = MarshalTool.MarshalStructureToPtr(paramEx.image);
-            param2.image = ptr2;
+            IntPtr roisPtr = ((paramEx.rois.lx == 0 || paramEx.rois.ly == 0)) ? IntPtr.Zero : MarshalTool.MarshalStructureToPtr(paramEx.rois);
+            processParam.rois = roisPtr;
+            processParam.reserved = paramEx.reserved;
+            IntPtr imagePtr = MarshalTool.MarshalStructureToPtr(paramEx.image);
+            processParam.image = imagePtr;
 
-            int nRet = FindLineApi.mvpFlProcess(handle, ref param2, ref result);
+            int nRet = FindLineApi.mvpFlProcess(handle, ref processParam, ref result);
             // The output is copied only when the return code is 0. Otherwise resultEx keeps what
             // the caller passed in.
             if (nRet == 0)
             {
                 resultEx.line = result.line;
-                List<MvpFlEdgeInfo> list1 = MarshalTool.MarshalPtrToStructArray<MvpFlEdgeInfo>(result.cp.info, result.cp.nSize);
+                List<MvpFlEdgeInfo> edgeInfos = MarshalTool.MarshalPtrToStructArray<MvpFlEdgeInfo>(result.cp.info, result.cp.nSize);
                 MvpFlFitPointsEx mvpFlFitPoints = new MvpFlFitPointsEx();
-                mvpFlFitPoints.info = list1;
+                mvpFlFitPoints.info = edgeInfos;
                 mvpFlFitPoints.nSize = result.cp.nSize;
                 resultEx.cp = mvpFlFitPoints;
                 resultEx.lineSeg = result.lineSeg;
@@ -153,12 +153,12 @@ namespace MvpAlgorithmsApi.Location.FindLine
                 resultEx.reserved = result.reserved;
             }
 
-            // ptr can be zero when no roi was sent, and is passed to FreeHGlobal as it is.
-            Marshal.FreeHGlobal(ptr2);
-            Marshal.FreeHGlobal(ptr);
+            // roisPtr can be zero when no roi was sent, and is passed to FreeHGlobal as it is.
+            Marshal.FreeHGlobal(imagePtr);
+            Marshal.FreeHGlobal(roisPtr);
 			#endregion
 
-			ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+			ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             return ev;
         }
 
@@ -168,12 +168,12 @@ namespace MvpAlgorithmsApi.Location.FindLine
             {
                 Console.WriteLine("handle = 0");
             }
-            IntPtr ptr = IntPtr.Zero;
-            int nRet = FindLineApi.mvpFlGetVersion(handle, ref ptr);
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            IntPtr versionPtr = IntPtr.Zero;
+            int nRet = FindLineApi.mvpFlGetVersion(handle, ref versionPtr);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             if (ev == ErrorInfoEnum.MVP_SYS_OK)
             {
-                version = Marshal.PtrToStringAnsi(ptr);
+                version = Marshal.PtrToStringAnsi(versionPtr);
             }
             return ev;
         }
@@ -190,7 +190,7 @@ namespace MvpAlgorithmsApi.Location.FindLine
                 this._IsDisposed = true;
                 handle = IntPtr.Zero;
             }
-            ErrorInfoEnum ev = (ErrorInfoEnum)(nRet);
+            ErrorInfoEnum ev = (ErrorInfoEnum)nRet;
             return ev;
         }
 

@@ -116,8 +116,8 @@ namespace MvpAlgorithmsApi.Location.Blob.Params
             // smaller images reuse it.
             if (_Width < paramEx.img.width || _Height < paramEx.img.height) // 输入图像尺寸大于当前创建的尺寸，需要重新创建算法句柄
             {
-                MvpBlobConfigParam paramDefault = new MvpBlobConfigParam();
-                BlobApi.mvpBlobGetConfig(handle, ref paramDefault);          // 获取配置参数，释放句柄之前必须做，否则参数丢失
+                MvpBlobConfigParam configParam = new MvpBlobConfigParam();
+                BlobApi.mvpBlobGetConfig(handle, ref configParam);          // 获取配置参数，释放句柄之前必须做，否则参数丢失
 
                 // The old handle is released only after the new one has been created and
                 // configured.
@@ -134,7 +134,7 @@ namespace MvpAlgorithmsApi.Location.Blob.Params
                     return (ErrorInfoEnum)ret;
                 }
 
-                BlobApi.mvpBlobSetConfig(handle, ref paramDefault);      // 重新设置配置参数
+                BlobApi.mvpBlobSetConfig(handle, ref configParam);      // 重新设置配置参数
                 BlobApi.mvpBlobRelease(ref tmpHandle);                   // 释放旧句柄
                 this._Width = paramEx.img.width;  // 更新当前尺寸
                 this._Height = paramEx.img.height;
@@ -190,16 +190,16 @@ namespace MvpAlgorithmsApi.Location.Blob.Params
             resultEx.nBlob = result.nBlob;
             // Blob and contour data are copied out of native memory; result.pBlob is not freed
             // here.
-            var _pBlob =
+            var blobs =
                     MarshalTool.MarshalPtrToStructArray<MvpBlobInfo>(
                         result.pBlob,
                         result.nBlob);
 
-            List<MvpBlobInfoEx> _pBlobEx = new List<MvpBlobInfoEx>();
+            List<MvpBlobInfoEx> blobsEx = new List<MvpBlobInfoEx>();
 
-            if (_pBlob != null)
+            if (blobs != null)
             {
-                foreach (MvpBlobInfo info in _pBlob)
+                foreach (MvpBlobInfo info in blobs)
                 {
                     var infoEx = new MvpBlobInfoEx();
                     infoEx.area = info.area;
@@ -214,12 +214,12 @@ namespace MvpAlgorithmsApi.Location.Blob.Params
                     var contourPointArray = MarshalTool.MarshalPtrToStructArray<MvpPoint2D16s>(info.contour, info.contourSize);
                     infoEx.contour = contourPointArray;
                     infoEx.contourSize = info.contourSize;
-                    _pBlobEx.Add(infoEx);
+                    blobsEx.Add(infoEx);
                 }
             }
-            resultEx.pBlob = _pBlobEx;
+            resultEx.pBlob = blobsEx;
             resultEx.reserved = result.reserved;
-            return (ErrorInfoEnum)rslt; ;
+            return (ErrorInfoEnum)rslt;
         }
 
         /// <summary>
