@@ -16,7 +16,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
     {
         public ErrorInfoEnum mvpAbsDiffImage (ref MvpImage imgSrc1, ref MvpImage imgSrc2, ref MvpImage imgDst, float mult)
         {
-            int ret = (MvpArithmeticApi.mvpAbsDiffImage(ref imgSrc1, ref imgSrc2, ref imgDst, mult));
+            int ret = MvpArithmeticApi.mvpAbsDiffImage(ref imgSrc1, ref imgSrc2, ref imgDst, mult);
             // A cast from int to an enum never fails in C#. A native status with no matching
             // ErrorInfoEnum member comes back as that raw number, so comparisons should not assume
             // it is a named member.
@@ -26,63 +26,63 @@ namespace MvpAlgorithmsApi.MvpArithmetic
 
         public ErrorInfoEnum mvpAbsImage(ref MvpImage imgSrc, ref MvpImage imgDst)
         {
-            int ret = (MvpArithmeticApi.mvpAbsImage(ref imgSrc, ref imgDst));
+            int ret = MvpArithmeticApi.mvpAbsImage(ref imgSrc, ref imgDst);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpAddImage(ref MvpImage imgSrc1, ref MvpImage imgSrc2, ref MvpImage imgDst, float mult, float add)
         {
-            int ret = (MvpArithmeticApi.mvpAddImage(ref imgSrc1, ref imgSrc2, ref imgDst, mult, add));
+            int ret = MvpArithmeticApi.mvpAddImage(ref imgSrc1, ref imgSrc2, ref imgDst, mult, add);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpAddImageRoi(ref MvpImage imgSrc1, ref MvpImage imgSrc2, ref MvpImage imgDst, ref MvpRegions region, float mult, float add)
         {
-            int ret = (MvpArithmeticApi.mvpAddImageRoi(ref imgSrc1, ref imgSrc2, ref imgDst, ref region, mult, add));
+            int ret = MvpArithmeticApi.mvpAddImageRoi(ref imgSrc1, ref imgSrc2, ref imgDst, ref region, mult, add);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpDivImage(ref MvpImage imgSrc1, ref MvpImage imgSrc2, ref MvpImage imgDst, float mult, float add)
         {
-            int ret = (MvpArithmeticApi.mvpDivImage(ref imgSrc1, ref imgSrc2, ref imgDst, mult, add));
+            int ret = MvpArithmeticApi.mvpDivImage(ref imgSrc1, ref imgSrc2, ref imgDst, mult, add);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpInvertImage(ref MvpImage imgSrc, ref MvpImage imgDst)
         {
-            int ret = (MvpArithmeticApi.mvpInvertImage(ref imgSrc, ref imgDst));
+            int ret = MvpArithmeticApi.mvpInvertImage(ref imgSrc, ref imgDst);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpInvertImageRoi(ref MvpImage imgSrc, ref MvpImage imgDst, ref MvpRegions region)
         {
-            int ret = (MvpArithmeticApi.mvpInvertImageRoi(ref imgSrc, ref imgDst, ref region));
+            int ret = MvpArithmeticApi.mvpInvertImageRoi(ref imgSrc, ref imgDst, ref region);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpMaxImage(ref MvpImage imgSrc1, ref MvpImage imgSrc2, ref MvpImage imgDst)
         {
-            int ret = (MvpArithmeticApi.mvpMaxImage(ref imgSrc1, ref imgSrc2, ref imgDst));
+            int ret = MvpArithmeticApi.mvpMaxImage(ref imgSrc1, ref imgSrc2, ref imgDst);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpMinImage(ref MvpImage imgSrc1, ref MvpImage imgSrc2, ref MvpImage imgDst)
         {
-            int ret = (MvpArithmeticApi.mvpMinImage(ref imgSrc1, ref imgSrc2, ref imgDst));
+            int ret = MvpArithmeticApi.mvpMinImage(ref imgSrc1, ref imgSrc2, ref imgDst);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpMultImage(ref MvpImage imgSrc1, ref MvpImage imgSrc2, ref MvpImage imgDst, float mult, float add)
         {
-            int ret = (MvpArithmeticApi.mvpMultImage(ref imgSrc1, ref imgSrc2, ref imgDst, mult, add));
+            int ret = MvpArithmeticApi.mvpMultImage(ref imgSrc1, ref imgSrc2, ref imgDst, mult, add);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -94,28 +94,28 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpScaleImage(MvpImage imgSrc, ref MvpImage imgDst, float mult, float add)
         {
-            int ret = (MvpArithmeticApi.mvpScaleImage(ref imgSrc, ref imgDst, mult, add));
+            int ret = MvpArithmeticApi.mvpScaleImage(ref imgSrc, ref imgDst, mult, add);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpScaleImageRoi(MvpImage imgSrc, ref MvpImage imgDst, ref MvpRegions region, float mult, float add)
         {
-            int ret = (MvpArithmeticApi.mvpScaleImageRoi(ref imgSrc, ref imgDst, ref region, mult, add));
+            int ret = MvpArithmeticApi.mvpScaleImageRoi(ref imgSrc, ref imgDst, ref region, mult, add);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpSubImage(ref MvpImage imgSrc1, ref MvpImage imgSrc2, ref MvpImage imgDst, float mult, float add)
         {
-            int ret = (MvpArithmeticApi.mvpSubImage(ref imgSrc1, ref imgSrc2, ref imgDst, mult, add));
+            int ret = MvpArithmeticApi.mvpSubImage(ref imgSrc1, ref imgSrc2, ref imgDst, mult, add);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpSubImageRoi(ref MvpImage imgSrc1, ref MvpImage imgSrc2, ref MvpImage imgDst, ref MvpRegions region, float mult,float add)
         {
-            int ret = (MvpArithmeticApi.mvpSubImageRoi(ref imgSrc1, ref imgSrc2, ref imgDst, ref region, mult, add));
+            int ret = MvpArithmeticApi.mvpSubImageRoi(ref imgSrc1, ref imgSrc2, ref imgDst, ref region, mult, add);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -126,7 +126,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpSubImageModel(ref MvpImage imgSrc1, ref MvpImage imgSrc2, ref MvpImage imgDst, int overFlowModel)
         {
-            int ret = (MvpArithmeticApi.mvpSubImageModel(ref imgSrc1, ref imgSrc2, ref imgDst, overFlowModel));
+            int ret = MvpArithmeticApi.mvpSubImageModel(ref imgSrc1, ref imgSrc2, ref imgDst, overFlowModel);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -137,7 +137,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpCannyAmp(ref MvpImage imgSrc, ref MvpImage imgDst, double lowThreshold, double highThreshold, int L2graient)
         {
-            int ret = (MvpArithmeticApi.mvpCannyAmp(ref imgSrc, ref imgDst, lowThreshold, highThreshold, L2graient));
+            int ret = MvpArithmeticApi.mvpCannyAmp(ref imgSrc, ref imgDst, lowThreshold, highThreshold, L2graient);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -148,14 +148,14 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpSobelAmp(ref MvpImage imgSrc, ref MvpImage imgDst, MvpEdgeType filterType,int size)
         {
-            int ret = (MvpArithmeticApi.mvpSobelAmp(ref imgSrc, ref imgDst, (int)filterType, size));
+            int ret = MvpArithmeticApi.mvpSobelAmp(ref imgSrc, ref imgDst, (int)filterType, size);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpSobelAmpRoi(ref MvpImage imgSrc, ref MvpImage imgDst,ref MvpRegions region, MvpEdgeType filterType, int size)
         {
-            int ret = (MvpArithmeticApi.mvpSobelAmpRoi(ref imgSrc, ref imgDst,ref region, (int)filterType, size));
+            int ret = MvpArithmeticApi.mvpSobelAmpRoi(ref imgSrc, ref imgDst,ref region, (int)filterType, size);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -167,7 +167,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpSobelDir(MvpImage imgSrc, ref MvpImage imgAmp,ref MvpImage imgDir, MvpEdgeType filterType, int size)
         {
-            int ret = (MvpArithmeticApi.mvpSobelDir(ref imgSrc, ref imgAmp,ref imgDir, (int)filterType, size));
+            int ret = MvpArithmeticApi.mvpSobelDir(ref imgSrc, ref imgAmp,ref imgDir, (int)filterType, size);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -175,7 +175,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         public ErrorInfoEnum mvpSobelDirRoi(ref MvpImage imgSrc, ref MvpImage imgAmp,ref MvpImage imgDir, ref MvpRegions region,
             MvpEdgeType filterType, int size)
         {
-            int ret = (MvpArithmeticApi.mvpSobelDirRoi(ref imgSrc, ref imgAmp,ref imgDir, ref region,(int)filterType, size));
+            int ret = MvpArithmeticApi.mvpSobelDirRoi(ref imgSrc, ref imgAmp,ref imgDir, ref region,(int)filterType, size);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -186,7 +186,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpNonmaxSuppressionDir(MvpImage imgAmp, MvpImage imgDir, ref MvpImage imgResult, EMvpEdgeCurbType mode)
         {
-            int ret = (MvpArithmeticApi.mvpNonmaxSuppressionDir(ref imgAmp, ref imgDir, ref imgResult, (int)mode));
+            int ret = MvpArithmeticApi.mvpNonmaxSuppressionDir(ref imgAmp, ref imgDir, ref imgResult, (int)mode);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -194,14 +194,14 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         public ErrorInfoEnum mvpNonmaxSuppressionDirRoi(MvpImage imgAmp, MvpImage imgDir, ref MvpImage imgResult, ref MvpRegions region,
             EMvpEdgeCurbType mode)
         {
-            int ret = (MvpArithmeticApi.mvpNonmaxSuppressionDirRoi(ref imgAmp, ref imgDir, ref imgResult, ref region, (int)mode));
+            int ret = MvpArithmeticApi.mvpNonmaxSuppressionDirRoi(ref imgAmp, ref imgDir, ref imgResult, ref region, (int)mode);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpThinning(ref MvpImage imgSrc, ref MvpImage imgDst)
         {
-            int ret = (MvpArithmeticApi.mvpThinning(ref imgSrc, ref imgDst));
+            int ret = MvpArithmeticApi.mvpThinning(ref imgSrc, ref imgDst);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -220,7 +220,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
             // The allocated address is kept, so the buffer is freed even if the native side
             // replaces lpPolyLine.
             IntPtr lpAllocated = lpPolyLine;
-            int ret = (MvpArithmeticApi.mvpTraceSkeleton( ref image, samplingStep, ref nLineNum, ref nPointNum, ref lpPolyLine));
+            int ret = MvpArithmeticApi.mvpTraceSkeleton( ref image, samplingStep, ref nLineNum, ref nPointNum, ref lpPolyLine);
             Marshal.FreeHGlobal(lpAllocated);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
@@ -232,21 +232,21 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpEmphasize(ref MvpImage imgSrc, ref MvpImage imgDst, int maskWidth, int maskHeight, float factor)
         {
-            int ret = (MvpArithmeticApi.mvpEmphasize(ref imgSrc, ref imgDst, maskWidth ,maskHeight ,factor));
+            int ret = MvpArithmeticApi.mvpEmphasize(ref imgSrc, ref imgDst, maskWidth ,maskHeight ,factor);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpEmphasizeRoi(ref MvpImage imgSrc, ref MvpImage imgDst, ref MvpRegions region, int maskWidth, int maskHeight, float factor)
         {
-            int ret = (MvpArithmeticApi.mvpEmphasizeRoi(ref imgSrc, ref imgDst, ref region,maskWidth, maskHeight, factor));
+            int ret = MvpArithmeticApi.mvpEmphasizeRoi(ref imgSrc, ref imgDst, ref region,maskWidth, maskHeight, factor);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpEquHistoImage(ref MvpImage imgSrc, ref MvpImage imgDst)
         {
-            int ret = (MvpArithmeticApi.mvpEquHistoImage(ref imgSrc, ref imgDst));
+            int ret = MvpArithmeticApi.mvpEquHistoImage(ref imgSrc, ref imgDst);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -257,14 +257,14 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpHistStretch(ref MvpImage imgSrc, ref MvpImage imgDst, float leftRatio, float rightRatio)
         {
-            int ret = (MvpArithmeticApi.mvpHistStretch(ref imgSrc, ref imgDst, leftRatio, rightRatio));
+            int ret = MvpArithmeticApi.mvpHistStretch(ref imgSrc, ref imgDst, leftRatio, rightRatio);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpScaleImageMax(ref MvpImage imgSrc, ref MvpImage imgDst)
         {
-            int ret = (MvpArithmeticApi.mvpScaleImageMax(ref imgSrc, ref imgDst));
+            int ret = MvpArithmeticApi.mvpScaleImageMax(ref imgSrc, ref imgDst);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -283,21 +283,21 @@ namespace MvpAlgorithmsApi.MvpArithmetic
             // imgSrc and homMat are passed by value here, while imgDst is by ref and receives the
             // transformed image. The interpolation enum is passed as its underlying integer, so
             // its numbering must match the native side.
-            int ret = (MvpArithmeticApi.mvpAffineTransImage(imgSrc, ref imgDst, homMat, (int)interpolation, temp));
+            int ret = MvpArithmeticApi.mvpAffineTransImage(imgSrc, ref imgDst, homMat, (int)interpolation, temp);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpMirrorImage(ref MvpImage imgSrc, ref MvpImage imgDst, int direction)
         {
-            int ret = (MvpArithmeticApi.mvpMirrorImage(ref imgSrc, ref imgDst, direction));
+            int ret = MvpArithmeticApi.mvpMirrorImage(ref imgSrc, ref imgDst, direction);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpRotateImage(ref MvpImage imgSrc, ref MvpImage imgDst, float angle, int interpolation)
         {
-            int ret = (MvpArithmeticApi.mvpRotateImage(ref imgSrc, ref imgDst,angle, interpolation));
+            int ret = MvpArithmeticApi.mvpRotateImage(ref imgSrc, ref imgDst,angle, interpolation);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -308,7 +308,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpZoomImageFactor(ref MvpImage imgSrc, ref MvpImage imgDst, float scaleHeight, float scaleWidth, int interpolation)
         {
-            int ret = (MvpArithmeticApi.mvpZoomImageFactor(ref imgSrc, ref imgDst, scaleHeight, scaleWidth, interpolation));
+            int ret = MvpArithmeticApi.mvpZoomImageFactor(ref imgSrc, ref imgDst, scaleHeight, scaleWidth, interpolation);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -318,7 +318,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpZoomImageSize(ref MvpImage imgSrc, ref MvpImage imgDst, int height, int width, int interpolation)
         {
-            int ret = (MvpArithmeticApi.mvpZoomImageSize(ref imgSrc, ref imgDst, height, width, interpolation));
+            int ret = MvpArithmeticApi.mvpZoomImageSize(ref imgSrc, ref imgDst, height, width, interpolation);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -328,28 +328,28 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpGrayClosingRect(ref MvpImage imgSrc, ref MvpImage imgDst, int maskHeight, int maskWidth)
         {
-            int ret = (MvpArithmeticApi.mvpGrayClosingRect(ref imgSrc, ref imgDst, maskHeight, maskWidth));
+            int ret = MvpArithmeticApi.mvpGrayClosingRect(ref imgSrc, ref imgDst, maskHeight, maskWidth);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpGrayDilationRect(ref MvpImage imgSrc, ref MvpImage imgDst, int maskHeight, int maskWidth)
         {
-            int ret = (MvpArithmeticApi.mvpGrayDilationRect(ref imgSrc, ref imgDst, maskHeight, maskWidth));
+            int ret = MvpArithmeticApi.mvpGrayDilationRect(ref imgSrc, ref imgDst, maskHeight, maskWidth);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpGrayErosionRect(ref MvpImage imgSrc, ref MvpImage imgDst, int maskHeight, int maskWidth)
         {
-            int ret = (MvpArithmeticApi.mvpGrayErosionRect(ref imgSrc, ref imgDst, maskHeight, maskWidth));
+            int ret = MvpArithmeticApi.mvpGrayErosionRect(ref imgSrc, ref imgDst, maskHeight, maskWidth);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpGrayOpeningRect(ref MvpImage imgSrc, ref MvpImage imgDst, int maskHeight, int maskWidth)
         {
-            int ret = (MvpArithmeticApi.mvpGrayOpeningRect(ref imgSrc, ref imgDst, maskHeight, maskWidth));
+            int ret = MvpArithmeticApi.mvpGrayOpeningRect(ref imgSrc, ref imgDst, maskHeight, maskWidth);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -360,28 +360,28 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpThreshold(ref MvpImage imgSrc, ref MvpImage imgDst, int threshold1, int threshold2, int maxval)
         {
-            int ret = (MvpArithmeticApi.mvpThreshold(ref imgSrc, ref imgDst, threshold1, threshold2, maxval));
+            int ret = MvpArithmeticApi.mvpThreshold(ref imgSrc, ref imgDst, threshold1, threshold2, maxval);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpThreshOtsu(ref MvpImage imgSrc, ref MvpImage imgDst, int maxval)
         {
-            int ret = (MvpArithmeticApi.mvpThreshOtsu(ref imgSrc, ref imgDst, maxval));
+            int ret = MvpArithmeticApi.mvpThreshOtsu(ref imgSrc, ref imgDst, maxval);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpGaussImage(ref MvpImage imgSrc, ref MvpImage imgDst,int maskHeight, int maskWidth, float sigma1, float sigma2)
         {
-            int ret = (MvpArithmeticApi.mvpGaussImage(ref imgSrc, ref imgDst, maskHeight, maskWidth, sigma1, sigma2));
+            int ret = MvpArithmeticApi.mvpGaussImage(ref imgSrc, ref imgDst, maskHeight, maskWidth, sigma1, sigma2);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpMeanImage(ref MvpImage imgSrc, ref MvpImage imgDst, int maskHeight, int maskWidth)
         {
-            int ret = (MvpArithmeticApi.mvpMeanImage(ref imgSrc, ref imgDst, maskHeight, maskWidth));
+            int ret = MvpArithmeticApi.mvpMeanImage(ref imgSrc, ref imgDst, maskHeight, maskWidth);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -392,42 +392,42 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpMeanImageRoi(MvpImage imgSrc, ref MvpImage imgDst, MvpRegions region, int maskHeight, int maskWidth)
         {
-            int ret = (MvpArithmeticApi.mvpMeanImageRoi(ref imgSrc, ref imgDst, ref region,maskHeight, maskWidth));
+            int ret = MvpArithmeticApi.mvpMeanImageRoi(ref imgSrc, ref imgDst, ref region,maskHeight, maskWidth);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpMedianRect(ref MvpImage imgSrc, ref MvpImage imgDst, int maskHeight, int maskWidth)
         {
-            int ret = (MvpArithmeticApi.mvpMedianRect(ref imgSrc, ref imgDst, maskHeight, maskWidth));
+            int ret = MvpArithmeticApi.mvpMedianRect(ref imgSrc, ref imgDst, maskHeight, maskWidth);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpSqrtImage(ref MvpImage imgSrc, ref MvpImage imgDst)
         {
-            int ret = (MvpArithmeticApi.mvpSqrtImage(ref imgSrc, ref imgDst));
+            int ret = MvpArithmeticApi.mvpSqrtImage(ref imgSrc, ref imgDst);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpPrewittAmp(ref MvpImage imgSrc, ref MvpImage imgDst)
         {
-            int ret = (MvpArithmeticApi.mvpPrewittAmp(ref imgSrc, ref imgDst));
+            int ret = MvpArithmeticApi.mvpPrewittAmp(ref imgSrc, ref imgDst);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpRoberts(ref MvpImage imgSrc, ref MvpImage imgDst, int filterType)
         {
-            int ret = (MvpArithmeticApi.mvpRoberts(ref imgSrc, ref imgDst, filterType));
+            int ret = MvpArithmeticApi.mvpRoberts(ref imgSrc, ref imgDst, filterType);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpRobinsonAmp(ref MvpImage imgSrc, ref MvpImage imgDst)
         {
-            int ret = (MvpArithmeticApi.mvpRobinsonAmp(ref imgSrc, ref imgDst));
+            int ret = MvpArithmeticApi.mvpRobinsonAmp(ref imgSrc, ref imgDst);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -438,7 +438,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpGrayClosingShape(ref MvpImage imgSrc, ref MvpImage imgDst, int maskHeight, int maskWidth, int maskSharp)
         {
-            int ret = (MvpArithmeticApi.mvpGrayClosingShape(ref imgSrc, ref imgDst, maskHeight, maskWidth, maskSharp));
+            int ret = MvpArithmeticApi.mvpGrayClosingShape(ref imgSrc, ref imgDst, maskHeight, maskWidth, maskSharp);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -449,28 +449,28 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpGrayClosingShapeRoi(ref MvpImage imgSrc, ref MvpImage imgDst, MvpRegions region, int maskHeight, int maskWidth, int maskShape)
         {
-            int ret = (MvpArithmeticApi.mvpGrayClosingShapeRoi(ref imgSrc, ref imgDst,ref region, maskHeight, maskWidth, maskShape));
+            int ret = MvpArithmeticApi.mvpGrayClosingShapeRoi(ref imgSrc, ref imgDst,ref region, maskHeight, maskWidth, maskShape);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpGrayOpeningShape(ref MvpImage imgSrc, ref MvpImage imgDst, int maskHeight, int maskWidth, int maskSharp)
         {
-            int ret = (MvpArithmeticApi.mvpGrayOpeningShape(ref imgSrc, ref imgDst, maskHeight, maskWidth, maskSharp));
+            int ret = MvpArithmeticApi.mvpGrayOpeningShape(ref imgSrc, ref imgDst, maskHeight, maskWidth, maskSharp);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpGrayErosionShape(ref MvpImage imgSrc, ref MvpImage imgDst, int maskHeight, int maskWidth, int maskSharp)
         {
-            int ret = (MvpArithmeticApi.mvpGrayErosionShape(ref imgSrc, ref imgDst, maskHeight, maskWidth, maskSharp));
+            int ret = MvpArithmeticApi.mvpGrayErosionShape(ref imgSrc, ref imgDst, maskHeight, maskWidth, maskSharp);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
 
         public ErrorInfoEnum mvpGrayDilationShape(ref MvpImage imgSrc, ref MvpImage imgDst, int maskHeight, int maskWidth, int maskSharp)
         {
-            int ret = (MvpArithmeticApi.mvpGrayDilationShape(ref imgSrc, ref imgDst, maskHeight, maskWidth, maskSharp));
+            int ret = MvpArithmeticApi.mvpGrayDilationShape(ref imgSrc, ref imgDst, maskHeight, maskWidth, maskSharp);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -480,7 +480,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpHomMat2dIdentity(ref MvpHomMat homMat)
         {
-            int ret = (MvpArithmeticApi.mvpHomMat2dIdentity(ref homMat));
+            int ret = MvpArithmeticApi.mvpHomMat2dIdentity(ref homMat);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -491,7 +491,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpHomMat2dInvert(MvpHomMat homSrc, ref MvpHomMat homDst)
         {
-            int ret = (MvpArithmeticApi.mvpHomMat2dInvert(ref homSrc, ref homDst));
+            int ret = MvpArithmeticApi.mvpHomMat2dInvert(ref homSrc, ref homDst);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -502,7 +502,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpHomMat2dTranslate(MvpHomMat homSrc, double tRow, double tCol, ref MvpHomMat homDst)
         {
-            int ret = (MvpArithmeticApi.mvpHomMat2dTranslate(ref homSrc, tRow, tCol, ref homDst));
+            int ret = MvpArithmeticApi.mvpHomMat2dTranslate(ref homSrc, tRow, tCol, ref homDst);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
@@ -513,7 +513,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpVectorAngleToRigid(MvpPoint2D64f pt1, double angle1, MvpPoint2D64f pt2, double angle2, ref MvpHomMat homMat)
         {
-            int ret = (MvpArithmeticApi.mvpVectorAngleToRigid(ref pt1, angle1, ref pt2, angle2, ref homMat));
+            int ret = MvpArithmeticApi.mvpVectorAngleToRigid(ref pt1, angle1, ref pt2, angle2, ref homMat);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
