@@ -275,15 +275,15 @@ namespace MvpAlgorithmsApi.MvpArithmetic
         /// </summary>
         public ErrorInfoEnum mvpAffineTransImage(MvpImage imgSrc, ref MvpImage imgDst, MvpHomMat homMat, EMvpInterType interpolation, bool IsAutoSize)
         {
-            int temp = 0;
+            int adaptImageSize = 0;
             if (IsAutoSize)
             {
-                temp = 1;
+                adaptImageSize = 1;
             }
             // imgSrc and homMat are passed by value here, while imgDst is by ref and receives the
             // transformed image. The interpolation enum is passed as its underlying integer, so
             // its numbering must match the native side.
-            int ret = MvpArithmeticApi.mvpAffineTransImage(imgSrc, ref imgDst, homMat, (int)interpolation, temp);
+            int ret = MvpArithmeticApi.mvpAffineTransImage(imgSrc, ref imgDst, homMat, (int)interpolation, adaptImageSize);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
