@@ -766,8 +766,7 @@ namespace MvpAlgorithmsApi.Tuple
             {
                 // Each string is copied to unmanaged memory as ANSI, using the system code page,
                 // the same encoding in which mvpTupleSelectString reads strings back.
-                IntPtr p = Marshal.StringToHGlobalAnsi(pstr[i]);
-                array[i] = p;
+                array[i] = Marshal.StringToHGlobalAnsi(pstr[i]);
             }        
             // ref array[0] hands the native side the address of the first pointer. It then reads
             // length consecutive IntPtr entries from that address.
