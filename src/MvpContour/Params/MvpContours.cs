@@ -24,7 +24,7 @@ namespace MvpAlgorithmsApi.MvpContour.Params
 			{
 				// The handle passed for clearing is taken from the last reserved slot; pContours
 				// is zeroed only when the call returns 0, so a failed clear can be retried.
-				int ret = MvpContourApi.mvpClearContourXld(new IntPtr((long)reserved[5]), this);
+				int ret = MvpContourApi.mvpClearContourXld(new IntPtr(reserved[5]), this);
 				if (ret == 0)
 				{
 					this.pContours = IntPtr.Zero;
