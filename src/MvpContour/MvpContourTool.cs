@@ -382,15 +382,15 @@ namespace MvpAlgorithmsApi.MvpContour
         {
             // This reader has no zero-count check; it calls the copy helper with nContours as
             // given, even when that is 0.
-            IntPtr inptr1 = IntPtr.Zero;
-            int code = MvpContourApi.mvpCircularityContourXld(this.handle, contour, ref inptr1, ref nContours);
+            IntPtr t_circularity = IntPtr.Zero;
+            int code = MvpContourApi.mvpCircularityContourXld(this.handle, contour, ref t_circularity, ref nContours);
 
             if (code == 0)
             {
                 // This array is replaced right away by the copied one on the next line.
                 circularity = new float[nContours];
-                circularity = MarshalTool.MarshalPtrToStructArray<float>(inptr1, nContours).ToArray();
-                code = MvpContourApi.mvpClearContourXldBuffer(this.handle, inptr1);
+                circularity = MarshalTool.MarshalPtrToStructArray<float>(t_circularity, nContours).ToArray();
+                code = MvpContourApi.mvpClearContourXldBuffer(this.handle, t_circularity);
             }
             return (ErrorInfoEnum)code;
         }
@@ -405,14 +405,14 @@ namespace MvpAlgorithmsApi.MvpContour
         public ErrorInfoEnum mvpRectangularityContourXld(MvpContours contour, ref float[] rectangularity, ref int nContours)
         {
             // Like circularity, there is no zero-count guard before the copy or the clear.
-            IntPtr inptr1 = IntPtr.Zero;
-            int code = MvpContourApi.mvpRectangularityContourXld(this.handle, contour, ref inptr1, ref nContours);
+            IntPtr t_rectangularity = IntPtr.Zero;
+            int code = MvpContourApi.mvpRectangularityContourXld(this.handle, contour, ref t_rectangularity, ref nContours);
 
             if (code == 0)
             {
                 rectangularity = new float[nContours];
-                rectangularity = MarshalTool.MarshalPtrToStructArray<float>(inptr1, nContours).ToArray();
-                code = MvpContourApi.mvpClearContourXldBuffer(this.handle, inptr1);
+                rectangularity = MarshalTool.MarshalPtrToStructArray<float>(t_rectangularity, nContours).ToArray();
+                code = MvpContourApi.mvpClearContourXldBuffer(this.handle, t_rectangularity);
             }
             return (ErrorInfoEnum)code;
         }
@@ -427,8 +427,8 @@ namespace MvpAlgorithmsApi.MvpContour
         public ErrorInfoEnum mvpCompactnessContourXld(MvpContours contour, ref float[] compactness, ref int nContours)
         {
             // This one does skip the copy at zero contours but still clears the buffer.
-            IntPtr inptr1 = IntPtr.Zero;
-            int code = MvpContourApi.mvpCompactnessContourXld(this.handle, contour, ref inptr1, ref nContours);
+            IntPtr t_compactness = IntPtr.Zero;
+            int code = MvpContourApi.mvpCompactnessContourXld(this.handle, contour, ref t_compactness, ref nContours);
 
             var isError = code != 0;
 
@@ -438,9 +438,9 @@ namespace MvpAlgorithmsApi.MvpContour
                 isError = nContours == 0;
                 if (!isError)
                 {
-                    compactness = MarshalTool.MarshalPtrToStructArray<float>(inptr1, nContours).ToArray();
+                    compactness = MarshalTool.MarshalPtrToStructArray<float>(t_compactness, nContours).ToArray();
                 }
-                code = MvpContourApi.mvpClearContourXldBuffer(this.handle, inptr1);
+                code = MvpContourApi.mvpClearContourXldBuffer(this.handle, t_compactness);
             }
 
             return (ErrorInfoEnum)code;
@@ -457,13 +457,13 @@ namespace MvpAlgorithmsApi.MvpContour
         {
             // No zero-count guard here; the copy runs with whatever count the native side
             // returned.
-            IntPtr inptr1 = IntPtr.Zero;
-            int code = MvpContourApi.mvpConvexityContourXld(this.handle, contour, ref inptr1, ref nContours);
+            IntPtr t_convexity = IntPtr.Zero;
+            int code = MvpContourApi.mvpConvexityContourXld(this.handle, contour, ref t_convexity, ref nContours);
             if (code == 0)
             {
                 convexity = new float[nContours];
-                convexity = MarshalTool.MarshalPtrToStructArray<float>(inptr1, nContours).ToArray();
-                code = MvpContourApi.mvpClearContourXldBuffer(this.handle, inptr1);
+                convexity = MarshalTool.MarshalPtrToStructArray<float>(t_convexity, nContours).ToArray();
+                code = MvpContourApi.mvpClearContourXldBuffer(this.handle, t_convexity);
             }
             return (ErrorInfoEnum)code;
         }
@@ -1000,16 +1000,16 @@ namespace MvpAlgorithmsApi.MvpContour
         {
             // A default MvpColor sends IntPtr.Zero, so the native side gets no color and picks its
             // own.
-            IntPtr intptr = IntPtr.Zero;
+            IntPtr intptr_color = IntPtr.Zero;
             if (!color.Equals(new MvpColor()))
             {
                 // The pointer from MarshalStructureToPtr is freed with FreeCoTaskMem after the call.
-                intptr = MarshalTool.MarshalStructureToPtr(color);
+                intptr_color = MarshalTool.MarshalStructureToPtr(color);
             }
             // imgDst is passed by ref, so the native side writes the filled contours straight into
             // the caller's image.
-            int code = MvpContourApi.mvpContourXldToImage(this.handle, contourSrc, ref imgDst, channel, intptr);
-            Marshal.FreeCoTaskMem(intptr);
+            int code = MvpContourApi.mvpContourXldToImage(this.handle, contourSrc, ref imgDst, channel, intptr_color);
+            Marshal.FreeCoTaskMem(intptr_color);
             return (ErrorInfoEnum)code;
         }
 
@@ -1027,15 +1027,15 @@ namespace MvpAlgorithmsApi.MvpContour
         {
             // As in mvpContourXldToImage, a default color sends a null pointer instead of a color
             // struct.
-            IntPtr intptr = IntPtr.Zero;
+            IntPtr intptr_color = IntPtr.Zero;
             if (!color.Equals(new MvpColor()))
             {
-                intptr = MarshalTool.MarshalStructureToPtr(color);
+                intptr_color = MarshalTool.MarshalStructureToPtr(color);
             }
 
             // imgSrc is passed by value here even though the parameter is declared ref.
-            var code = MvpContourApi.mvpDrawContourXld(this.handle, contourSrc, imgSrc, ref imgDst, channel, intptr);
-            Marshal.FreeCoTaskMem(intptr);
+            var code = MvpContourApi.mvpDrawContourXld(this.handle, contourSrc, imgSrc, ref imgDst, channel, intptr_color);
+            Marshal.FreeCoTaskMem(intptr_color);
 
             return (ErrorInfoEnum)code;
         }
@@ -1056,13 +1056,13 @@ namespace MvpAlgorithmsApi.MvpContour
         public ErrorInfoEnum mvpLengthContourXld(MvpContours contourSrc, ref float[] length, ref int nContours)
         {
             // No zero-count guard before the copy.
-            IntPtr inptr = IntPtr.Zero;
-            int code = MvpContourApi.mvpLengthContourXld(this.handle, contourSrc, ref inptr, ref nContours);
+            IntPtr t_length = IntPtr.Zero;
+            int code = MvpContourApi.mvpLengthContourXld(this.handle, contourSrc, ref t_length, ref nContours);
             if (code == 0)
             {
                 length = new float[nContours];
-                length = MarshalTool.MarshalPtrToStructArray<float>(inptr, nContours).ToArray();
-                code = MvpContourApi.mvpClearContourXldBuffer(this.handle, inptr);
+                length = MarshalTool.MarshalPtrToStructArray<float>(t_length, nContours).ToArray();
+                code = MvpContourApi.mvpClearContourXldBuffer(this.handle, t_length);
             }
             return (ErrorInfoEnum)code;
         }
