@@ -600,18 +600,18 @@ namespace MvpAlgorithmsApi.Region
         {
             IntPtr p = IntPtr.Zero;
             IntPtr p1 = IntPtr.Zero;
-            int nConvex = 0;
-            // nConvex is the number of contour points. Rows and columns come back as short arrays
+            int nPoints = 0;
+            // nPoints is the number of contour points. Rows and columns come back as short arrays
             // of that length.
-            int ret = RegionApi.mvpGetRegionContour(handle, ref regSrc, ref p, ref p1, ref nConvex);
+            int ret = RegionApi.mvpGetRegionContour(handle, ref regSrc, ref p, ref p1, ref nPoints);
             if (ret == 0)
             {
-                rows = new short[nConvex];
-                columns = new short[nConvex];
+                rows = new short[nPoints];
+                columns = new short[nPoints];
                 // Marshal.Copy with a count of 0 copies nothing, so an empty contour yields empty
                 // arrays.
-                Marshal.Copy(p, rows, 0, nConvex);
-                Marshal.Copy(p1, columns, 0, nConvex);
+                Marshal.Copy(p, rows, 0, nPoints);
+                Marshal.Copy(p1, columns, 0, nPoints);
                 RegionApi.mvpClearBuffer(handle, p);
                 RegionApi.mvpClearBuffer(handle, p1);
             }
@@ -1143,13 +1143,13 @@ namespace MvpAlgorithmsApi.Region
         public ErrorInfoEnum mvpTestRegionPoint(MvpRegions regSrc, int[] rows, int[] columns, int npts,
             ref bool isInside)
         {
-            int[] temp = new int[Math.Max(npts, 1)];
+            int[] insideFlags = new int[Math.Max(npts, 1)];
             // ref rows[0] and columns[0] pass the array starts. npts, not the array length, sets
             // how many points are tested.
             int ret = RegionApi.mvpTestRegionPoint(handle, regSrc, ref rows[0], ref columns[0], 
-                npts, ref temp[0]);
+                npts, ref insideFlags[0]);
             // The native result is an int flag per point. isInside is true when every flag is nonzero.
-            isInside = temp.All(t => t != 0);
+            isInside = insideFlags.All(t => t != 0);
             return (ErrorInfoEnum)ret;
         }
 
