@@ -1234,11 +1234,7 @@ namespace MvpAlgorithmsApi.Region
             if (ret != 0) return (ErrorInfoEnum)ret;
             contLength = new float[nRegions];
             if (nRegions == 0) return (ErrorInfoEnum)ret;
-            // The result is taken from the marshalled copy. tmp_array below reads the same buffer
-            // a second time before it is released.
             contLength = MarshalTool.MarshalPtrToStructArray<float>(p, nRegions).ToArray();
-            var tmp_array = new float[nRegions];
-            Marshal.Copy(p, tmp_array, 0, nRegions);
             ret = RegionApi.mvpClearBuffer(handle, p);
             return (ErrorInfoEnum)ret;
         }
