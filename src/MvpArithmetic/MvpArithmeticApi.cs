@@ -163,7 +163,7 @@ namespace MvpAlgorithmsApi.MvpArithmetic
             ref MvpImage imgDst,
             double lowThreshold,
             double highThreshold,
-            int L2graient
+            int L2gradient
             );
 
         [DllImport(dllName)]

@@ -27,13 +27,13 @@ namespace MvpAlgorithmsApi.MvpContour
         /// handle after this call.
         /// </summary>
         [DllImport(dllName)]
-        public static extern int mvpReleaseContourXldHandle(ref IntPtr intptr);
+        public static extern int mvpReleaseContourXldHandle(ref IntPtr handle);
 
         /// <summary>
         /// Takes the handle by value, so the handle itself stays valid for further calls.
         /// </summary>
         [DllImport(dllName)]
-        public static extern int mvpResetContourXldHandle(IntPtr intptr);
+        public static extern int mvpResetContourXldHandle(IntPtr handle);
 
 
 

@@ -91,7 +91,7 @@ namespace MvpAlgorithmsApi.MvpHomMat2d
         public static extern int mvpVectorToProjHomMat2d(ref MvpPoint2D64f pt1, ref MvpPoint2D64f pt2, int ptNum, ref MvpHomMat homMat);
 
         [DllImport(dllName)]
-        public static extern int mvpVectorToRigid(ref MvpPoint2D64f pt1, ref MvpPoint2D64f pt2, int ptNum, ref MvpHomMat homMa);
+        public static extern int mvpVectorToRigid(ref MvpPoint2D64f pt1, ref MvpPoint2D64f pt2, int ptNum, ref MvpHomMat homMat);
 
         [DllImport(dllName)]
         public static extern int mvpVectorToSimilarity(ref MvpPoint2D64f pt1, ref MvpPoint2D64f pt2, int ptNum, ref MvpHomMat homMat);

@@ -268,7 +268,7 @@ namespace MvpAlgorithmsApi.Region
         public static extern int mvpCompactness(IntPtr handle, MvpRegions regSrc, ref IntPtr compact, ref int nRegs);
 
         [DllImport(dllName)]
-        public static extern int mvpConvexity(IntPtr handle, MvpRegions regSrc, ref IntPtr convexityy, ref int nRegs);
+        public static extern int mvpConvexity(IntPtr handle, MvpRegions regSrc, ref IntPtr convexity, ref int nRegs);
 
         [DllImport(dllName)]
         public static extern int mvpMomentsRegion2nd(IntPtr handle, MvpRegions regSrc, ref IntPtr m11, ref IntPtr m20,
@@ -297,7 +297,7 @@ namespace MvpAlgorithmsApi.Region
                                                             ref IntPtr psi3, ref IntPtr psi4, ref int nRegs);
 
         [DllImport(dllName)]
-        public static extern int mvpRectangularity(IntPtr handle, MvpRegions regSrc, ref IntPtr rectangularityy, ref int nRegs);
+        public static extern int mvpRectangularity(IntPtr handle, MvpRegions regSrc, ref IntPtr rectangularity, ref int nRegs);
         [DllImport(dllName)]
         public static extern int mvpHeightWidthRatio(IntPtr handle, MvpRegions regSrc, ref IntPtr height, ref IntPtr width,
                                                      ref IntPtr ratio, ref int nRegs);
