@@ -13,7 +13,7 @@ namespace MvpStitch
         /// <summary>
         /// True once the native stitch handle has been released, or when none was created.
         /// </summary>
-        private bool _isPosed = false;
+        private bool _isDisposed = false;
         private IntPtr _handPtr = IntPtr.Zero;
         /// <summary>
         /// 参数
@@ -104,17 +104,17 @@ namespace MvpStitch
             param.save_label = stitchparam.save_label;
 
             int nRes = MvpStitchApi.mvpMTStitchCreate(ref _handPtr, param);
-            // A successful create leaves _isPosed false, so Dispose will release the handle. After a
+            // A successful create leaves _isDisposed false, so Dispose will release the handle. After a
             // failed one the handle stays zero, so later calls return the native error for it, and
             // nothing is released.
             if (nRes == 0)
             {
-                _isPosed = false;
+                _isDisposed = false;
             }
             else
             {
                 _handPtr = IntPtr.Zero;
-                _isPosed = true;
+                _isDisposed = true;
             }
         }
         #endregion
@@ -294,13 +294,13 @@ namespace MvpStitch
         {
             // Releases the handle only if Dispose has not already done so, and keeps it marked
             // unreleased if the release fails.
-            if (!_isPosed)
+            if (!_isDisposed)
             {
                 int nres = MvpStitchApi.mvpMTStitchRelease(ref _handPtr);
                 if (nres == (int)ErrorInfoEnum.MVP_OK)
                 {
                     _handPtr = IntPtr.Zero;
-                    _isPosed = true;
+                    _isDisposed = true;
                 }
             }
             Marshal.FreeHGlobal(resBoxesPtr);
@@ -310,13 +310,13 @@ namespace MvpStitch
 
         public void Dispose()
         {
-            if (!_isPosed)
+            if (!_isDisposed)
             {
                 int nres = MvpStitchApi.mvpMTStitchRelease(ref _handPtr);
                 if (nres == (int)ErrorInfoEnum.MVP_OK)
                 {
                     _handPtr = IntPtr.Zero;
-                    _isPosed = true;
+                    _isDisposed = true;
                 }
             }
             Marshal.FreeHGlobal(resBoxesPtr);
