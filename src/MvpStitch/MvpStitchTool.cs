@@ -32,7 +32,7 @@ namespace MvpStitch
         /// Box count from the last stitch call; the gray-info and block calls read this many
         /// entries.
         /// </summary>
-        private int resBoxesIndex;
+        private int resBoxesNum;
 
         #region //在构造函数中创建拼接句柄
         /// <summary>
@@ -192,13 +192,13 @@ namespace MvpStitch
             // Passed as 0 on every call.
             int mobile_num = 0;
             IntPtr ptr = MarshalTool.MarshalStructArrayToPtr<MvpImage>(images, images.Length);
-            int nRes = MvpStitchApi.mvpMTStitchAlgActionEx(_handPtr, roi_in, ptr, images.Length, ref img_out, mobile_num, resBoxesPtr, ref resBoxesIndex);
+            int nRes = MvpStitchApi.mvpMTStitchAlgActionEx(_handPtr, roi_in, ptr, images.Length, ref img_out, mobile_num, resBoxesPtr, ref resBoxesNum);
             if (nRes == (int)ErrorInfoEnum.MVP_OK)
             {
                 Outimage = img_out;
-                // Boxes are only replaced on success; resBoxesIndex also feeds the later gray-info
+                // Boxes are only replaced on success; resBoxesNum also feeds the later gray-info
                 // and block calls.
-                boxs = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<MvpStitch.Params.MvpStitchResBox>(resBoxesPtr, resBoxesIndex);
+                boxs = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<MvpStitch.Params.MvpStitchResBox>(resBoxesPtr, resBoxesNum);
             }
             else
             {
@@ -241,7 +241,7 @@ namespace MvpStitch
             }
 
             // Uses the boxes from the most recent stitch call.
-            int nres = MvpStitchApi.mvpMTStitchAlgActionInspectBlock(_handPtr, blockParam, ref InImage, resBoxesPtr, resBoxesIndex, _inspectPtr, ref resInspectsNum);
+            int nres = MvpStitchApi.mvpMTStitchAlgActionInspectBlock(_handPtr, blockParam, ref InImage, resBoxesPtr, resBoxesNum, _inspectPtr, ref resInspectsNum);
             // These frees run whether or not the arrays were set, and freeing a zero pointer has
             // no effect.
             Marshal.FreeHGlobal(blockParam.ybPercents);
@@ -271,9 +271,9 @@ namespace MvpStitch
             int nres = MvpStitchApi.mvpMTStitchAlgActionInspectGetGrayInfo(_handPtr, ref pr);
             if (nres == (int)ErrorInfoEnum.MVP_OK)
             {
-                // Reads resBoxesIndex entries, so this call must follow a stitch call.
-                yPtr = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<MvpStitch.Params.MvpStitchGrayInfo>(pr, resBoxesIndex).ToArray();
-                infos = new MvpStitch.Params.MvpStitchGrayInfoEx[resBoxesIndex];
+                // Reads resBoxesNum entries, so this call must follow a stitch call.
+                yPtr = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<MvpStitch.Params.MvpStitchGrayInfo>(pr, resBoxesNum).ToArray();
+                infos = new MvpStitch.Params.MvpStitchGrayInfoEx[resBoxesNum];
                 for (int j = 0; j < yPtr.Length; ++j)
                 {
                     MvpStitch.Params.MvpStitchGrayInfoEx info = new MvpStitch.Params.MvpStitchGrayInfoEx();
