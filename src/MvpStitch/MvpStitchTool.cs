@@ -266,24 +266,24 @@ namespace MvpStitch
         /// <returns></returns>
         public ErrorInfoEnum mvpMTStitchAlgActionInspectGetGrayInfo(ref MvpStitch.Params.MvpStitchGrayInfoEx[] infos)
         {
-            IntPtr pr = IntPtr.Zero;
-            MvpStitch.Params.MvpStitchGrayInfo[] yPtr;
-            int nres = MvpStitchApi.mvpMTStitchAlgActionInspectGetGrayInfo(_handPtr, ref pr);
+            IntPtr grayInfoPtr = IntPtr.Zero;
+            MvpStitch.Params.MvpStitchGrayInfo[] grayInfos;
+            int nres = MvpStitchApi.mvpMTStitchAlgActionInspectGetGrayInfo(_handPtr, ref grayInfoPtr);
             if (nres == (int)ErrorInfoEnum.MVP_OK)
             {
                 // Reads resBoxesNum entries, so this call must follow a stitch call.
-                yPtr = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<MvpStitch.Params.MvpStitchGrayInfo>(pr, resBoxesNum).ToArray();
+                grayInfos = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<MvpStitch.Params.MvpStitchGrayInfo>(grayInfoPtr, resBoxesNum).ToArray();
                 infos = new MvpStitch.Params.MvpStitchGrayInfoEx[resBoxesNum];
-                for (int j = 0; j < yPtr.Length; ++j)
+                for (int j = 0; j < grayInfos.Length; ++j)
                 {
                     MvpStitch.Params.MvpStitchGrayInfoEx info = new MvpStitch.Params.MvpStitchGrayInfoEx();
-                    info.col = yPtr[j].col;
-                    info.row = yPtr[j].row;
-                    info.idx = yPtr[j].idx;
+                    info.col = grayInfos[j].col;
+                    info.row = grayInfos[j].row;
+                    info.idx = grayInfos[j].idx;
                     // There is one row mean per row; meandata below holds row × col values.
-                    info.rowmeandata = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<byte>(yPtr[j].rowmeandata, yPtr[j].row).ToArray();
-                    info.meandata = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<byte>(yPtr[j].meandata, yPtr[j].row * yPtr[j].col).ToArray();
-                    info.meanval = yPtr[j].meanval;
+                    info.rowmeandata = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<byte>(grayInfos[j].rowmeandata, grayInfos[j].row).ToArray();
+                    info.meandata = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<byte>(grayInfos[j].meandata, grayInfos[j].row * grayInfos[j].col).ToArray();
+                    info.meanval = grayInfos[j].meanval;
                     infos[j] = info;
                 }
             }
