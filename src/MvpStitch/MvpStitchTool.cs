@@ -140,7 +140,7 @@ namespace MvpStitch
                     //拉斯图像转换，拷贝内存，附加头文件
                     byte[] data_ras = new byte[images[i].width * images[i].height * images[i].channel];
                     Marshal.Copy(images[i].imageData, data_ras, 0, data_ras.Length);
-                    byte[] data_ras_456 = new byte[images[i].width * images[i].height * 3];
+                    byte[] data_ras_rgb = new byte[images[i].width * images[i].height * 3];
                     // Rows are packed: the 8-bit stride is the width, the 24-bit stride three times it.
                     int dwByteWidth = images[i].width;
                     int newdwByteWidth = images[i].width * 3;
@@ -148,16 +148,16 @@ namespace MvpStitch
                     {
                         for (int k = 0; k < images[i].width; k++)
                         {
-                            data_ras_456[j * newdwByteWidth + 3 * k] = data_ras[j * dwByteWidth + k];//R
-                            data_ras_456[j * newdwByteWidth + 3 * k + 1] = data_ras[j * dwByteWidth + k]; //G
-                            data_ras_456[j * newdwByteWidth + 3 * k + 2] = data_ras[j * dwByteWidth + k]; //B
+                            data_ras_rgb[j * newdwByteWidth + 3 * k] = data_ras[j * dwByteWidth + k];//R
+                            data_ras_rgb[j * newdwByteWidth + 3 * k + 1] = data_ras[j * dwByteWidth + k]; //G
+                            data_ras_rgb[j * newdwByteWidth + 3 * k + 2] = data_ras[j * dwByteWidth + k]; //B
                         }
                     }
 
                     // The replaced image data is allocated here and freed after the native call.
-                    IntPtr data = Marshal.AllocCoTaskMem(data_ras_456.Length);
+                    IntPtr data = Marshal.AllocCoTaskMem(data_ras_rgb.Length);
                     widenedPtrs.Add(data);
-                    Marshal.Copy(data_ras_456, 0, data, data_ras_456.Length);
+                    Marshal.Copy(data_ras_rgb, 0, data, data_ras_rgb.Length);
                     images[i].channel = 3;
                     images[i].imageData = data;
                 }
