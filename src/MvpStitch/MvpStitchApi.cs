@@ -27,7 +27,7 @@ namespace MvpStitch
         /// <param name="out_image"></param>
         /// <returns></returns>
         [DllImport(dllName, EntryPoint = "mvpMTStitchAlgActionEx")]
-        public static extern int mvpMTStitchAlgActionEx(IntPtr pHandle, MvpStitch.Params.MvpStitchRoi pparam, IntPtr img_input_vec, int inputImgNum, ref MvpImage out_image, int mobile_num, IntPtr resBoxes, ref int resBoxesNum);
+        public static extern int mvpMTStitchAlgActionEx(IntPtr pHandle, MvpStitch.Params.MvpStitchRoi roi, IntPtr img_input_vec, int inputImgNum, ref MvpImage out_image, int mobile_num, IntPtr resBoxes, ref int resBoxesNum);
 
         //0.2.5.3_mvpMTStitchRelease
         /// <summary>
