@@ -146,7 +146,7 @@ namespace MvpAlgorithmsApi.Recognition.BarCode
             // struct expects.
             param.reserved = new int[34];
             //result
-            MvpBcProcessResult resultt = new MvpBcProcessResult();
+            MvpBcProcessResult nativeResult = new MvpBcProcessResult();
 
             // A handle is sized for one image size, so an image larger in either dimension
             // recreates it. Example: a handle made for 1280x960 given a 1280x1024 image is rebuilt
@@ -179,14 +179,14 @@ namespace MvpAlgorithmsApi.Recognition.BarCode
             }
             if (status == 0)
             {
-                status = BarCodeApi.mvpBcProcess(handle, ref param, ref resultt);
+                status = BarCodeApi.mvpBcProcess(handle, ref param, ref nativeResult);
             }
 
             // The count is copied even when it is zero, in which case the list below is empty.
-            result.nBarCode  = resultt.nBarCode;
+            result.nBarCode  = nativeResult.nBarCode;
 
             //pBarCode
-            List<MvpBcCodeInfo> tool = MarshalTool.MarshalPtrToStructArray<MvpBcCodeInfo>(resultt.pBarCode, resultt.nBarCode);
+            List<MvpBcCodeInfo> tool = MarshalTool.MarshalPtrToStructArray<MvpBcCodeInfo>(nativeResult.pBarCode, nativeResult.nBarCode);
 
             List<MvpBcCodeInfoEx> listEx = new List<MvpBcCodeInfoEx>();
 
@@ -220,7 +220,7 @@ namespace MvpAlgorithmsApi.Recognition.BarCode
 
             result.pBarCode = listEx;
 
-            result.reserved = resultt.reserved;
+            result.reserved = nativeResult.reserved;
 
             // The image copy is freed after process has returned and its results have been copied.
             if (image != IntPtr.Zero)
