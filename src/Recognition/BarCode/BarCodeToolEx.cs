@@ -186,11 +186,11 @@ namespace MvpAlgorithmsApi.Recognition.BarCode
             result.nBarCode  = nativeResult.nBarCode;
 
             //pBarCode
-            List<MvpBcCodeInfo> tool = MarshalTool.MarshalPtrToStructArray<MvpBcCodeInfo>(nativeResult.pBarCode, nativeResult.nBarCode);
+            List<MvpBcCodeInfo> infos = MarshalTool.MarshalPtrToStructArray<MvpBcCodeInfo>(nativeResult.pBarCode, nativeResult.nBarCode);
 
             List<MvpBcCodeInfoEx> listEx = new List<MvpBcCodeInfoEx>();
 
-            foreach (var mvpBcCo in tool)
+            foreach (var mvpBcCo in infos)
             {
                 MvpBcCodeInfoEx mvpBcEx = new MvpBcCodeInfoEx();
                 // The code text is read from native memory as UTF-8, so non-ASCII content keeps

@@ -191,11 +191,11 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
             resultEx.pDataCode = new List<MvpDcCodeInfoEx>();
             if (result.nDataCode > 0)
             {
-                List<MvpDcCodeInfo> tool = MarshalTool.MarshalPtrToStructArray<MvpDcCodeInfo>(result.pDataCode, resultEx.nDataCode);
+                List<MvpDcCodeInfo> infos = MarshalTool.MarshalPtrToStructArray<MvpDcCodeInfo>(result.pDataCode, resultEx.nDataCode);
 
                 List<MvpDcCodeInfoEx> listEx = new List<MvpDcCodeInfoEx>();
 
-                foreach (var codeInfo in tool)
+                foreach (var codeInfo in infos)
                 {
                     MvpDcCodeInfoEx ex = new MvpDcCodeInfoEx();
                     // The data text is read as UTF-8 from native memory.
@@ -304,11 +304,11 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
             resultEx.pDataCode = new List<MvpDcCodeInfoEx>();
             if (result.nDataCode > 0)
             {
-                List<MvpDcCodeInfo> tool = MarshalTool.MarshalPtrToStructArray<MvpDcCodeInfo>(result.pDataCode, resultEx.nDataCode);
+                List<MvpDcCodeInfo> infos = MarshalTool.MarshalPtrToStructArray<MvpDcCodeInfo>(result.pDataCode, resultEx.nDataCode);
 
                 List<MvpDcCodeInfoEx> listEx = new List<MvpDcCodeInfoEx>();
 
-                foreach (var codeInfo in tool)
+                foreach (var codeInfo in infos)
                 {
                     MvpDcCodeInfoEx ex = new MvpDcCodeInfoEx();
 
