@@ -199,8 +199,7 @@ namespace MvpAlgorithmsApi.Recognition.DataCode
                 {
                     MvpDcCodeInfoEx ex = new MvpDcCodeInfoEx();
                     // The data text is read as UTF-8 from native memory.
-                    string s = MarshalTool.PtrToStringUtf8(codeInfo.pData);
-                    ex.pData = s;
+                    ex.pData = MarshalTool.PtrToStringUtf8(codeInfo.pData);
 
                     ex.pPointPos = codeInfo.pPointPos;
 
