@@ -227,13 +227,13 @@ namespace MvpAlgorithmsApi.OCR
                 MvpOCRTextInfoEx mvpOCRTextInfoEx = new MvpOCRTextInfoEx();
                 // Reads element i of the contiguous native array by offset. For example, with a
                 // 100-byte struct, element 2 starts 200 bytes past pTextInfo.
-                MvpOCRTextInfo mvpOCRTextInfo = (MvpOCRTextInfo)Marshal.PtrToStructure((IntPtr)result.pTextInfo + i * Marshal.SizeOf(typeof(MvpOCRTextInfo)), typeof(MvpOCRTextInfo));
+                MvpOCRTextInfo mvpOCRTextInfo = (MvpOCRTextInfo)Marshal.PtrToStructure(result.pTextInfo + i * Marshal.SizeOf(typeof(MvpOCRTextInfo)), typeof(MvpOCRTextInfo));
                 uint charNum = mvpOCRTextInfo.charNum;
                 mvpOCRTextInfoEx.charNum = mvpOCRTextInfo.charNum;
 
                 MvpOCRGraphBaseEx mvpOCRGraphBaseEx = new MvpOCRGraphBaseEx();
                 mvpOCRGraphBaseEx.type = (EMvpGraphType)mvpOCRTextInfo.pGraph.type;
-                MvpRectangle mvpRectangle = (MvpRectangle)Marshal.PtrToStructure((IntPtr)mvpOCRTextInfo.pGraph.graph, typeof(MvpRectangle));
+                MvpRectangle mvpRectangle = (MvpRectangle)Marshal.PtrToStructure(mvpOCRTextInfo.pGraph.graph, typeof(MvpRectangle));
                 mvpOCRGraphBaseEx.graph = mvpRectangle;
 
                 mvpOCRTextInfoEx.pGraph = mvpOCRGraphBaseEx;
@@ -252,7 +252,7 @@ namespace MvpAlgorithmsApi.OCR
 
                 for (int j = 0; j < charNum; j++)
                 {
-                    MvpOCRCharInfo mvpOCRCharInfo = (MvpOCRCharInfo)Marshal.PtrToStructure((IntPtr)mvpOCRTextInfo.pCharInfo + j * Marshal.SizeOf(typeof(MvpOCRCharInfo)), typeof(MvpOCRCharInfo));
+                    MvpOCRCharInfo mvpOCRCharInfo = (MvpOCRCharInfo)Marshal.PtrToStructure(mvpOCRTextInfo.pCharInfo + j * Marshal.SizeOf(typeof(MvpOCRCharInfo)), typeof(MvpOCRCharInfo));
 
                     MvpRectangle mvpCharRectangle = (MvpRectangle)Marshal.PtrToStructure(mvpOCRCharInfo.charRect.graph, typeof(MvpRectangle));
 
