@@ -452,9 +452,9 @@ namespace MvpAlgorithmsApi.SmartPredict
         {
             // Deserialises a small literal on a background thread so Json.NET has warmed up before
             // the first real parse.
-            string read_file = "{ \"aa\":\"1\"}";
+            string jsonText = "{ \"aa\":\"1\"}";
             MvpJsonInit json = new MvpJsonInit();
-            json = JsonConvert.DeserializeObject<MvpJsonInit>(read_file);
+            json = JsonConvert.DeserializeObject<MvpJsonInit>(jsonText);
         }
 
         /// <summary>
