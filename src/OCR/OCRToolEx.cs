@@ -157,7 +157,7 @@ namespace MvpAlgorithmsApi.OCR
                 _Height = channelParam.imgHeight;
                 _Channel = channelParam.imgChannel;
             } 
-            MvpOCRProcessParam param1 = new MvpOCRProcessParam();
+            MvpOCRProcessParam processParam = new MvpOCRProcessParam();
             IntPtr pDetectionRoiP = IntPtr.Zero;
             // A region count of zero sends a null pointer, so the engine receives no detection
             // region.
@@ -166,10 +166,10 @@ namespace MvpAlgorithmsApi.OCR
                 pDetectionRoiP = Marshal.AllocCoTaskMem(Marshal.SizeOf(paramEx.detectionRoi));
                 Marshal.StructureToPtr(paramEx.detectionRoi, pDetectionRoiP, false);
             }
-            param1.detectionRoi = pDetectionRoiP;
-            param1.manualSegmentFlag = paramEx.manualSegmentFlag;
+            processParam.detectionRoi = pDetectionRoiP;
+            processParam.manualSegmentFlag = paramEx.manualSegmentFlag;
             IntPtr pimgPtr = MarshalTool.MarshalStructureToPtr(paramEx.pImg);
-            param1.pImg = pimgPtr;
+            processParam.pImg = pimgPtr;
             // The native struct holds 16 graph slots; more than 16 graphs in pDetectionGraph would
             // overflow this array.
             IntPtr[] pDetectionGraph = new IntPtr[16];
@@ -195,9 +195,9 @@ namespace MvpAlgorithmsApi.OCR
             {
                 pDetectionGraph[i] = IntPtr.Zero;
             }
-            param1.pDetectionGraph = pDetectionGraph;
+            processParam.pDetectionGraph = pDetectionGraph;
 
-            int ret = OCRApi.mvpOCRProcess(handle, ref param1, ref result);
+            int ret = OCRApi.mvpOCRProcess(handle, ref processParam, ref result);
             // The image copy, the region and the graph copies are freed before reading the result,
             // so the result must not refer to them.
             Marshal.FreeHGlobal(pimgPtr);
