@@ -13,7 +13,7 @@ namespace MvpStitch
         /// <summary>
         /// True once the native stitch handle has been released, or when none was created.
         /// </summary>
-        private bool _isPosed = false;
+        private bool _isDisposed = false;
         private IntPtr _handPtr = IntPtr.Zero;
         /// <summary>
         /// 参数
@@ -32,7 +32,7 @@ namespace MvpStitch
         /// Box count from the last stitch call; the gray-info and block calls read this many
         /// entries.
         /// </summary>
-        private int resBoxesIndex;
+        private int resBoxesNum;
 
         #region //在构造函数中创建拼接句柄
         /// <summary>
@@ -104,17 +104,17 @@ namespace MvpStitch
             param.save_label = stitchparam.save_label;
 
             int nRes = MvpStitchApi.mvpMTStitchCreate(ref _handPtr, param);
-            // A successful create leaves _isPosed false, so Dispose will release the handle. After a
+            // A successful create leaves _isDisposed false, so Dispose will release the handle. After a
             // failed one the handle stays zero, so later calls return the native error for it, and
             // nothing is released.
             if (nRes == 0)
             {
-                _isPosed = false;
+                _isDisposed = false;
             }
             else
             {
                 _handPtr = IntPtr.Zero;
-                _isPosed = true;
+                _isDisposed = true;
             }
         }
         #endregion
@@ -140,7 +140,7 @@ namespace MvpStitch
                     //拉斯图像转换，拷贝内存，附加头文件
                     byte[] data_ras = new byte[images[i].width * images[i].height * images[i].channel];
                     Marshal.Copy(images[i].imageData, data_ras, 0, data_ras.Length);
-                    byte[] data_ras_456 = new byte[images[i].width * images[i].height * 3];
+                    byte[] data_ras_rgb = new byte[images[i].width * images[i].height * 3];
                     // Rows are packed: the 8-bit stride is the width, the 24-bit stride three times it.
                     int dwByteWidth = images[i].width;
                     int newdwByteWidth = images[i].width * 3;
@@ -148,16 +148,16 @@ namespace MvpStitch
                     {
                         for (int k = 0; k < images[i].width; k++)
                         {
-                            data_ras_456[j * newdwByteWidth + 3 * k] = data_ras[j * dwByteWidth + k];//R
-                            data_ras_456[j * newdwByteWidth + 3 * k + 1] = data_ras[j * dwByteWidth + k]; //G
-                            data_ras_456[j * newdwByteWidth + 3 * k + 2] = data_ras[j * dwByteWidth + k]; //B
+                            data_ras_rgb[j * newdwByteWidth + 3 * k] = data_ras[j * dwByteWidth + k];//R
+                            data_ras_rgb[j * newdwByteWidth + 3 * k + 1] = data_ras[j * dwByteWidth + k]; //G
+                            data_ras_rgb[j * newdwByteWidth + 3 * k + 2] = data_ras[j * dwByteWidth + k]; //B
                         }
                     }
 
                     // The replaced image data is allocated here and freed after the native call.
-                    IntPtr data = Marshal.AllocCoTaskMem(data_ras_456.Length);
+                    IntPtr data = Marshal.AllocCoTaskMem(data_ras_rgb.Length);
                     widenedPtrs.Add(data);
-                    Marshal.Copy(data_ras_456, 0, data, data_ras_456.Length);
+                    Marshal.Copy(data_ras_rgb, 0, data, data_ras_rgb.Length);
                     images[i].channel = 3;
                     images[i].imageData = data;
                 }
@@ -192,13 +192,13 @@ namespace MvpStitch
             // Passed as 0 on every call.
             int mobile_num = 0;
             IntPtr ptr = MarshalTool.MarshalStructArrayToPtr<MvpImage>(images, images.Length);
-            int nRes = MvpStitchApi.mvpMTStitchAlgActionEx(_handPtr, roi_in, ptr, images.Length, ref img_out, mobile_num, resBoxesPtr, ref resBoxesIndex);
+            int nRes = MvpStitchApi.mvpMTStitchAlgActionEx(_handPtr, roi_in, ptr, images.Length, ref img_out, mobile_num, resBoxesPtr, ref resBoxesNum);
             if (nRes == (int)ErrorInfoEnum.MVP_OK)
             {
                 Outimage = img_out;
-                // Boxes are only replaced on success; resBoxesIndex also feeds the later gray-info
+                // Boxes are only replaced on success; resBoxesNum also feeds the later gray-info
                 // and block calls.
-                boxs = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<MvpStitch.Params.MvpStitchResBox>(resBoxesPtr, resBoxesIndex);
+                boxs = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<MvpStitch.Params.MvpStitchResBox>(resBoxesPtr, resBoxesNum);
             }
             else
             {
@@ -241,7 +241,7 @@ namespace MvpStitch
             }
 
             // Uses the boxes from the most recent stitch call.
-            int nres = MvpStitchApi.mvpMTStitchAlgActionInspectBlock(_handPtr, blockParam, ref InImage, resBoxesPtr, resBoxesIndex, _inspectPtr, ref resInspectsNum);
+            int nres = MvpStitchApi.mvpMTStitchAlgActionInspectBlock(_handPtr, blockParam, ref InImage, resBoxesPtr, resBoxesNum, _inspectPtr, ref resInspectsNum);
             // These frees run whether or not the arrays were set, and freeing a zero pointer has
             // no effect.
             Marshal.FreeHGlobal(blockParam.ybPercents);
@@ -266,24 +266,24 @@ namespace MvpStitch
         /// <returns></returns>
         public ErrorInfoEnum mvpMTStitchAlgActionInspectGetGrayInfo(ref MvpStitch.Params.MvpStitchGrayInfoEx[] infos)
         {
-            IntPtr pr = IntPtr.Zero;
-            MvpStitch.Params.MvpStitchGrayInfo[] yPtr;
-            int nres = MvpStitchApi.mvpMTStitchAlgActionInspectGetGrayInfo(_handPtr, ref pr);
+            IntPtr grayInfoPtr = IntPtr.Zero;
+            MvpStitch.Params.MvpStitchGrayInfo[] grayInfos;
+            int nres = MvpStitchApi.mvpMTStitchAlgActionInspectGetGrayInfo(_handPtr, ref grayInfoPtr);
             if (nres == (int)ErrorInfoEnum.MVP_OK)
             {
-                // Reads resBoxesIndex entries, so this call must follow a stitch call.
-                yPtr = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<MvpStitch.Params.MvpStitchGrayInfo>(pr, resBoxesIndex).ToArray();
-                infos = new MvpStitch.Params.MvpStitchGrayInfoEx[resBoxesIndex];
-                for (int j = 0; j < yPtr.Length; ++j)
+                // Reads resBoxesNum entries, so this call must follow a stitch call.
+                grayInfos = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<MvpStitch.Params.MvpStitchGrayInfo>(grayInfoPtr, resBoxesNum).ToArray();
+                infos = new MvpStitch.Params.MvpStitchGrayInfoEx[resBoxesNum];
+                for (int j = 0; j < grayInfos.Length; ++j)
                 {
                     MvpStitch.Params.MvpStitchGrayInfoEx info = new MvpStitch.Params.MvpStitchGrayInfoEx();
-                    info.col = yPtr[j].col;
-                    info.row = yPtr[j].row;
-                    info.idx = yPtr[j].idx;
+                    info.col = grayInfos[j].col;
+                    info.row = grayInfos[j].row;
+                    info.idx = grayInfos[j].idx;
                     // There is one row mean per row; meandata below holds row × col values.
-                    info.rowmeandata = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<byte>(yPtr[j].rowmeandata, yPtr[j].row).ToArray();
-                    info.meandata = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<byte>(yPtr[j].meandata, yPtr[j].row * yPtr[j].col).ToArray();
-                    info.meanval = yPtr[j].meanval;
+                    info.rowmeandata = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<byte>(grayInfos[j].rowmeandata, grayInfos[j].row).ToArray();
+                    info.meandata = MvpAlgorithmsApi.Common.MarshalTool.MarshalPtrToStructArray<byte>(grayInfos[j].meandata, grayInfos[j].row * grayInfos[j].col).ToArray();
+                    info.meanval = grayInfos[j].meanval;
                     infos[j] = info;
                 }
             }
@@ -294,13 +294,13 @@ namespace MvpStitch
         {
             // Releases the handle only if Dispose has not already done so, and keeps it marked
             // unreleased if the release fails.
-            if (!_isPosed)
+            if (!_isDisposed)
             {
                 int nres = MvpStitchApi.mvpMTStitchRelease(ref _handPtr);
                 if (nres == (int)ErrorInfoEnum.MVP_OK)
                 {
                     _handPtr = IntPtr.Zero;
-                    _isPosed = true;
+                    _isDisposed = true;
                 }
             }
             Marshal.FreeHGlobal(resBoxesPtr);
@@ -310,13 +310,13 @@ namespace MvpStitch
 
         public void Dispose()
         {
-            if (!_isPosed)
+            if (!_isDisposed)
             {
                 int nres = MvpStitchApi.mvpMTStitchRelease(ref _handPtr);
                 if (nres == (int)ErrorInfoEnum.MVP_OK)
                 {
                     _handPtr = IntPtr.Zero;
-                    _isPosed = true;
+                    _isDisposed = true;
                 }
             }
             Marshal.FreeHGlobal(resBoxesPtr);

@@ -157,7 +157,7 @@ namespace MvpAlgorithmsApi.OCR
                 _Height = channelParam.imgHeight;
                 _Channel = channelParam.imgChannel;
             } 
-            MvpOCRProcessParam param1 = new MvpOCRProcessParam();
+            MvpOCRProcessParam processParam = new MvpOCRProcessParam();
             IntPtr pDetectionRoiP = IntPtr.Zero;
             // A region count of zero sends a null pointer, so the engine receives no detection
             // region.
@@ -166,10 +166,10 @@ namespace MvpAlgorithmsApi.OCR
                 pDetectionRoiP = Marshal.AllocCoTaskMem(Marshal.SizeOf(paramEx.detectionRoi));
                 Marshal.StructureToPtr(paramEx.detectionRoi, pDetectionRoiP, false);
             }
-            param1.detectionRoi = pDetectionRoiP;
-            param1.manualSegmentFlag = paramEx.manualSegmentFlag;
+            processParam.detectionRoi = pDetectionRoiP;
+            processParam.manualSegmentFlag = paramEx.manualSegmentFlag;
             IntPtr pimgPtr = MarshalTool.MarshalStructureToPtr(paramEx.pImg);
-            param1.pImg = pimgPtr;
+            processParam.pImg = pimgPtr;
             // The native struct holds 16 graph slots; more than 16 graphs in pDetectionGraph would
             // overflow this array.
             IntPtr[] pDetectionGraph = new IntPtr[16];
@@ -195,9 +195,9 @@ namespace MvpAlgorithmsApi.OCR
             {
                 pDetectionGraph[i] = IntPtr.Zero;
             }
-            param1.pDetectionGraph = pDetectionGraph;
+            processParam.pDetectionGraph = pDetectionGraph;
 
-            int ret = OCRApi.mvpOCRProcess(handle, ref param1, ref result);
+            int ret = OCRApi.mvpOCRProcess(handle, ref processParam, ref result);
             // The image copy, the region and the graph copies are freed before reading the result,
             // so the result must not refer to them.
             Marshal.FreeHGlobal(pimgPtr);
@@ -227,13 +227,13 @@ namespace MvpAlgorithmsApi.OCR
                 MvpOCRTextInfoEx mvpOCRTextInfoEx = new MvpOCRTextInfoEx();
                 // Reads element i of the contiguous native array by offset. For example, with a
                 // 100-byte struct, element 2 starts 200 bytes past pTextInfo.
-                MvpOCRTextInfo mvpOCRTextInfo = (MvpOCRTextInfo)Marshal.PtrToStructure((IntPtr)result.pTextInfo + i * Marshal.SizeOf(typeof(MvpOCRTextInfo)), typeof(MvpOCRTextInfo));
+                MvpOCRTextInfo mvpOCRTextInfo = (MvpOCRTextInfo)Marshal.PtrToStructure(result.pTextInfo + i * Marshal.SizeOf(typeof(MvpOCRTextInfo)), typeof(MvpOCRTextInfo));
                 uint charNum = mvpOCRTextInfo.charNum;
                 mvpOCRTextInfoEx.charNum = mvpOCRTextInfo.charNum;
 
                 MvpOCRGraphBaseEx mvpOCRGraphBaseEx = new MvpOCRGraphBaseEx();
                 mvpOCRGraphBaseEx.type = (EMvpGraphType)mvpOCRTextInfo.pGraph.type;
-                MvpRectangle mvpRectangle = (MvpRectangle)Marshal.PtrToStructure((IntPtr)mvpOCRTextInfo.pGraph.graph, typeof(MvpRectangle));
+                MvpRectangle mvpRectangle = (MvpRectangle)Marshal.PtrToStructure(mvpOCRTextInfo.pGraph.graph, typeof(MvpRectangle));
                 mvpOCRGraphBaseEx.graph = mvpRectangle;
 
                 mvpOCRTextInfoEx.pGraph = mvpOCRGraphBaseEx;
@@ -252,7 +252,7 @@ namespace MvpAlgorithmsApi.OCR
 
                 for (int j = 0; j < charNum; j++)
                 {
-                    MvpOCRCharInfo mvpOCRCharInfo = (MvpOCRCharInfo)Marshal.PtrToStructure((IntPtr)mvpOCRTextInfo.pCharInfo + j * Marshal.SizeOf(typeof(MvpOCRCharInfo)), typeof(MvpOCRCharInfo));
+                    MvpOCRCharInfo mvpOCRCharInfo = (MvpOCRCharInfo)Marshal.PtrToStructure(mvpOCRTextInfo.pCharInfo + j * Marshal.SizeOf(typeof(MvpOCRCharInfo)), typeof(MvpOCRCharInfo));
 
                     MvpRectangle mvpCharRectangle = (MvpRectangle)Marshal.PtrToStructure(mvpOCRCharInfo.charRect.graph, typeof(MvpRectangle));
 
